@@ -509,6 +509,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 						DigitalPort.ExtendedMode = Page.GetSelectedIndex("ExtendedModeComboListBox");
 						DigitalPort.ScaleFactor = Page.GetText("ScaleFactorTextBox").ParseDouble();
 						DigitalPort.Offset = Page.GetText("OffsetTextBox").ParseDouble();
+						DigitalPort.ExtendedTimeMode = Page.GetSelectedIndex("ExtendedTimeModeComboListBox");
 						if(DigitalPort.ExtendedMode == 0 || DigitalPort.ExtendedMode == 3)
 						{
 							// The timeout is written only for extended modes 0 and 3, matching
@@ -526,6 +527,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 					}
 					else if(DigitalPort.PortMode == 3)
 						DigitalPort.TimeUnit = GetTimeUnitList().IndexOf(DigitalPort.MeasuringRange.Unit);
+					if(DigitalPort.PortMode == 3)
+						DigitalPort.TimeMode = Page.GetSelectedIndex("TimeModeComboListBox");
 				}
 
 				/// <summary>

@@ -523,7 +523,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 // Drops the last character, expected to be the trailing separator, so LastIndexOf
                 // finds the separator in front of the last folder.
                 path = path.Substring(0, path.Length - 1);
-                int pos = path.LastIndexOf('\\');
+                int pos = path.LastIndexOfAny(new char[] { '\\', '/' });
                 filePath = "..." + path.Substring(pos) + "\\" + (string)Device.RecordingConfiguration.PcFileName;
             }
             Page.SetText("FileSettingsButton", filePath);

@@ -467,7 +467,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
           return;
         this.analogSignalListPage.ResetAddAnalogSignalRequest();
         this.addAnalogSignalDialog = new AddAnalogSignalDialogClass("AddAnalogSignalDialog", this.device.SensorConfiguration.AnalogSignalList);
-        if (this.addAnalogSignalDialog.ShowModal() != MessageResultEnum.OK)
+        if (this.addAnalogSignalDialog.ShowModal() != MessageResultEnum.Yes)
           return;
         this.QueueSchedule((JobClass) new TransmitAnalogSignalListJobClass(this.device), ProgressSequenceEnum.Global);
       }

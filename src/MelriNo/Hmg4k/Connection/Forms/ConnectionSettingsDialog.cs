@@ -138,6 +138,10 @@ namespace MelriNo.Hmg4k.Connection.Forms
             FooterEventArgs			e
 		)
 		{
+            if (e.Button != FooterButtonEnum.Ok)
+            {
+                return;
+            }
             PageClass page = this.baseDialog.PageBox[0];
 
 

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+
+using MelriNo.Io;
+
+namespace MelriNo.Hmg4k.Device.Configurations
+{
+    /// <summary>
+    /// The units the device offers for measuring ranges. Entry 0 is the empty unit; the predefined units follow,
+    /// then the units the user added, which alone may be deleted.
+    /// </summary>
+    public class UnitListClass
+    {
+        /// <summary>Most units the list holds.</summary>
+        public const int MaxCount = 64;
+
+        /// <summary>Longest unit text.</summary>
+        public const int MaxLength = 13;
+
+        private static readonly string[] predefined =
+        {
+            "", "bar", "psi", "MPa", "°C", "°F", "K", "l/min", "USG/min", "Hz", "U/min", "%", "V", "mA", "s", "min", "h"
+        };
+
+        private readonly List<UnitClass> units = new List<UnitClass>();
+
+        public UnitListClass()
+        {
+            foreach (string unit in predefined)
+            {
+                this.units.Add(new UnitClass(unit, false));
+            }
+        }
+
+        public int Count
+        {
+            get { return this.units.Count; }
+        }
+
+        public UnitClass GetUnit(int index)
+        {
+            return this.units[index];
+        }
+
+        public bool IsDeletable(int index)
+        {
+            return this.units[index].Deletable;
+        }
+
+        /// <summary>True if a unit with exactly this text is listed.</summary>
+        public bool Contains(string unit)
+        {
+            return this.units.Exists(u => u.Text == unit);
+        }
+
+        /// <summary>Adds a unit the user may later delete; refuses a listed, too long or surplus unit.</summary>
+        public ResultClass AddUnit(string unit)
+        {
+            unit = unit ?? "";
+            if (this.Contains(unit))
+            {
+                return new ResultClass("The unit '" + unit + "' is already in the list.");
+            }
+            if (unit.Length > MaxLength)
+            {
+                return new ResultClass(string.Format("A unit has at most {0} characters.", MaxLength));
+            }
+            if (this.units.Count >= MaxCount)
+            {
+                return new ResultClass(string.Format("The list holds at most {0} units.", MaxCount));
+            }
+            this.units.Add(new UnitClass(unit, true));
+            return true;
+        }
+
+        /// <summary>Removes the given units, as far as they may be deleted.</summary>
+        public void RemoveUnits(List<UnitClass> unitsToRemove)
+        {
+            this.units.RemoveAll(u => u.Deletable && unitsToRemove.Exists(r => r.Text == u.Text));
+        }
+
+        public void Read(BufferReaderClass reader)
+        {
+            this.units.Clear();
+            int count = reader.ReadByte();
+            for (int i = 0; i < count; i++)
+            {
+                string text = reader.ReadString();
+                this.units.Add(new UnitClass(text, reader.ReadBoolean()));
+            }
+        }
+
+        public void Write(BufferWriterClass writer)
+        {
+            writer.WriteByte((byte)this.units.Count);
+            foreach (UnitClass unit in this.units)
+            {
+                writer.WriteString(unit.Text);
+                writer.WriteBoolean(unit.Deletable);
+            }
+        }
+    }
+}

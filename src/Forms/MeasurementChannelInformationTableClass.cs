@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+
+using MelriNo.Graphic;
+
+namespace MelriNo.Hmg4k.Device.Forms
+{
+    /// <summary>
+    /// The channel information as a table of Id, Name and measuring range. It keeps the list it is given, so it
+    /// shows what the jobs update in place.
+    /// </summary>
+    public class MeasurementChannelInformationTableClass : ITableModel
+    {
+        private static readonly string[] Headers = { "Id", "Name", "Messbereich" };
+
+        private readonly IList<MeasurementChannelInformationClass> items;
+
+        public MeasurementChannelInformationTableClass(IList<MeasurementChannelInformationClass> items)
+        {
+            this.items = items;
+        }
+
+        public int ColumnCount
+        {
+            get { return Headers.Length; }
+        }
+
+        public int RowCount
+        {
+            get { return this.items.Count; }
+        }
+
+        public string GetHeaderText(int column)
+        {
+            return Headers[column];
+        }
+
+        /// <summary>Id, Name or "lower bis upper unit" with the channel's decimals.</summary>
+        public string GetCellText(int row, int column)
+        {
+            MeasurementChannelInformationClass item = this.items[row];
+            switch (column)
+            {
+                case 0:
+                    return item.Id;
+                case 1:
+                    return item.Name;
+                default:
+                    return $"{item.Range.LowerValue.Format(item.Decimals)} bis {item.Range.UpperValue.Format(item.Decimals)} {item.Unit}";
+            }
+        }
+
+        public float GetColumnWidth(int column, CanvasClass canvas)
+        {
+            float width = 0;
+            for (int row = 0; row < this.items.Count; row++)
+            {
+                width = System.Math.Max(width, canvas.GetTextWidth(this.GetCellText(row, column)));
+            }
+            return width;
+        }
+    }
+}

@@ -1,0 +1,75 @@
+// Replacement for the maker's library MelriNo.Forms: the list box, table and picture box controls of pages.
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace MelriNo.Forms
+{
+    /// <summary>A list box of objects shown with ToString; appended items stay in view while the end is shown.</summary>
+    public class ListBoxClass : ListBox
+    {
+        public ListBoxClass()
+        {
+            this.IntegralHeight = false;
+        }
+
+        /// <summary>Appends an item; scrolls to it when the previous end was in view and nothing is selected.</summary>
+        internal void AddItem(object item)
+        {
+            int visible = System.Math.Max(1, this.ClientSize.Height / System.Math.Max(1, this.ItemHeight));
+            bool follow = this.SelectedIndex < 0 && this.TopIndex + visible >= this.Items.Count;
+            this.Items.Add(item);
+            if (follow)
+            {
+                this.TopIndex = System.Math.Max(0, this.Items.Count - visible);
+            }
+        }
+    }
+
+    /// <summary>A drawing area with a vertical and a horizontal scroll bar, for table drawers.</summary>
+    public class TableControl : UserControl
+    {
+        public TableControl()
+        {
+            this.TablePictureBox = new PictureBox { Dock = DockStyle.Fill, BackColor = Color.White };
+            this.VerticalScrollBar = new VScrollBar { Dock = DockStyle.Right };
+            this.HorizontalScrollBar = new HScrollBar { Dock = DockStyle.Bottom };
+            this.Controls.Add(this.TablePictureBox);
+            this.Controls.Add(this.VerticalScrollBar);
+            this.Controls.Add(this.HorizontalScrollBar);
+            this.TablePictureBox.BringToFront();
+            this.Size = new Size(400, 300);
+            this.BorderStyle = BorderStyle.FixedSingle;
+        }
+
+        /// <summary>The drawing area.</summary>
+        public PictureBox TablePictureBox { get; }
+
+        /// <summary>The vertical scroll bar.</summary>
+        public VScrollBar VerticalScrollBar { get; }
+
+        /// <summary>The horizontal scroll bar.</summary>
+        public HScrollBar HorizontalScrollBar { get; }
+    }
+
+    /// <summary>A picture box that can take the keyboard focus when clicked.</summary>
+    internal class SelectablePictureBox : PictureBox
+    {
+        private readonly bool selectable;
+
+        public SelectablePictureBox(bool selectable)
+        {
+            this.selectable = selectable;
+            this.SetStyle(ControlStyles.Selectable, selectable);
+            this.TabStop = selectable;
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (this.selectable)
+            {
+                this.Focus();
+            }
+            base.OnMouseDown(e);
+        }
+    }
+}

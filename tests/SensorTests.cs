@@ -1,0 +1,513 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+using MelriNo;
+using MelriNo.Forms;
+using MelriNo.Hsi.Device;
+using MelriNo.Hmg4k.Device.Configurations;
+using MelriNo.Hmg4k.Device.Configurations.Forms;
+using MelriNo.Hmg4k.Device.Forms;
+using MelriNo.Hmg4k.Jobs;
+using Xunit;
+
+namespace MelriNo.Hmg4k.Tests
+{
+    /// <summary>The sensor configuration pages (display settings, analog and digital ports, units, signals, auto units, files) with their jobs against the stand-in.</summary>
+    public class SensorTests
+    {
+        private static DeviceDialogClass Dialog(LinkClass link)
+        {
+            return new DeviceDialogClass("SensorTestDialog", link.Device, false);
+        }
+
+        private static SensorConfigurationClass Memory(LinkClass link)
+        {
+            return link.StandIn.Memory.SensorConfiguration;
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static Control Get(PageClass page, string name)
+        {
+            return Field<Dictionary<string, Control>>(page, "controls")[name];
+        }
+
+        /// <summary>Clicks a page control as the user does.</summary>
+        private static void Click(PageClass page, string name)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get(page, name), new object[] { EventArgs.Empty });
+        }
+
+        private static string ErrorOf(PageClass page, string name)
+        {
+            string message;
+            return Field<Dictionary<string, string>>(page, "errors").TryGetValue(name, out message) ? message : "";
+        }
+
+        /// <summary>Works the next modal dialog with act once it is up; closes it after 20 s at the latest.</summary>
+        private static Timer OnModal(Action<Form> act)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            bool acted = false;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (form != null && !acted)
+                {
+                    acted = true;
+                    act(form);
+                }
+                else if (form != null && DateTime.Now > end)
+                {
+                    form.Close();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static MessageResultEnum Modal(Func<MessageResultEnum> show, Action<Form> act)
+        {
+            using (OnModal(act))
+            {
+                return show();
+            }
+        }
+
+        private static void Press(Form form, string button)
+        {
+            ((Button)form.Controls.Find(button, true).Single()).PerformClick();
+        }
+
+        private static void Answer(Func<string, string, string> answer)
+        {
+            StandardWindows.AutoAnswer = answer;
+        }
+
+        [Fact]
+        public void DisplaySettingsPageReadsAndWritesTheReadoutFilter()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                link.StandIn.Memory.ReadoutFilter = ReadoutFilterEnum.Lazy;
+                MeasurementSettingsClass settings = new MeasurementSettingsClass();
+                MeasuredValuesDisplaySettingsPageClass page = new MeasuredValuesDisplaySettingsPageClass(false, link.Device, settings);
+                link.Run(new ReceiveDisplayFilterJobClass(link.Device));
+                page.Refresh();
+                Assert.Equal((int)ReadoutFilterEnum.Lazy, page.Page.GetSelectedIndex("ReadoutFilterComboBox"));
+
+                page.Page.SetSelectedIndex("ReadoutFilterComboBox", (int)ReadoutFilterEnum.Fast);
+                page.Page.SetSelectedIndex("PanelIllustrationComboBox", (int)PanelIllustrationEnum.Size_L);
+                typeof(MeasuredValuesDisplaySettingsPageClass).GetMethod("UpdateData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null);
+                link.Run(new TransmitDisplayFilterJobClass(link.Device));
+                Assert.Equal(ReadoutFilterEnum.Fast, link.StandIn.Memory.ReadoutFilter);
+                Assert.Equal(PanelIllustrationEnum.Size_L, settings.PanelIllustration);
+            }
+        }
+
+        [Fact]
+        public void AnalogPortsPageTransmitsTheActiveFlags()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                AnalogSmartPortsPageClass page = new AnalogSmartPortsPageClass(Dialog(link));
+                link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
+                page.Refresh();
+                Assert.True(page.Page.GetChecked("Channel0CheckBox"));
+                Assert.False(page.Page.GetChecked("Channel3CheckBox"));
+                Assert.Contains("HySense", page.Page.GetText("Channel1Button"));
+
+                Click(page.Page, "Channel3CheckBox");
+                Assert.True(page.TransmitRequest);
+                page.UpdateData();
+                link.Run(new TransmitAnalogSmartPortsJobClass(link.Device));
+                Assert.True(Memory(link).AnalogSmartPorts[3].Active);
+                Assert.Equal("A, B1, B2, C, D", Memory(link).GetActiveChannelListString());
+            }
+        }
+
+        [Fact]
+        public void AnalogPortPageValidatesAndTransmitsThePort()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                AnalogSmartPortPageClass page = new AnalogSmartPortPageClass(Dialog(link));
+                link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
+                page.Refresh(2, false);
+                Assert.Equal("Tank", page.Page.GetText("NameTextBox"));
+
+                page.Page.SetText("NameTextBox", new string('x', 32));
+                Assert.False(page.ValidateData());
+                Assert.NotEqual("", ErrorOf(page.Page, "NameTextBox"));
+
+                AnalogSignalClass volts = new AnalogSignalClass(AnalogSignalClass.StStandard, AnalogSignalClass.UqVoltage, 0, 10000);
+                page.Page.SetText("NameTextBox", "Oil");
+                page.Page.SetSelectedItem("AnalogSignalComboListBox", volts);
+                Assert.True(page.ValidateData());
+                page.UpdateData();
+                link.Run(new TransmitExtendedAnalogSmartPortsJobClass(link.Device));
+                Assert.Equal("Oil", Memory(link).AnalogSmartPorts[2].Name);
+                Assert.Equal(volts, Memory(link).AnalogSmartPorts[2].AnalogSignal);
+            }
+        }
+
+        [Fact]
+        public void MeasuringRangePageValidatesSwapsAndAddsTheUnit()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                DeviceDialogClass dialog = Dialog(link);
+                AnalogSmartPortPageClass portPage = new AnalogSmartPortPageClass(dialog);
+                MeasuringRangePageClass page = new MeasuringRangePageClass(dialog);
+                link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
+                portPage.Refresh(2, false);
+                Click(portPage.Page, "MeasuringRangeButton");
+                page.Refresh(portPage.RequestedMeasuringRange, portPage.Page);
+
+                page.Page.SetText("LowerValueTextBox", "1e11");
+                page.Validate();
+                Assert.NotEqual("", ErrorOf(page.Page, "LowerValueTextBox"));
+
+                page.Page.SetText("LowerValueTextBox", "250");
+                page.Page.SetText("UpperValueTextBox", "-50");
+                page.Page.SetText("UnitComboBox", "kPa");
+                page.Validate();
+                Assert.False(page.Page.HasError());
+                page.UpdateData();
+                Assert.True(portPage.ValidateData());
+                portPage.UpdateData();
+                link.Run(new TransmitExtendedAnalogSmartPortsJobClass(link.Device));
+                MeasuringRangeClass range = Memory(link).AnalogSmartPorts[2].MeasuringRange;
+                Assert.Equal(-50, range.LowerValue);
+                Assert.Equal(250, range.UpperValue);
+                Assert.Equal("kPa", range.Unit);
+                Assert.True(Memory(link).UnitList.Contains("kPa"));
+            }
+        }
+
+        [Fact]
+        public void SensorInfoPageChoosesTheSmartSensorChannels()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
+                HsiSensoriInfoPageClass analog = new HsiSensoriInfoPageClass(link.Device.SensorConfiguration.AnalogSmartPorts[0]);
+                Assert.False(analog.DataToBeTransmitted);
+                Assert.Equal("17.05.2023", analog.Page.GetText("LastCalibrationDateTextBox"));
+
+                HsiSensoriInfoPageClass page = new HsiSensoriInfoPageClass(link.Device.SensorConfiguration.AnalogSmartPorts[1]);
+                Assert.True(page.DataToBeTransmitted);
+                Assert.True(page.Page.GetChecked("Channel0CheckBox"));
+                Assert.False(page.Page.GetChecked("Channel2CheckBox"));
+                page.Page.SetChecked("Channel0CheckBox", false);
+                page.Page.SetChecked("Channel2CheckBox", true);
+                page.UpdateData();
+                link.Run(new TransmitAnalogSmartPortsJobClass(link.Device));
+                Assert.Equal(6u, Memory(link).AnalogSmartPorts[1].SmartChannelsActive);
+                Assert.Equal("A, B2, B3, C", Memory(link).GetActiveChannelListString());
+            }
+        }
+
+        [Fact]
+        public void DigitalPortPageValidatesAndTransmitsTheTimeMode()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                DeviceDialogClass dialog = Dialog(link);
+                DigitalPortPageClass page = new DigitalPortPageClass(dialog);
+                MeasuringRangePageClass rangePage = new MeasuringRangePageClass(dialog);
+                link.Run(new ReceiveExtendedDigitalPortsJobClass(link.Device));
+                page.Refresh(0);
+
+                page.Page.SetSelectedIndex("PortModeComboListBox", 5);
+                page.Page.SetSelectedIndex("ExtendedModeComboListBox", 0);
+                page.Page.SetText("TimeoutTextBox", "0");
+                Assert.False(page.ValidateData());
+                Assert.NotEqual("", ErrorOf(page.Page, "TimeoutTextBox"));
+
+                page.Page.SetSelectedIndex("PortModeComboListBox", 3);
+                Click(page.Page, "TimeMeasuringRangeButton");
+                rangePage.Refresh(page.RequestedMeasuringRange, page.Page, page.GetCurrentUnitList());
+                rangePage.Page.SetSelectedItem("UnitComboListBox", "min");
+                rangePage.Page.SetText("UpperValueTextBox", "60");
+                rangePage.Validate();
+                rangePage.UpdateData();
+                page.RefreshMeasuringRangeButton();
+                page.Page.SetSelectedIndex("TimeModeComboListBox", 2);
+                Assert.True(page.ValidateData());
+                page.UpdateData();
+                link.Run(new TransmitExtendedDigitalPortsJobClass(link.Device));
+
+                DigitalPortConfigurationClass port = Memory(link).DigitalPorts[0];
+                Assert.Equal(3, port.PortMode);
+                Assert.Equal(2, port.TimeMode);
+                Assert.Equal(1, port.TimeUnit);
+                Assert.Equal("0 ... 60 min", port.MeasuringRange.ToString());
+            }
+        }
+
+        [Fact]
+        public void CheckRefusesBadRangesAndPortSettings()
+        {
+            Assert.False(new MeasuringRangeClass(5, 5, "bar", 1).Check());
+            Assert.False(new MeasuringRangeClass(0, 2e10, "bar", 1).Check());
+            Assert.False(new MeasuringRangeClass(0, 1, "bar", 9).Check());
+
+            AnalogSmartPortConfigurationClass analog = new AnalogSmartPortConfigurationClass(0);
+            analog.MeasuringRange.UpperValue = -1;
+            Assert.Contains("lower range value", analog.Check().ErrorMessage);
+            analog.PortMode = 0;
+            Assert.True(analog.Check());
+
+            DigitalPortConfigurationClass digital = new DigitalPortConfigurationClass(0);
+            digital.MeasuringRange.Unit = "l/min";
+            digital.KFactor = 0;
+            Assert.Contains("K-factor", digital.Check().ErrorMessage);
+            digital.PortMode = 0;
+            Assert.True(digital.Check());
+            digital.PortMode = 5;
+            digital.ExtendedTimeout = 101;
+            Assert.Contains("timeout", digital.Check().ErrorMessage);
+        }
+
+        [Fact]
+        public void AnalogPortsPageMarksOnlyActiveBadPorts()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                Memory(link).AnalogSmartPorts[4].Active = true;
+                Memory(link).AnalogSmartPorts[4].MeasuringRange.LowerValue = 500;
+                Memory(link).AnalogSmartPorts[5].MeasuringRange.LowerValue = 500;
+                AnalogSmartPortsPageClass page = new AnalogSmartPortsPageClass(Dialog(link));
+                link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
+                page.Refresh();
+                Assert.NotEqual("", ErrorOf(page.Page, "Channel4Button"));
+                Assert.Equal("", ErrorOf(page.Page, "Channel5Button"));
+            }
+        }
+
+        [Fact]
+        public void AddedUnitReachesTheDeviceAndDeletedUnitLeavesIt()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                link.Run(new ReceiveExtendedUnitListJobClass(link.Device));
+                UnitListClass units = link.Device.SensorConfiguration.UnitList;
+                UnitListPageClass page = new UnitListPageClass(Dialog(link));
+                Assert.False(Get(page.Page, "UnitListItem1").Enabled);
+                Click(page.Page, "AddButton");
+                Assert.True(page.AddUnitRequest);
+                MessageResultEnum result = Modal(new AddUnitDialogClass("AddUnitDialog", units).ShowModal, form =>
+                {
+                    form.Controls.Find("NewUnitTextBox", true).Single().Text = "mbar";
+                    Press(form, "Ok");
+                });
+                Assert.Equal(MessageResultEnum.Ok, result);
+                link.Run(new TransmitUnitListJobClass(link.Device));
+                Assert.True(Memory(link).UnitList.Contains("mbar"));
+
+                page = new UnitListPageClass(Dialog(link));
+                page.Page.SetChecked("UnitListItem" + (units.Count - 1), true);
+                Click(page.Page, "DeleteButton");
+                Assert.True(page.DeleteRequest);
+                link.Run(new TransmitUnitListJobClass(link.Device));
+                Assert.False(Memory(link).UnitList.Contains("mbar"));
+            }
+        }
+
+        [Fact]
+        public void AddAnalogSignalDialogRefusesLimitsOutOfRange()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                link.Run(new ReceiveExtendedAnalogSignalListJobClass(link.Device));
+                AnalogSignalListClass signals = link.Device.SensorConfiguration.AnalogSignalList;
+                AddAnalogSignalDialogClass dialog = new AddAnalogSignalDialogClass("AddAnalogSignalDialog", signals);
+                PageClass page = Field<PageClass>(dialog, "page");
+                List<string> messages = new List<string>();
+                string[] errors = new string[2];
+                bool stayedOpen = false;
+                Answer((kind, text) => { messages.Add(text); return "Ok"; });
+                try
+                {
+                    MessageResultEnum result = Modal(dialog.ShowModal, form =>
+                    {
+                        Button ok = (Button)form.Controls.Find("Ok", true).Single();
+                        page.SetSelectedIndex("UnitComboListBox", AnalogSignalClass.UqCurrent);
+                        page.SetText("LowerRangeTextBox", "2");
+                        page.SetText("UpperRangeTextBox", "25");
+                        ok.PerformClick();
+                        errors[0] = ErrorOf(page, "UpperRangeTextBox");
+                        page.SetText("UpperRangeTextBox", "2.5");
+                        ok.PerformClick();
+                        errors[1] = ErrorOf(page, "LowerRangeTextBox");
+                        stayedOpen = form.Visible;
+                        page.SetText("UpperRangeTextBox", "12");
+                        ok.PerformClick();
+                    });
+                    Assert.Equal(MessageResultEnum.Yes, result);
+                }
+                finally
+                {
+                    Answer(null);
+                }
+                Assert.NotEqual("", errors[0]);
+                Assert.Contains("1", errors[1]);
+                Assert.True(stayedOpen);
+                Assert.Equal(2, messages.Count);
+                AnalogSignalClass added = new AnalogSignalClass(AnalogSignalClass.StCustom, AnalogSignalClass.UqCurrent, 2000, 12000);
+                link.Run(new TransmitAnalogSignalListJobClass(link.Device));
+                Assert.Equal(added, Memory(link).AnalogSignalList.GetSignal(Memory(link).AnalogSignalList.Count - 1));
+                Assert.False(signals.AddSignal(new AnalogSignalClass(AnalogSignalClass.StCustom, AnalogSignalClass.UqVoltage, 0, 200)));
+
+                AnalogSignalListPageClass listPage = new AnalogSignalListPageClass(Dialog(link));
+                Assert.False(Get(listPage.Page, "AnalogSignalListItem0").Enabled);
+                listPage.Page.SetChecked("AnalogSignalListItem" + (signals.Count - 1), true);
+                Click(listPage.Page, "DeleteButton");
+                link.Run(new TransmitAnalogSignalListJobClass(link.Device));
+                Assert.DoesNotContain(added, Enumerable.Range(0, Memory(link).AnalogSignalList.Count).Select(Memory(link).AnalogSignalList.GetSignal));
+            }
+        }
+
+        [Fact]
+        public void AutoUnitsPageTransmitsTheUnits()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                Memory(link).AutoUnits.RangeIndex[1] = 3;
+                AutoUnitsPageClass page = new AutoUnitsPageClass(Dialog(link));
+                link.Run(new ReceiveAutoUnitsJobClass(link.Device));
+                page.Refresh();
+                Assert.Equal(3, page.Page.GetSelectedIndex("TemperatureComboListBox"));
+                page.Page.SetSelectedIndex("PressureComboListBox", 2);
+                page.Page.SetSelectedIndex("FlowComboListBox", 1);
+                page.UpdateData();
+                link.Run(new TransmitAutoUnitsJobClass(link.Device));
+                Assert.Equal(new[] { 2, 3, 1 }, Memory(link).AutoUnits.RangeIndex);
+            }
+        }
+
+        [Fact]
+        public void SavedConfigurationLoadedAndTransmittedRestoresTheDevice()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "hmg4k-" + Guid.NewGuid().ToString("N") + ".hesf4");
+            using (LinkClass link = new LinkClass())
+            {
+                Answer((kind, text) => kind == "Save" ? file : "Ok");
+                try
+                {
+                    link.Run(new ReceiveCompleteRawSensorConfigurationJobClass(link.Device));
+                    Modal(new FileCommentDialogClass("SaveFileCommenDialog", link.Device, true).ShowModal, form =>
+                    {
+                        form.Controls.Find("CommentTextBox", true).Single().Text = "Test rig 7";
+                        Press(form, "Save");
+                    });
+                    Assert.True(File.Exists(file));
+
+                    Memory(link).AnalogSmartPorts[2].Name = "Changed";
+                    Memory(link).AnalogSmartPorts[2].MeasuringRange.UpperValue = 1;
+                    Memory(link).DigitalPorts[0].Active = true;
+                    link.Device.ConfigurationFileComment = "";
+                    Assert.True(link.Device.LoadCompleteConfiguration(new MelriNo.Io.PathClass(file)));
+                    Assert.Equal("Test rig 7", link.Device.ConfigurationFileComment);
+                    MessageResultEnum result = Modal(new FileCommentDialogClass("FileCommentDialog", link.Device, false).ShowModal, form =>
+                    {
+                        Assert.Equal("Test rig 7", form.Controls.Find("CommentTextBox", true).Single().Text);
+                        Press(form, "Transmit");
+                    });
+                    Assert.Equal(MessageResultEnum.Ok, result);
+                    Assert.Equal("Tank", Memory(link).AnalogSmartPorts[2].Name);
+                    Assert.Equal(100, Memory(link).AnalogSmartPorts[2].MeasuringRange.UpperValue);
+                    Assert.False(Memory(link).DigitalPorts[0].Active);
+
+                    byte[] data = File.ReadAllBytes(file);
+                    File.WriteAllBytes(file, data.Take(data.Length - 3).ToArray());
+                    ResultClass damaged = link.Device.LoadCompleteConfiguration(new MelriNo.Io.PathClass(file));
+                    Assert.Contains("damaged", damaged.ErrorMessage);
+                }
+                finally
+                {
+                    Answer(null);
+                    File.Delete(file);
+                }
+            }
+        }
+
+        /// <summary>Clicks a control of the dialog's current page and waits until the condition holds.</summary>
+        private static void Do(SensorConfigurationDialogClass dialog, string name, Func<bool> until)
+        {
+            Click(dialog.BaseDialog.PageBox.CurrentPage, name);
+            UiClass.WaitFor(until, 10000);
+        }
+
+        private static void Back(SensorConfigurationDialogClass dialog, Func<bool> until)
+        {
+            Press(dialog.BaseDialog.Form, "Backward");
+            UiClass.WaitFor(until, 10000);
+        }
+
+        private static Func<bool> On(SensorConfigurationDialogClass dialog, string page)
+        {
+            return () => dialog.BaseDialog.PageBox.CurrentPage.Name == page;
+        }
+
+        [Fact]
+        public void DialogReachesThePagesAndTransmitsWhatIsEdited()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                SensorConfigurationDialogClass dialog = new SensorConfigurationDialogClass("Measured Values", "SensorTests.SensorConfigurationDialog", link.Device, new MeasurementSettingsClass());
+                dialog.Show();
+                try
+                {
+                    Do(dialog, "DigitalPortConfigurationButton", On(dialog, "DigitalPortsPage"));
+                    Do(dialog, "Channel1CheckBox", () => Memory(link).DigitalPorts[1].Active);
+                    Do(dialog, "Channel0Button", On(dialog, "DigitalPortPage"));
+                    dialog.BaseDialog.PageBox.CurrentPage.SetText("NameTextBox", "Pump");
+                    Back(dialog, () => Memory(link).DigitalPorts[0].Name == "Pump" && On(dialog, "DigitalPortsPage")());
+                    Back(dialog, On(dialog, "OverviewPage"));
+
+                    Do(dialog, "AnalogSmartPortConfigurationButton", On(dialog, "AnalogSmartPortsSummaryPage"));
+                    Do(dialog, "Channel2Button", On(dialog, "AnalogSmartPortPage"));
+                    Do(dialog, "MeasuringRangeButton", On(dialog, "MeasuringRangePage"));
+                    dialog.BaseDialog.PageBox.CurrentPage.SetText("UpperValueTextBox", "250");
+                    Back(dialog, On(dialog, "AnalogSmartPortPage"));
+                    Back(dialog, () => Memory(link).AnalogSmartPorts[2].MeasuringRange.UpperValue == 250 && On(dialog, "AnalogSmartPortsSummaryPage")());
+                    Back(dialog, On(dialog, "OverviewPage"));
+
+                    Do(dialog, "SensorAdditionalsButton", On(dialog, "SensorAdditionalsPage"));
+                    Do(dialog, "UnitListButton", On(dialog, "UnitListPage"));
+                    using (OnModal(form => { form.Controls.Find("NewUnitTextBox", true).Single().Text = "mbar"; Press(form, "Ok"); }))
+                    {
+                        Do(dialog, "AddButton", () => Memory(link).UnitList.Contains("mbar"));
+                    }
+                    Back(dialog, On(dialog, "SensorAdditionalsPage"));
+                    Do(dialog, "AnalogSignalListButton", On(dialog, "AnalogSignalListPage"));
+                    int count = Memory(link).AnalogSignalList.Count;
+                    using (OnModal(form => { form.Controls.Find("UpperRangeTextBox", true).Single().Text = "5"; Press(form, "Ok"); }))
+                    {
+                        Do(dialog, "AddButton", () => Memory(link).AnalogSignalList.Count == count + 1);
+                    }
+                    Back(dialog, On(dialog, "SensorAdditionalsPage"));
+                    Back(dialog, On(dialog, "OverviewPage"));
+
+                    Do(dialog, "MeasuredValuesDisplaySettingsButton", On(dialog, "MeasurementSettings"));
+                    dialog.BaseDialog.PageBox.CurrentPage.SetSelectedIndex("ReadoutFilterComboBox", (int)ReadoutFilterEnum.Off);
+                    Back(dialog, () => link.StandIn.Memory.ReadoutFilter == ReadoutFilterEnum.Off && On(dialog, "OverviewPage")());
+                }
+                finally
+                {
+                    dialog.Close();
+                }
+            }
+        }
+    }
+}
