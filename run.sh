@@ -10,7 +10,13 @@ STANDIN=stubs/DeviceStandIn/bin/Debug/net48/DeviceStandIn.exe
 if [ ! -f "$PROGRAM" ] || [ ! -f "$STANDIN" ] || [ -n "$(find src stubs -path '*/bin*' -prune -o -path '*/obj*' -prune -o \
     \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) -newer "$STANDIN" -print -quit)" ]; then
     echo "Building ..."
-    dotnet build stubs/DeviceStandIn/DeviceStandIn.csproj -nologo -v quiet && dotnet build src/Hmg4k.csproj -nologo -v quiet || exit 1
+    LOG=$(mktemp)
+    if ! { dotnet build stubs/DeviceStandIn/DeviceStandIn.csproj -nologo -v quiet && dotnet build src/Hmg4k.csproj -nologo -v quiet; } > "$LOG" 2>&1; then
+        grep -E "error" "$LOG" | sort -u | head -40
+        rm -f "$LOG"
+        exit 1
+    fi
+    rm -f "$LOG"
 fi
 if [ ! -f stubs/ptyshim.so ] || [ stubs/ptyshim.c -nt stubs/ptyshim.so ]; then
     gcc -shared -fPIC -O2 -o stubs/ptyshim.so stubs/ptyshim.c -ldl || exit 1
@@ -35,7 +41,7 @@ for i in $(seq 100); do
     sleep 0.05
 done
 
-mono "$STANDIN" "$DIR/hmg4k-device" &
+MONO_IOMAP=all LD_PRELOAD="$ROOT/stubs/ptyshim.so" mono "$STANDIN" "$DIR/hmg4k-device" &
 PIDS+=($!)
 
 PORT=$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')

@@ -38,21 +38,25 @@ namespace MelriNo.Hmg4k.Device
             return this.MeasurementValues.Channels[index];
         }
 
+        /// <summary>The readout filter as one byte.</summary>
         public void ReadReadoutFilter(BufferReaderClass reader)
         {
             this.ReadoutFilter = (ReadoutFilterEnum)reader.ReadByte();
         }
 
+        /// <summary>Mirror of ReadReadoutFilter.</summary>
         public void WriteReadoutFilter(BufferWriterClass writer)
         {
             writer.WriteByte((byte)this.ReadoutFilter);
         }
 
+        /// <summary>The min/max reset request as one boolean.</summary>
         public void ReadResetMinMaxValues(BufferReaderClass reader)
         {
             this.ResetMinMaxValues = reader.ReadBoolean();
         }
 
+        /// <summary>Mirror of ReadResetMinMaxValues.</summary>
         public void WriteResetMinMaxValues(BufferWriterClass writer)
         {
             writer.WriteBoolean(this.ResetMinMaxValues);

@@ -9,8 +9,10 @@ namespace MelriNo.Hmg4k.Device
         /// <summary>Short channel id, e.g. the port and channel.</summary>
         public string Id { get; set; } = "";
 
+        /// <summary>Channel name given by the user or the sensor.</summary>
         public string Name { get; set; } = "";
 
+        /// <summary>Unit of the values; "" for none.</summary>
         public string Unit { get; set; } = "";
     }
 
@@ -26,6 +28,7 @@ namespace MelriNo.Hmg4k.Device
         /// <summary>Measuring range with the channel's unit and decimals; values outside it are shown red.</summary>
         public MeasuringRangeClass Range { get; } = new MeasuringRangeClass();
 
+        /// <summary>Id, name, then the measuring range with unit and decimals.</summary>
         public void Read(BufferReaderClass reader)
         {
             this.Id = reader.ReadString();
@@ -34,6 +37,7 @@ namespace MelriNo.Hmg4k.Device
             this.Unit = this.Range.Unit;
         }
 
+        /// <summary>Mirror of Read.</summary>
         public void Write(BufferWriterClass writer)
         {
             writer.WriteString(this.Id);

@@ -80,16 +80,19 @@ namespace MelriNo.Hmg4k.Device
             return this.channels[index];
         }
 
+        /// <summary>The last (unfiltered) value; it places the bar mark.</summary>
         public double GetValue(int index)
         {
             return this.values[index].Value;
         }
 
+        /// <summary>Smallest value since the last min/max reset.</summary>
         public double GetMinValue(int index)
         {
             return this.values[index].MinValue;
         }
 
+        /// <summary>Largest value since the last min/max reset.</summary>
         public double GetMaxValue(int index)
         {
             return this.values[index].MaxValue;
@@ -113,31 +116,37 @@ namespace MelriNo.Hmg4k.Device
             return this.Format(index, this.values[index].FilteredValue);
         }
 
+        /// <summary>Min with the channel's decimals, "---" while the channel has no value.</summary>
         public string GetFormattedMinValue(int index)
         {
             return this.Format(index, this.values[index].MinValue);
         }
 
+        /// <summary>Max with the channel's decimals, "---" while the channel has no value.</summary>
         public string GetFormattedMaxValue(int index)
         {
             return this.Format(index, this.values[index].MaxValue);
         }
 
+        /// <summary>The filtered value lies above the measuring range.</summary>
         public bool FilteredValueIsAboveBoundaries(int index)
         {
             return this.values[index].Available && this.values[index].FilteredValue > this.channels[index].Range.UpperValue;
         }
 
+        /// <summary>The filtered value lies below the measuring range.</summary>
         public bool FilteredValueIsBelowBoundaries(int index)
         {
             return this.values[index].Available && this.values[index].FilteredValue < this.channels[index].Range.LowerValue;
         }
 
+        /// <summary>The max lies above the measuring range.</summary>
         public bool MaxValueIsAboveBoundaries(int index)
         {
             return this.values[index].Available && this.values[index].MaxValue > this.channels[index].Range.UpperValue;
         }
 
+        /// <summary>The min lies below the measuring range.</summary>
         public bool MinValueIsBelowBoundaries(int index)
         {
             return this.values[index].Available && this.values[index].MinValue < this.channels[index].Range.LowerValue;
@@ -159,6 +168,7 @@ namespace MelriNo.Hmg4k.Device
             }
         }
 
+        /// <summary>Mirror of ReadChannelInformation.</summary>
         public void WriteChannelInformation(BufferWriterClass writer)
         {
             writer.WriteUInt16((ushort)this.channels.Count);
@@ -180,6 +190,7 @@ namespace MelriNo.Hmg4k.Device
             }
         }
 
+        /// <summary>Mirror of Read.</summary>
         public void Write(BufferWriterClass writer)
         {
             this.WriteChannelInformation(writer);

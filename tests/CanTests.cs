@@ -17,14 +17,7 @@ namespace MelriNo.Hmg4k.Tests
     /// <summary>The CAN bus, CAN and HCSI channel and virtual channel pages with their jobs against the stand-in.</summary>
     public class CanTests
     {
-        /// <summary>A dialog on the link's device that hosts the page, as the sensor configuration dialog does.</summary>
-        private static DeviceDialogClass Host(LinkClass link, PageClass page)
-        {
-            DeviceDialogClass dialog = new DeviceDialogClass("CanTestDialog", link.Device, false);
-            dialog.BaseDialog.PageBox.Add(page);
-            return dialog;
-        }
-
+        /// <summary>A dialog on the link's device, the pages' parent as the sensor configuration dialog is.</summary>
         private static DeviceDialogClass Dialog(LinkClass link)
         {
             return new DeviceDialogClass("CanTestDialog", link.Device, false);
@@ -58,6 +51,13 @@ namespace MelriNo.Hmg4k.Tests
             return link.StandIn.Memory.SensorConfiguration;
         }
 
+        /// <summary>The stand-in's active CAN and HCSI channels (it starts with some analog ports active).</summary>
+        private static IEnumerable<HmgChannelClass> BusChannels(LinkClass link)
+        {
+            return Memory(link).GetActiveChannelList().Where(c => c.EncodedIndex >= HmgChannelClass.Encode(HmgChannelClass.CanGroup, 0)
+                && c.EncodedIndex < HmgChannelClass.Encode(HmgChannelClass.VirtualGroup, 0));
+        }
+
         [Fact]
         public void CanPageTransmitsPortSettingsAndActiveChannels()
         {
@@ -85,7 +85,7 @@ namespace MelriNo.Hmg4k.Tests
 
                 CanPortConfigurationClass port = Memory(link).CanPort;
                 Assert.Equal(new[] { 2, 4, 1, 1 }, new[] { port.PortMode, port.Baudrate, port.EndResistorMode, port.AcknowledgeMode });
-                HmgChannelClass channel = Memory(link).GetActiveChannelList().Single();
+                HmgChannelClass channel = BusChannels(link).Single();
                 Assert.Equal("K5", channel.Id);
                 Assert.Equal(HmgChannelClass.Encode(HmgChannelClass.CanGroup, 4), channel.EncodedIndex);
             }
@@ -253,7 +253,7 @@ namespace MelriNo.Hmg4k.Tests
                 page.UpdateData();
                 link.Run(new TransmitExtendedCanConfigurationJobClass(link.Device));
                 Assert.Equal("Oil temperature", Memory(link).HcsiChannels[1].Name);
-                HmgChannelClass channel = Memory(link).GetActiveChannelList().Single();
+                HmgChannelClass channel = BusChannels(link).Single();
                 Assert.Equal(HmgChannelClass.Encode(HmgChannelClass.HcsiGroup, 1), channel.EncodedIndex);
                 Assert.Equal("°C", channel.Unit);
             }

@@ -51,14 +51,12 @@ namespace MelriNo.Hmg4k.Tests
             return link.StandIn.Memory.RecordingConfiguration;
         }
 
-#if RCP_IN_BUILD
         [Fact]
         public void ConfigurationPageShowsTheFieldsOfTheModeAndTransmitsThem()
         {
             using (LinkClass link = new LinkClass())
             {
                 DeviceDialogClass dialog = OpenDialog(link);
-                link.Device.RecordingConfiguration.PcFolderName = (PathClass)"/tmp/";
                 RecordingConfigurationPageClass page = new RecordingConfigurationPageClass(dialog, "Test", new MeasurementSettingsClass());
                 Show(dialog, page.Page);
                 try
@@ -108,7 +106,6 @@ namespace MelriNo.Hmg4k.Tests
             using (LinkClass link = new LinkClass())
             {
                 DeviceDialogClass dialog = OpenDialog(link);
-                link.Device.RecordingConfiguration.PcFolderName = (PathClass)"/tmp/";
                 RecordingConfigurationPageClass page = new RecordingConfigurationPageClass(dialog, "Test", new MeasurementSettingsClass());
                 Show(dialog, page.Page);
                 try
@@ -144,7 +141,6 @@ namespace MelriNo.Hmg4k.Tests
             }
         }
 
-#endif
         [Fact]
         public void EventSetPageSetsEventsTriggerPositionAndRepetition()
         {

@@ -87,40 +87,19 @@ namespace MelriNo.Hmg4k.Tests
             ((Button)form.Controls.Find(button, true).Single()).PerformClick();
         }
 
-        private static void Answer(Func<string, string, string> answer)
-        {
-            StandardWindows.AutoAnswer = answer;
-        }
-
-        [Fact]
-        public void DisplaySettingsPageReadsAndWritesTheReadoutFilter()
-        {
-            using (LinkClass link = new LinkClass())
-            {
-                link.StandIn.Memory.ReadoutFilter = ReadoutFilterEnum.Lazy;
-                MeasurementSettingsClass settings = new MeasurementSettingsClass();
-                MeasuredValuesDisplaySettingsPageClass page = new MeasuredValuesDisplaySettingsPageClass(false, link.Device, settings);
-                link.Run(new ReceiveDisplayFilterJobClass(link.Device));
-                page.Refresh();
-                Assert.Equal((int)ReadoutFilterEnum.Lazy, page.Page.GetSelectedIndex("ReadoutFilterComboBox"));
-
-                page.Page.SetSelectedIndex("ReadoutFilterComboBox", (int)ReadoutFilterEnum.Fast);
-                page.Page.SetSelectedIndex("PanelIllustrationComboBox", (int)PanelIllustrationEnum.Size_L);
-                typeof(MeasuredValuesDisplaySettingsPageClass).GetMethod("UpdateData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null);
-                link.Run(new TransmitDisplayFilterJobClass(link.Device));
-                Assert.Equal(ReadoutFilterEnum.Fast, link.StandIn.Memory.ReadoutFilter);
-                Assert.Equal(PanelIllustrationEnum.Size_L, settings.PanelIllustration);
-            }
-        }
-
         [Fact]
         public void AnalogPortsPageTransmitsTheActiveFlags()
         {
             using (LinkClass link = new LinkClass())
             {
+                Memory(link).AnalogSmartPorts[4].Active = true;
+                Memory(link).AnalogSmartPorts[4].MeasuringRange.LowerValue = 500;
+                Memory(link).AnalogSmartPorts[5].MeasuringRange.LowerValue = 500;
                 AnalogSmartPortsPageClass page = new AnalogSmartPortsPageClass(Dialog(link));
                 link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
                 page.Refresh();
+                Assert.NotEqual("", ErrorOf(page.Page, "Channel4Button"));
+                Assert.Equal("", ErrorOf(page.Page, "Channel5Button"));
                 Assert.True(page.Page.GetChecked("Channel0CheckBox"));
                 Assert.False(page.Page.GetChecked("Channel3CheckBox"));
                 Assert.Contains("HySense", page.Page.GetText("Channel1Button"));
@@ -130,23 +109,36 @@ namespace MelriNo.Hmg4k.Tests
                 page.UpdateData();
                 link.Run(new TransmitAnalogSmartPortsJobClass(link.Device));
                 Assert.True(Memory(link).AnalogSmartPorts[3].Active);
-                Assert.Equal("A, B1, B2, C, D", Memory(link).GetActiveChannelListString());
+                Assert.Equal("A, B1, B2, C, D, E", Memory(link).GetActiveChannelListString());
             }
         }
 
         [Fact]
-        public void AnalogPortPageValidatesAndTransmitsThePort()
+        public void AnalogPortAndRangePagesValidateAndTransmitThePort()
         {
             using (LinkClass link = new LinkClass())
             {
-                AnalogSmartPortPageClass page = new AnalogSmartPortPageClass(Dialog(link));
+                DeviceDialogClass dialog = Dialog(link);
+                AnalogSmartPortPageClass page = new AnalogSmartPortPageClass(dialog);
+                MeasuringRangePageClass rangePage = new MeasuringRangePageClass(dialog);
                 link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
                 page.Refresh(2, false);
                 Assert.Equal("Tank", page.Page.GetText("NameTextBox"));
-
                 page.Page.SetText("NameTextBox", new string('x', 32));
                 Assert.False(page.ValidateData());
                 Assert.NotEqual("", ErrorOf(page.Page, "NameTextBox"));
+
+                Click(page.Page, "MeasuringRangeButton");
+                rangePage.Refresh(page.RequestedMeasuringRange, page.Page);
+                rangePage.Page.SetText("LowerValueTextBox", "1e11");
+                rangePage.Validate();
+                Assert.NotEqual("", ErrorOf(rangePage.Page, "LowerValueTextBox"));
+                rangePage.Page.SetText("LowerValueTextBox", "250");
+                rangePage.Page.SetText("UpperValueTextBox", "-50");
+                rangePage.Page.SetText("UnitComboBox", "kPa");
+                rangePage.Validate();
+                Assert.False(rangePage.Page.HasError());
+                rangePage.UpdateData();
 
                 AnalogSignalClass volts = new AnalogSignalClass(AnalogSignalClass.StStandard, AnalogSignalClass.UqVoltage, 0, 10000);
                 page.Page.SetText("NameTextBox", "Oil");
@@ -154,41 +146,10 @@ namespace MelriNo.Hmg4k.Tests
                 Assert.True(page.ValidateData());
                 page.UpdateData();
                 link.Run(new TransmitExtendedAnalogSmartPortsJobClass(link.Device));
-                Assert.Equal("Oil", Memory(link).AnalogSmartPorts[2].Name);
-                Assert.Equal(volts, Memory(link).AnalogSmartPorts[2].AnalogSignal);
-            }
-        }
-
-        [Fact]
-        public void MeasuringRangePageValidatesSwapsAndAddsTheUnit()
-        {
-            using (LinkClass link = new LinkClass())
-            {
-                DeviceDialogClass dialog = Dialog(link);
-                AnalogSmartPortPageClass portPage = new AnalogSmartPortPageClass(dialog);
-                MeasuringRangePageClass page = new MeasuringRangePageClass(dialog);
-                link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
-                portPage.Refresh(2, false);
-                Click(portPage.Page, "MeasuringRangeButton");
-                page.Refresh(portPage.RequestedMeasuringRange, portPage.Page);
-
-                page.Page.SetText("LowerValueTextBox", "1e11");
-                page.Validate();
-                Assert.NotEqual("", ErrorOf(page.Page, "LowerValueTextBox"));
-
-                page.Page.SetText("LowerValueTextBox", "250");
-                page.Page.SetText("UpperValueTextBox", "-50");
-                page.Page.SetText("UnitComboBox", "kPa");
-                page.Validate();
-                Assert.False(page.Page.HasError());
-                page.UpdateData();
-                Assert.True(portPage.ValidateData());
-                portPage.UpdateData();
-                link.Run(new TransmitExtendedAnalogSmartPortsJobClass(link.Device));
-                MeasuringRangeClass range = Memory(link).AnalogSmartPorts[2].MeasuringRange;
-                Assert.Equal(-50, range.LowerValue);
-                Assert.Equal(250, range.UpperValue);
-                Assert.Equal("kPa", range.Unit);
+                AnalogSmartPortConfigurationClass port = Memory(link).AnalogSmartPorts[2];
+                Assert.Equal("Oil", port.Name);
+                Assert.Equal(volts, port.AnalogSignal);
+                Assert.Equal("-50.00 ... 250.00 kPa", port.MeasuringRange.ToString());
                 Assert.True(Memory(link).UnitList.Contains("kPa"));
             }
         }
@@ -279,120 +240,44 @@ namespace MelriNo.Hmg4k.Tests
         }
 
         [Fact]
-        public void AnalogPortsPageMarksOnlyActiveBadPorts()
-        {
-            using (LinkClass link = new LinkClass())
-            {
-                Memory(link).AnalogSmartPorts[4].Active = true;
-                Memory(link).AnalogSmartPorts[4].MeasuringRange.LowerValue = 500;
-                Memory(link).AnalogSmartPorts[5].MeasuringRange.LowerValue = 500;
-                AnalogSmartPortsPageClass page = new AnalogSmartPortsPageClass(Dialog(link));
-                link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
-                page.Refresh();
-                Assert.NotEqual("", ErrorOf(page.Page, "Channel4Button"));
-                Assert.Equal("", ErrorOf(page.Page, "Channel5Button"));
-            }
-        }
-
-        [Fact]
-        public void AddedUnitReachesTheDeviceAndDeletedUnitLeavesIt()
-        {
-            using (LinkClass link = new LinkClass())
-            {
-                link.Run(new ReceiveExtendedUnitListJobClass(link.Device));
-                UnitListClass units = link.Device.SensorConfiguration.UnitList;
-                UnitListPageClass page = new UnitListPageClass(Dialog(link));
-                Assert.False(Get(page.Page, "UnitListItem1").Enabled);
-                Click(page.Page, "AddButton");
-                Assert.True(page.AddUnitRequest);
-                MessageResultEnum result = Modal(new AddUnitDialogClass("AddUnitDialog", units).ShowModal, form =>
-                {
-                    form.Controls.Find("NewUnitTextBox", true).Single().Text = "mbar";
-                    Press(form, "Ok");
-                });
-                Assert.Equal(MessageResultEnum.Ok, result);
-                link.Run(new TransmitUnitListJobClass(link.Device));
-                Assert.True(Memory(link).UnitList.Contains("mbar"));
-
-                page = new UnitListPageClass(Dialog(link));
-                page.Page.SetChecked("UnitListItem" + (units.Count - 1), true);
-                Click(page.Page, "DeleteButton");
-                Assert.True(page.DeleteRequest);
-                link.Run(new TransmitUnitListJobClass(link.Device));
-                Assert.False(Memory(link).UnitList.Contains("mbar"));
-            }
-        }
-
-        [Fact]
         public void AddAnalogSignalDialogRefusesLimitsOutOfRange()
         {
-            using (LinkClass link = new LinkClass())
+            AnalogSignalListClass signals = new AnalogSignalListClass();
+            AddAnalogSignalDialogClass dialog = new AddAnalogSignalDialogClass("AddAnalogSignalDialog", signals);
+            PageClass page = Field<PageClass>(dialog, "page");
+            List<string> messages = new List<string>();
+            string[] errors = new string[2];
+            bool stayedOpen = false;
+            StandardWindows.AutoAnswer = (kind, text) => { messages.Add(text); return "Ok"; };
+            try
             {
-                link.Run(new ReceiveExtendedAnalogSignalListJobClass(link.Device));
-                AnalogSignalListClass signals = link.Device.SensorConfiguration.AnalogSignalList;
-                AddAnalogSignalDialogClass dialog = new AddAnalogSignalDialogClass("AddAnalogSignalDialog", signals);
-                PageClass page = Field<PageClass>(dialog, "page");
-                List<string> messages = new List<string>();
-                string[] errors = new string[2];
-                bool stayedOpen = false;
-                Answer((kind, text) => { messages.Add(text); return "Ok"; });
-                try
+                MessageResultEnum result = Modal(dialog.ShowModal, form =>
                 {
-                    MessageResultEnum result = Modal(dialog.ShowModal, form =>
-                    {
-                        Button ok = (Button)form.Controls.Find("Ok", true).Single();
-                        page.SetSelectedIndex("UnitComboListBox", AnalogSignalClass.UqCurrent);
-                        page.SetText("LowerRangeTextBox", "2");
-                        page.SetText("UpperRangeTextBox", "25");
-                        ok.PerformClick();
-                        errors[0] = ErrorOf(page, "UpperRangeTextBox");
-                        page.SetText("UpperRangeTextBox", "2.5");
-                        ok.PerformClick();
-                        errors[1] = ErrorOf(page, "LowerRangeTextBox");
-                        stayedOpen = form.Visible;
-                        page.SetText("UpperRangeTextBox", "12");
-                        ok.PerformClick();
-                    });
-                    Assert.Equal(MessageResultEnum.Yes, result);
-                }
-                finally
-                {
-                    Answer(null);
-                }
-                Assert.NotEqual("", errors[0]);
-                Assert.Contains("1", errors[1]);
-                Assert.True(stayedOpen);
-                Assert.Equal(2, messages.Count);
-                AnalogSignalClass added = new AnalogSignalClass(AnalogSignalClass.StCustom, AnalogSignalClass.UqCurrent, 2000, 12000);
-                link.Run(new TransmitAnalogSignalListJobClass(link.Device));
-                Assert.Equal(added, Memory(link).AnalogSignalList.GetSignal(Memory(link).AnalogSignalList.Count - 1));
-                Assert.False(signals.AddSignal(new AnalogSignalClass(AnalogSignalClass.StCustom, AnalogSignalClass.UqVoltage, 0, 200)));
-
-                AnalogSignalListPageClass listPage = new AnalogSignalListPageClass(Dialog(link));
-                Assert.False(Get(listPage.Page, "AnalogSignalListItem0").Enabled);
-                listPage.Page.SetChecked("AnalogSignalListItem" + (signals.Count - 1), true);
-                Click(listPage.Page, "DeleteButton");
-                link.Run(new TransmitAnalogSignalListJobClass(link.Device));
-                Assert.DoesNotContain(added, Enumerable.Range(0, Memory(link).AnalogSignalList.Count).Select(Memory(link).AnalogSignalList.GetSignal));
+                    Button ok = (Button)form.Controls.Find("Ok", true).Single();
+                    page.SetSelectedIndex("UnitComboListBox", AnalogSignalClass.UqCurrent);
+                    page.SetText("LowerRangeTextBox", "2");
+                    page.SetText("UpperRangeTextBox", "25");
+                    ok.PerformClick();
+                    errors[0] = ErrorOf(page, "UpperRangeTextBox");
+                    page.SetText("UpperRangeTextBox", "2.5");
+                    ok.PerformClick();
+                    errors[1] = ErrorOf(page, "LowerRangeTextBox");
+                    stayedOpen = form.Visible;
+                    page.SetText("UpperRangeTextBox", "12");
+                    ok.PerformClick();
+                });
+                Assert.Equal(MessageResultEnum.Yes, result);
             }
-        }
-
-        [Fact]
-        public void AutoUnitsPageTransmitsTheUnits()
-        {
-            using (LinkClass link = new LinkClass())
+            finally
             {
-                Memory(link).AutoUnits.RangeIndex[1] = 3;
-                AutoUnitsPageClass page = new AutoUnitsPageClass(Dialog(link));
-                link.Run(new ReceiveAutoUnitsJobClass(link.Device));
-                page.Refresh();
-                Assert.Equal(3, page.Page.GetSelectedIndex("TemperatureComboListBox"));
-                page.Page.SetSelectedIndex("PressureComboListBox", 2);
-                page.Page.SetSelectedIndex("FlowComboListBox", 1);
-                page.UpdateData();
-                link.Run(new TransmitAutoUnitsJobClass(link.Device));
-                Assert.Equal(new[] { 2, 3, 1 }, Memory(link).AutoUnits.RangeIndex);
+                StandardWindows.AutoAnswer = null;
             }
+            Assert.NotEqual("", errors[0]);
+            Assert.Contains("1", errors[1]);
+            Assert.True(stayedOpen);
+            Assert.Equal(2, messages.Count);
+            Assert.Contains(new AnalogSignalClass(AnalogSignalClass.StCustom, AnalogSignalClass.UqCurrent, 2000, 12000), Enumerable.Range(0, signals.Count).Select(signals.GetSignal));
+            Assert.False(signals.AddSignal(new AnalogSignalClass(AnalogSignalClass.StCustom, AnalogSignalClass.UqVoltage, 0, 200)));
         }
 
         [Fact]
@@ -401,29 +286,24 @@ namespace MelriNo.Hmg4k.Tests
             string file = Path.Combine(Path.GetTempPath(), "hmg4k-" + Guid.NewGuid().ToString("N") + ".hesf4");
             using (LinkClass link = new LinkClass())
             {
-                Answer((kind, text) => kind == "Save" ? file : "Ok");
+                SensorConfigurationDialogClass dialog = Open(link);
+                StandardWindows.AutoAnswer = (kind, text) => kind == "Save" || kind == "Open" ? file : "Ok";
                 try
                 {
-                    link.Run(new ReceiveCompleteRawSensorConfigurationJobClass(link.Device));
-                    Modal(new FileCommentDialogClass("SaveFileCommenDialog", link.Device, true).ShowModal, form =>
+                    using (OnModal(form => { form.Controls.Find("CommentTextBox", true).Single().Text = "Test rig 7"; Press(form, "Save"); }))
                     {
-                        form.Controls.Find("CommentTextBox", true).Single().Text = "Test rig 7";
-                        Press(form, "Save");
-                    });
-                    Assert.True(File.Exists(file));
-
+                        Do(dialog, "SaveConfigurationButton", () => File.Exists(file));
+                    }
                     Memory(link).AnalogSmartPorts[2].Name = "Changed";
                     Memory(link).AnalogSmartPorts[2].MeasuringRange.UpperValue = 1;
                     Memory(link).DigitalPorts[0].Active = true;
                     link.Device.ConfigurationFileComment = "";
-                    Assert.True(link.Device.LoadCompleteConfiguration(new MelriNo.Io.PathClass(file)));
-                    Assert.Equal("Test rig 7", link.Device.ConfigurationFileComment);
-                    MessageResultEnum result = Modal(new FileCommentDialogClass("FileCommentDialog", link.Device, false).ShowModal, form =>
+                    string comment = null;
+                    using (OnModal(form => { comment = form.Controls.Find("CommentTextBox", true).Single().Text; Press(form, "Transmit"); }))
                     {
-                        Assert.Equal("Test rig 7", form.Controls.Find("CommentTextBox", true).Single().Text);
-                        Press(form, "Transmit");
-                    });
-                    Assert.Equal(MessageResultEnum.Ok, result);
+                        Do(dialog, "LoadConfigurationButton", () => true);
+                    }
+                    Assert.Equal("Test rig 7", comment);
                     Assert.Equal("Tank", Memory(link).AnalogSmartPorts[2].Name);
                     Assert.Equal(100, Memory(link).AnalogSmartPorts[2].MeasuringRange.UpperValue);
                     Assert.False(Memory(link).DigitalPorts[0].Active);
@@ -435,23 +315,38 @@ namespace MelriNo.Hmg4k.Tests
                 }
                 finally
                 {
-                    Answer(null);
+                    StandardWindows.AutoAnswer = null;
+                    dialog.Close();
                     File.Delete(file);
                 }
             }
         }
 
-        /// <summary>Clicks a control of the dialog's current page and waits until the condition holds.</summary>
+        /// <summary>Clicks a control of the dialog's current page, waits until the condition holds and the dialog's jobs are done.</summary>
         private static void Do(SensorConfigurationDialogClass dialog, string name, Func<bool> until)
         {
             Click(dialog.BaseDialog.PageBox.CurrentPage, name);
-            UiClass.WaitFor(until, 10000);
+            Wait(dialog, until);
         }
 
         private static void Back(SensorConfigurationDialogClass dialog, Func<bool> until)
         {
             Press(dialog.BaseDialog.Form, "Backward");
+            Wait(dialog, until);
+        }
+
+        private static void Wait(SensorConfigurationDialogClass dialog, Func<bool> until)
+        {
             UiClass.WaitFor(until, 10000);
+            UiClass.WaitFor(() => Field<bool>(dialog, "transmitterIsReady"), 10000);
+        }
+
+        /// <summary>Opens the sensor configuration dialog as the measured values dialog does (modeless here).</summary>
+        private static SensorConfigurationDialogClass Open(LinkClass link)
+        {
+            SensorConfigurationDialogClass dialog = new SensorConfigurationDialogClass("Measured Values", "SensorTests.SensorConfigurationDialog", link.Device, new MeasurementSettingsClass());
+            dialog.Show();
+            return dialog;
         }
 
         private static Func<bool> On(SensorConfigurationDialogClass dialog, string page)
@@ -464,8 +359,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                SensorConfigurationDialogClass dialog = new SensorConfigurationDialogClass("Measured Values", "SensorTests.SensorConfigurationDialog", link.Device, new MeasurementSettingsClass());
-                dialog.Show();
+                SensorConfigurationDialogClass dialog = Open(link);
                 try
                 {
                     Do(dialog, "DigitalPortConfigurationButton", On(dialog, "DigitalPortsPage"));
@@ -485,10 +379,13 @@ namespace MelriNo.Hmg4k.Tests
 
                     Do(dialog, "SensorAdditionalsButton", On(dialog, "SensorAdditionalsPage"));
                     Do(dialog, "UnitListButton", On(dialog, "UnitListPage"));
+                    Assert.False(Get(dialog.BaseDialog.PageBox.CurrentPage, "UnitListItem1").Enabled);
                     using (OnModal(form => { form.Controls.Find("NewUnitTextBox", true).Single().Text = "mbar"; Press(form, "Ok"); }))
                     {
                         Do(dialog, "AddButton", () => Memory(link).UnitList.Contains("mbar"));
                     }
+                    dialog.BaseDialog.PageBox.CurrentPage.SetChecked("UnitListItem" + (link.Device.SensorConfiguration.UnitList.Count - 1), true);
+                    Do(dialog, "DeleteButton", () => !Memory(link).UnitList.Contains("mbar"));
                     Back(dialog, On(dialog, "SensorAdditionalsPage"));
                     Do(dialog, "AnalogSignalListButton", On(dialog, "AnalogSignalListPage"));
                     int count = Memory(link).AnalogSignalList.Count;
@@ -496,10 +393,19 @@ namespace MelriNo.Hmg4k.Tests
                     {
                         Do(dialog, "AddButton", () => Memory(link).AnalogSignalList.Count == count + 1);
                     }
+                    dialog.BaseDialog.PageBox.CurrentPage.SetChecked("AnalogSignalListItem" + count, true);
+                    Do(dialog, "DeleteButton", () => Memory(link).AnalogSignalList.Count == count);
                     Back(dialog, On(dialog, "SensorAdditionalsPage"));
+                    Memory(link).AutoUnits.RangeIndex[1] = 3;
+                    Do(dialog, "AutoUnitsConfigurationButton", On(dialog, "AutoUnitsPage"));
+                    Assert.Equal(3, dialog.BaseDialog.PageBox.CurrentPage.GetSelectedIndex("TemperatureComboListBox"));
+                    dialog.BaseDialog.PageBox.CurrentPage.SetSelectedIndex("PressureComboListBox", 2);
+                    Back(dialog, () => Memory(link).AutoUnits.RangeIndex[0] == 2 && On(dialog, "SensorAdditionalsPage")());
                     Back(dialog, On(dialog, "OverviewPage"));
 
+                    link.StandIn.Memory.ReadoutFilter = ReadoutFilterEnum.Lazy;
                     Do(dialog, "MeasuredValuesDisplaySettingsButton", On(dialog, "MeasurementSettings"));
+                    Assert.Equal((int)ReadoutFilterEnum.Lazy, dialog.BaseDialog.PageBox.CurrentPage.GetSelectedIndex("ReadoutFilterComboBox"));
                     dialog.BaseDialog.PageBox.CurrentPage.SetSelectedIndex("ReadoutFilterComboBox", (int)ReadoutFilterEnum.Off);
                     Back(dialog, () => link.StandIn.Memory.ReadoutFilter == ReadoutFilterEnum.Off && On(dialog, "OverviewPage")());
                 }

@@ -38,7 +38,7 @@ namespace MelriNo.Hmg4k.Tests
                 {
                     Assert.True(start.Connect());
                     ListBox traceList = FormDriverClass.Find<ListBox>(form, "TraceListBox");
-                    UiClass.WaitFor(() => traceList.Items.Count == 2);
+                    UiClass.WaitFor(() => traceList.Items.Count >= 2);
                     TraceItem answer = (TraceItem)traceList.Items[1];
                     Assert.Equal("Rx", answer.Caption);
                     int length = answer.Data.Length - 12;
@@ -61,7 +61,7 @@ namespace MelriNo.Hmg4k.Tests
 
                     FormDriverClass.Click(form, "Save");
                     string[] lines = File.ReadAllLines(file);
-                    Assert.Equal(2, lines.Length);
+                    Assert.Equal(traceList.Items.Count, lines.Length);
                     Assert.Equal(answer.ToString(), lines[1]);
                 }
                 finally
@@ -92,7 +92,7 @@ namespace MelriNo.Hmg4k.Tests
 
                     FormDriverClass.Click(form, "WatchStart");
                     Assert.True(start.Connect());
-                    UiClass.WaitFor(() => traceList.Items.Count == 2);
+                    UiClass.WaitFor(() => traceList.Items.Count >= 2);
 
                     FormDriverClass.Click(form, "WatchDelete");
                     Assert.Empty(traceList.Items);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using MelriNo.Io;
+using MelriNo.ForwardCommunication.Symbols;
 
 namespace MelriNo.Hmg4k.Device.Configurations
 {
@@ -23,12 +24,16 @@ namespace MelriNo.Hmg4k.Device.Configurations
 
         private readonly List<UnitClass> units = new List<UnitClass>();
 
+        /// <summary>How many units at the start of the list the device predefines.</summary>
+        private int predefinedCount;
+
         public UnitListClass()
         {
             foreach (string unit in predefined)
             {
-                this.units.Add(new UnitClass(unit, false));
+                this.units.Add(new UnitClass(unit));
             }
+            this.predefinedCount = predefined.Length;
         }
 
         public int Count
@@ -43,13 +48,13 @@ namespace MelriNo.Hmg4k.Device.Configurations
 
         public bool IsDeletable(int index)
         {
-            return this.units[index].Deletable;
+            return index >= this.predefinedCount;
         }
 
         /// <summary>True if a unit with exactly this text is listed.</summary>
         public bool Contains(string unit)
         {
-            return this.units.Exists(u => u.Text == unit);
+            return this.units.Contains(new UnitClass(unit));
         }
 
         /// <summary>Adds a unit the user may later delete; refuses a listed, too long or surplus unit.</summary>
@@ -68,34 +73,40 @@ namespace MelriNo.Hmg4k.Device.Configurations
             {
                 return new ResultClass(string.Format("The list holds at most {0} units.", MaxCount));
             }
-            this.units.Add(new UnitClass(unit, true));
+            this.units.Add(new UnitClass(unit));
             return true;
         }
 
         /// <summary>Removes the given units, as far as they may be deleted.</summary>
         public void RemoveUnits(List<UnitClass> unitsToRemove)
         {
-            this.units.RemoveAll(u => u.Deletable && unitsToRemove.Exists(r => r.Text == u.Text));
+            for (int i = this.units.Count - 1; i >= this.predefinedCount; i--)
+            {
+                if (unitsToRemove.Contains(this.units[i]))
+                {
+                    this.units.RemoveAt(i);
+                }
+            }
         }
 
         public void Read(BufferReaderClass reader)
         {
             this.units.Clear();
             int count = reader.ReadByte();
+            this.predefinedCount = reader.ReadByte();
             for (int i = 0; i < count; i++)
             {
-                string text = reader.ReadString();
-                this.units.Add(new UnitClass(text, reader.ReadBoolean()));
+                this.units.Add(new UnitClass(reader.ReadString()));
             }
         }
 
         public void Write(BufferWriterClass writer)
         {
             writer.WriteByte((byte)this.units.Count);
+            writer.WriteByte((byte)this.predefinedCount);
             foreach (UnitClass unit in this.units)
             {
-                writer.WriteString(unit.Text);
-                writer.WriteBoolean(unit.Deletable);
+                writer.WriteString((string)unit);
             }
         }
     }

@@ -142,8 +142,10 @@ namespace MelriNo.Hmg4k.Device.Configurations
 
         private void ParsePower()
         {
-            while (this.Take("+-"))
+            if (this.Take("+-"))
             {
+                this.ParsePower();
+                return;
             }
             this.ParseOperand();
             if (this.Take("^"))

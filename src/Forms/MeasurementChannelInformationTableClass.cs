@@ -14,21 +14,25 @@ namespace MelriNo.Hmg4k.Device.Forms
 
         private readonly IList<MeasurementChannelInformationClass> items;
 
+        /// <summary>Shows items, a list the jobs keep up to date.</summary>
         public MeasurementChannelInformationTableClass(IList<MeasurementChannelInformationClass> items)
         {
             this.items = items;
         }
 
+        /// <summary>Id, Name and Messbereich.</summary>
         public int ColumnCount
         {
             get { return Headers.Length; }
         }
 
+        /// <summary>One row per channel.</summary>
         public int RowCount
         {
             get { return this.items.Count; }
         }
 
+        /// <summary>Header of the column.</summary>
         public string GetHeaderText(int column)
         {
             return Headers[column];
@@ -49,6 +53,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             }
         }
 
+        /// <summary>Widest cell text of the column.</summary>
         public float GetColumnWidth(int column, CanvasClass canvas)
         {
             float width = 0;

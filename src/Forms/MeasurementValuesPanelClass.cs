@@ -19,6 +19,7 @@ namespace MelriNo.Hmg4k.Device.Forms
 
         private readonly SizeF barColumn;
 
+        /// <summary>Measures the panel for the device's current channels on canvas.</summary>
         public MeasurementValuesPanelClass(PanelIllustrationEnum illustration, bool showMinMaxValues, bool showBars, CanvasClass canvas, Hmg4kDeviceClass device)
         {
             float scale = illustration == PanelIllustrationEnum.Size_XXL ? 3f
@@ -53,8 +54,8 @@ namespace MelriNo.Hmg4k.Device.Forms
             }
             float height = captionHeight + canvas.GetTextHeight() + this.Padding;
 
-            this.valueColumn = new SizeF(Math.Max(caption, value + this.Padding), height);
-            this.minMaxColumn = new SizeF(showMinMaxValues ? minMax + 2 * this.Padding : 0, height);
+            this.valueColumn = new SizeF(Math.Max(caption, value + 2 * this.Padding), height);
+            this.minMaxColumn = new SizeF(showMinMaxValues ? minMax + 3 * this.Padding : 0, height);
             this.barColumn = new SizeF(showBars ? 10 * scale : 0, height);
             canvas.SetFontSize(this.PanelCaptionFontSize);
         }
@@ -62,8 +63,10 @@ namespace MelriNo.Hmg4k.Device.Forms
         /// <summary>Space between panels (and twice of it between id and name).</summary>
         public float Padding { get; }
 
+        /// <summary>Font size of id, name, unit, min and max.</summary>
         public float PanelCaptionFontSize { get; }
 
+        /// <summary>Font size of the value.</summary>
         public float PanelValueFontSize { get; }
 
         /// <summary>Value column plus the min/max and bar columns that are shown.</summary>
@@ -72,6 +75,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             return new SizeF(this.valueColumn.Width + this.minMaxColumn.Width + this.barColumn.Width, this.valueColumn.Height);
         }
 
+        /// <summary>Caption line and value.</summary>
         public SizeF GetMeasurementValueColumnSize()
         {
             return this.valueColumn;

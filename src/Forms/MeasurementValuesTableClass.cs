@@ -77,24 +77,31 @@ namespace MelriNo.Hmg4k.Device.Forms
             canvas.SetFontSize(this.TableHeaderFontSize);
         }
 
+        /// <summary>Font size of the header row.</summary>
         public float TableHeaderFontSize { get; } = 10;
 
+        /// <summary>Font size of ids and names.</summary>
         public float TableRowFontSize { get; } = 10;
 
         /// <summary>Header text height plus 10.</summary>
         public float TableHeaderRowHeight { get; }
 
+        /// <summary>Height of a channel row.</summary>
         public float TableRowHeight { get; }
 
         /// <summary>All columns plus the margins the rows leave.</summary>
         public float TableMinWidth { get; }
 
+        /// <summary>Width of the id column.</summary>
         public float IdColWidth { get; }
 
+        /// <summary>Width of the name column.</summary>
         public float NameColWidth { get; }
 
+        /// <summary>Width of the value column (12 pt bold).</summary>
         public float MeasurementColWidth { get; }
 
+        /// <summary>Width of the unit column, at least the 60 px the header advances.</summary>
         public float UnitColWidth { get; }
 
         /// <summary>Column of min/max texts and/or bar; 0 when neither is shown.</summary>

@@ -23,7 +23,11 @@ namespace MelriNo.Hmg4k.StandIn
                 configuration.ReadCanConfiguration(r);
                 this.UpdateHcsiSensors();
             };
-            this.reads[ContentTypeEnum.HcsiSensorInformations] = (sub, w) => configuration.WriteHcsiSensorInformations(w);
+            this.reads[ContentTypeEnum.HcsiSensorInformations] = (sub, w) =>
+            {
+                this.UpdateHcsiSensors();
+                configuration.WriteHcsiSensorInformations(w);
+            };
             this.reads[ContentTypeEnum.VirtualChannels] = (sub, w) => configuration.WriteVirtualChannels(w);
             this.writes[ContentTypeEnum.VirtualChannels] = (sub, r) => configuration.ReadVirtualChannels(r);
         }

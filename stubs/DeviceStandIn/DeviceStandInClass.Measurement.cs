@@ -97,8 +97,9 @@ namespace MelriNo.Hmg4k.StandIn
                 }
                 double lower = active[i].Range.LowerValue;
                 double span = Math.Max(active[i].Range.UpperValue - lower, 1e-6);
-                double value = lower + span * (0.5 + 0.4 * Math.Sin(2 * Math.PI * t / (6 + k % 7) + k)
-                    + 0.15 * Math.Sin(2 * Math.PI * t / (1.3 + 0.4 * (k % 5))));
+                // A slow swing and a faster ripple; together they reach 4% beyond either end of the range.
+                double value = lower + span * (0.5 + 0.42 * Math.Sin(2 * Math.PI * t / (8 + k % 7) + k)
+                    + 0.12 * Math.Sin(2 * Math.PI * t / (2.5 + 0.5 * (k % 5))));
                 if (!state.Sampled || reset)
                 {
                     state.Min = value;

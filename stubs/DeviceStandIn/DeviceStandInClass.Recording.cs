@@ -10,6 +10,7 @@ namespace MelriNo.Hmg4k.StandIn
         {
             this.reads[ContentTypeEnum.RecordingConfiguration] = (sub, writer) => this.Memory.RecordingConfiguration.Write(writer);
             this.writes[ContentTypeEnum.RecordingConfiguration] = (sub, reader) => this.Memory.RecordingConfiguration.Read(reader);
+            this.RegisterOnlineRecording();
         }
     }
 }

@@ -16,7 +16,7 @@ namespace MelriNo.Document
         public void AddDocument(RecordingClass recording)
         {
             this.Documents.Add(recording);
-            Form window = new Form { Text = recording.FilePath != null ? recording.FilePath.FileName : "", Size = new Size(800, 500) };
+            Form window = new Form { Text = (recording.FilePath != null ? recording.FilePath.FileName : "") + (recording.MetaData.Common.Aborted ? " (aborted)" : ""), Size = new Size(800, 500) };
             Panel legendPanel = new Panel { Dock = DockStyle.Right, Width = 170, AutoScroll = true, BackColor = Color.White };
             PictureBox legend = new PictureBox { Width = 150 };
             legendPanel.Controls.Add(legend);

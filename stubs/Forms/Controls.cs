@@ -7,6 +7,7 @@ namespace MelriNo.Forms
     /// <summary>A list box of objects shown with ToString; appended items stay in view while the end is shown.</summary>
     public class ListBoxClass : ListBox
     {
+        /// <summary>Creates an empty list box whose height is not rounded to whole lines.</summary>
         public ListBoxClass()
         {
             this.IntegralHeight = false;
@@ -28,6 +29,7 @@ namespace MelriNo.Forms
     /// <summary>A drawing area with a vertical and a horizontal scroll bar, for table drawers.</summary>
     public class TableControl : UserControl
     {
+        /// <summary>Creates the drawing area with its scroll bars.</summary>
         public TableControl()
         {
             this.TablePictureBox = new PictureBox { Dock = DockStyle.Fill, BackColor = Color.White };

@@ -14,6 +14,7 @@ namespace MelriNo.Forms
         private bool closed;
         private bool sizeSet;
         private bool locked;
+        private bool growing;
 
         /// <summary>Creates the window and its parts.</summary>
         public DialogClass()
@@ -29,6 +30,7 @@ namespace MelriNo.Forms
             this.Form.Controls.Add(this.PageBox.Control);
             this.PageBox.Control.BringToFront();
             this.Form.Load += this.FormLoad;
+            this.PageBox.PageLayout += this.PageLayout;
             this.Form.Shown += (s, e) => this.Opened?.Invoke(this, EventArgs.Empty);
             this.Form.FormClosing += this.FormClosing;
             this.Form.FormClosed += this.FormClosed;
@@ -232,6 +234,26 @@ namespace MelriNo.Forms
                 int width = Math.Max(content.Width, this.Footer.Control.PreferredSize.Width) + 40;
                 int height = content.Height + this.Header.Control.Height + this.Footer.Control.PreferredSize.Height + 60;
                 this.Form.Size = new Size(Math.Min(Math.Max(width, 300), screen.Width), Math.Min(Math.Max(height, 200), screen.Height));
+            }
+        }
+
+        /// <summary>Grows a dialog without a StartSize when the shown page needs more room (wizard steps).</summary>
+        private void PageLayout(object sender, EventArgs e)
+        {
+            if (this.sizeSet || this.Form.Visible == false || this.growing)
+            {
+                return;
+            }
+            Size needed = this.PageBox.GetPreferredCurrentSize() + new Size(24, 24);
+            Size room = this.PageBox.Control.ClientSize;
+            if (needed.Width > room.Width || needed.Height > room.Height)
+            {
+                Rectangle screen = Screen.FromControl(this.Form).WorkingArea;
+                this.growing = true;
+                this.Form.Size = new Size(
+                    Math.Min(this.Form.Width + Math.Max(0, needed.Width - room.Width), screen.Width),
+                    Math.Min(this.Form.Height + Math.Max(0, needed.Height - room.Height), screen.Height));
+                this.growing = false;
             }
         }
 

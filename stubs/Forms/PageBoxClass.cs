@@ -79,6 +79,9 @@ namespace MelriNo.Forms
 
         internal Panel Control { get; }
 
+        /// <summary>Raised when the layout of a page changed (controls shown, hidden or resized).</summary>
+        internal event EventHandler PageLayout;
+
         /// <summary>Appends a page; the first page becomes the current one.</summary>
         public void Add(PageClass page)
         {
@@ -191,6 +194,17 @@ namespace MelriNo.Forms
             return size;
         }
 
+        /// <summary>Preferred size of the current page and the list beside it.</summary>
+        internal Size GetPreferredCurrentSize()
+        {
+            Size size = this.CurrentPage == null ? Size.Empty : this.CurrentPage.GetPreferredSize();
+            if (this.list.Visible)
+            {
+                size.Width += this.list.Width;
+            }
+            return size;
+        }
+
         private PageClass Find(string pageName)
         {
             return this.pages.Find(p => p.Name == pageName);
@@ -207,6 +221,7 @@ namespace MelriNo.Forms
             page.Container.Visible = false;
             page.Container.Dock = DockStyle.Fill;
             page.Container.AutoScroll = this.autoScroll;
+            page.Container.Layout += (s, e) => this.PageLayout?.Invoke(this, EventArgs.Empty);
             this.pages.Insert(index, page);
             this.content.Controls.Add(page.Container);
             this.UpdateList();

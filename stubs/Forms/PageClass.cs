@@ -24,7 +24,8 @@ namespace MelriNo.Forms
         private readonly Dictionary<Control, string> captions = new Dictionary<Control, string>();
         private readonly Dictionary<Control, EventsClass> events = new Dictionary<Control, EventsClass>();
         private readonly Dictionary<string, List<Control>> widthGroups = new Dictionary<string, List<Control>>();
-        private readonly ErrorProvider errorProvider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
+        private readonly Dictionary<Control, Color> normalColors = new Dictionary<Control, Color>();
+        private readonly ToolTip errorTip = new ToolTip();
         private readonly ToolTip toolTip = new ToolTip();
         private readonly GridClass root;
         private GridClass current;
@@ -237,10 +238,13 @@ namespace MelriNo.Forms
             return this.InsertPictureBox(name, width, height, false);
         }
 
-        /// <summary>Inserts a picture box; focusable = takes the keyboard focus when clicked.</summary>
+        /// <summary>
+        /// Inserts a picture box; focusable = takes the keyboard focus when clicked. The size is kept within what an
+        /// X11 window can hold (16000 pixels).
+        /// </summary>
         public PictureBox InsertPictureBox(string name, int width, int height, bool focusable)
         {
-            PictureBox box = new SelectablePictureBox(focusable) { Size = new Size(width, height) };
+            PictureBox box = new SelectablePictureBox(focusable) { Size = new Size(Math.Min(width, 16000), Math.Min(height, 16000)) };
             this.Place(name, box);
             return box;
         }
@@ -506,14 +510,6 @@ namespace MelriNo.Forms
             if (control != null)
             {
                 control.Visible = visible;
-                if (visible == false)
-                {
-                    this.errorProvider.SetError(control, "");
-                }
-                else if (this.errors.ContainsKey(name))
-                {
-                    this.errorProvider.SetError(control, this.errors[name]);
-                }
             }
         }
 
@@ -538,13 +534,13 @@ namespace MelriNo.Forms
             if (string.IsNullOrEmpty(message))
             {
                 this.errors.Remove(name);
-                this.errorProvider.SetError(control, "");
+                this.MarkError(control, null);
             }
             else
             {
                 string label = string.IsNullOrEmpty(caption) ? this.CaptionOf(control) : caption;
                 this.errors[name] = string.IsNullOrEmpty(label) ? message : label + ": " + message;
-                this.errorProvider.SetError(control, message);
+                this.MarkError(control, message);
             }
         }
 
@@ -563,7 +559,7 @@ namespace MelriNo.Forms
         {
             foreach (string name in this.errors.Keys)
             {
-                this.errorProvider.SetError(this.controls[name], "");
+                this.MarkError(this.controls[name], null);
             }
             this.errors.Clear();
         }
@@ -945,20 +941,45 @@ namespace MelriNo.Forms
 
         private void UpdateWidthGroup(List<Control> members)
         {
+            // Group widths only grow, so each member is touched only when the widest member grew.
             int width = 0;
             foreach (Control member in members)
             {
-                member.MinimumSize = Size.Empty;
                 width = Math.Max(width, member.AutoSize ? member.GetPreferredSize(Size.Empty).Width : member.Width);
             }
             foreach (Control member in members)
             {
-                member.MinimumSize = new Size(width, 0);
-                if (member.AutoSize == false)
+                if (member.MinimumSize.Width != width)
+                {
+                    member.MinimumSize = new Size(width, 0);
+                }
+                if (member.AutoSize == false && member.Width != width)
                 {
                     member.Width = width;
                 }
             }
+        }
+
+        /// <summary>Shows an error as a red background with the message as tool tip; null restores the control.</summary>
+        private void MarkError(Control control, string message)
+        {
+            Color normal;
+            if (message == null)
+            {
+                if (this.normalColors.TryGetValue(control, out normal))
+                {
+                    control.BackColor = normal;
+                    this.normalColors.Remove(control);
+                }
+                this.errorTip.SetToolTip(control, null);
+                return;
+            }
+            if (this.normalColors.ContainsKey(control) == false)
+            {
+                this.normalColors[control] = control.BackColor;
+            }
+            control.BackColor = Color.FromArgb(255, 200, 200);
+            this.errorTip.SetToolTip(control, message);
         }
 
         private string CaptionOf(Control control)

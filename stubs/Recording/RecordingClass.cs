@@ -25,6 +25,9 @@ namespace MelriNo.Recording
         /// <summary>Records received so far.</summary>
         public int RecordCount { get; set; }
 
+        /// <summary>The recording ended by an error, so it may lack its last part.</summary>
+        public bool Aborted { get; set; }
+
         public int ChannelCount
         {
             get { return this.channels.Count; }
@@ -113,6 +116,7 @@ namespace MelriNo.Recording
                     BufferWriterClass writer = new BufferWriterClass(stream);
                     writer.WriteString(FileMark);
                     writer.WriteDateTime(this.MetaData.Common.StartTime);
+                    writer.WriteBoolean(this.MetaData.Common.Aborted);
                     writer.WriteInt32(this.MetaData.Channels.Count);
                     foreach (RecordingChannelMetaDataClass channel in this.MetaData.Channels)
                     {
@@ -153,6 +157,7 @@ namespace MelriNo.Recording
                     this.MetaData.Channels.Clear();
                     this.ClearRecords();
                     this.MetaData.Common.StartTime = reader.ReadDateTime();
+                    this.MetaData.Common.Aborted = reader.ReadBoolean();
                     for (int i = reader.ReadInt32(); i > 0; i--)
                     {
                         this.MetaData.Channels.Add(RecordingChannelMetaDataClass.Read(reader));

@@ -990,7 +990,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 				Schedule(new StartOnlineRecordingJobClass(device, onlineRecording), ProgressSequenceEnum.Normal);
 			}
 			// If StartRecording is finished and StopRecording button was not yet pressed
-			else if (onlineRecordingState == OnlineRecordingEnum.Recording)
+			else if (onlineRecordingState == OnlineRecordingEnum.Recording || onlineRecordingState == OnlineRecordingEnum.StopRecording)
 			{
 				// A new polling job is created every time the link is free while recording. The
 				// reference is kept so that StopRecording and the trigger button can set its

@@ -36,7 +36,22 @@ namespace MelriNo.Hmg4k
             this.page.InsertLabel("StatusLabel", "Not connected");
             this.InsertButton("ConnectionSettingsButton", "Connection settings", () => this.ShowConnectionSettings());
             this.InsertButton("ConnectButton", "Connect", () => this.Connect());
-            // The buttons 'Measured values' and 'Channel information' follow here.
+            Modules.MeasurementModuleClass measurement = new Modules.MeasurementModuleClass(this.Device,
+                new MelriNo.Document.DocumentManagerClass(), new MelriNo.Recording.Reference.ReferenceRecordingManagerClass());
+            this.InsertButton("MeasurementValuesButton", "Measured values", () => measurement.ShowMeasurementValues());
+            // The button 'Channel information' follows here.
+            this.InsertButton("ChannelInformationButton", "Channel information", () =>
+            {
+                // The dialog opens with the channels as they are now; its Refresh reads them again.
+                if (DialogManager.Show("ChannelInformationDialog") == false)
+                {
+                    if (this.IsConnected)
+                    {
+                        new ReceiveMeasurementChannelInformationJobClass(this.Device).Run();
+                    }
+                    new MelriNo.Hmg4k.Device.Forms.MeasurementChannelInformationDialogClass("ChannelInformationDialog", this.Device).Show();
+                }
+            });
             this.InsertButton("TraceButton", "Trace", () => this.ShowTrace());
             this.InsertButton("FirmwareUpdateButton", "Firmware update", () => this.ShowFirmwareUpdate());
             this.BaseDialog.PageBox.Add(this.page);
@@ -65,6 +80,10 @@ namespace MelriNo.Hmg4k
             Application.EnableVisualStyles();
             Program start = new Program(Environment.GetEnvironmentVariable("HMG4K_PORT") ?? "");
             Application.Run(start.BaseDialog.Form);
+            // Forms left to the finalizer are disposed now, while the drawing library still works (under Mono
+            // their finalizer may otherwise run after it has shut down and fail).
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         /// <summary>Opens the connection settings dialog on the run's port settings.</summary>
@@ -143,8 +162,12 @@ namespace MelriNo.Hmg4k
         private void OnConnected()
         {
             DeviceIdClass id = this.Device.DeviceId;
-            this.page.SetText("StatusLabel", string.Format("Connected: {0} {1}, firmware {2}.{3}, on {4}",
-                id.Family, id.Value, id.Version, id.Release, this.Settings));
+            this.page.SetText("StatusLabel", string.Format("Connected: {0} {1}, firmware {2}.{3}",
+                id.Family, id.Value, id.Version, id.Release));
+            // The second page: the channel information of the connected device.
+            new ReceiveMeasurementChannelInformationJobClass(this.Device).Run();
+            this.BaseDialog.PageBox.ListVisibility = PageBoxClass.ListVisibilityEnum.Auto;
+            this.BaseDialog.PageBox.Replace(new MelriNo.Hmg4k.Device.Forms.MeasurementChannelInformationPageClass(this.Device).Page);
         }
 
         private void InsertButton(string name, string text, Action click)

@@ -10,6 +10,7 @@ namespace MelriNo.Hmg4k.Jobs
     {
         private readonly bool transmitReadoutFilter;
 
+        /// <summary>A poll that leaves the device's readout filter as it is.</summary>
         public ReceiveExtendedMeasurementValuesJobClass(Hmg4kDeviceClass device) : this(device, false)
         {
         }

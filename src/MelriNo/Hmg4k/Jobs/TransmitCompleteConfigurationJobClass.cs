@@ -1,3 +1,5 @@
+using System;
+
 using MelriNo.Hmg4k.Device;
 
 namespace MelriNo.Hmg4k.Jobs
@@ -13,7 +15,7 @@ namespace MelriNo.Hmg4k.Jobs
         {
             if (!this.device.HasRawCompleteConfiguration)
             {
-                throw new System.InvalidOperationException("No configuration has been loaded.");
+                throw new InvalidOperationException("No configuration has been loaded.");
             }
             this.Transmit(ContentTypeEnum.CompleteRawSensorConfiguration, this.device.WriteRawCompleteConfiguration);
             this.device.ApplyRawCompleteConfiguration();
