@@ -113,13 +113,9 @@ namespace MelriNo.Hmg4k.Tests
                 using (LinkClass link = new LinkClass())
                 {
                     link.Run(new ReceiveCompleteSensorConfigurationJobClass(link.Device));
-                    RecordingConfigurationClass configuration = link.Device.RecordingConfiguration;
-                    configuration.PcFolderName = (PathClass)(folder + Path.DirectorySeparatorChar);
-                    configuration.PcFileName = (PathClass)"Test";
-                    configuration.PcSaveMode = MelriNo.Device.Configuration.Recording.SaveModeEnum.Immediately;
                     ApplicationSettings.Ini.SelectSection("OnlineRecordingSaveFilePage");
-                    ApplicationSettings.Ini.WriteInt32("SaveMode", configuration.PcSaveMode);
-                    ApplicationSettings.Ini.WriteString("Directory", (string)configuration.PcFolderName);
+                    ApplicationSettings.Ini.WriteInt32("SaveMode", MelriNo.Device.Configuration.Recording.SaveModeEnum.Immediately);
+                    ApplicationSettings.Ini.WriteString("Directory", folder + Path.DirectorySeparatorChar);
                     ApplicationSettings.Ini.WriteString("FileName", "Test");
                     MeasurementValuesDialogClass values = OpenMeasuredValues(link, documents);
                     Click(values.BaseDialog.Form, "ApplicationSpecific1");
@@ -228,19 +224,27 @@ namespace MelriNo.Hmg4k.Tests
             using (LinkClass link = new LinkClass())
             {
                 HmgChannelClass channel = link.StandIn.Memory.SensorConfiguration.GetActiveChannelList()[0];
-                double threshold = channel.Range.LowerValue + 0.7 * (channel.Range.UpperValue - channel.Range.LowerValue);
+                double lower = channel.Range.LowerValue;
+                double span = channel.Range.UpperValue - lower;
+                link.Run(new ReceiveExtendedMeasurementValuesJobClass(link.Device));
+                bool over = link.Device.MeasurementValues.GetValue(0) < lower + 0.5 * span;
                 RecordingEventClass recordingEvent = link.Device.RecordingConfiguration.EventSet.Trigger.Events[0];
                 recordingEvent.Active = true;
                 recordingEvent.EventSource = 1;
                 recordingEvent.EncodedChannelIndex = channel.EncodedIndex;
-                recordingEvent.Threshold = threshold;
-                recordingEvent.ThresholdTrend = 0;
+                recordingEvent.Threshold = lower + (over ? 0.6 : 0.4) * span;
+                recordingEvent.ThresholdTrend = over ? 0 : 1;
                 OnlineRecordingClass recording = Start(link, RecordingModeEnum.TimeRecording);
-                Poll(link, recording, () => recording.TriggerState == TriggerStateEnum.Triggered,
-                    () => Assert.True(recording.TriggerState == TriggerStateEnum.Triggered || recording.Records.Count == 0));
+                bool waited = false;
+                Poll(link, recording, () => recording.TriggerState == TriggerStateEnum.Triggered, () =>
+                {
+                    waited |= recording.TriggerState == TriggerStateEnum.WaitingForTrigger;
+                    Assert.True(recording.TriggerState == TriggerStateEnum.Triggered || recording.Records.Count == 0);
+                });
+                Assert.True(waited, "the capture began before the threshold was crossed");
                 Assert.Equal(RecordingStateEnum.Running, recording.State);
                 Poll(link, recording, () => recording.Records.Count > 0);
-                Assert.True(recording.Records[0].Values[0] > threshold);
+                Assert.Equal(over, recording.Records[0].Values[0] > recordingEvent.Threshold);
                 Assert.Equal("Triggered", recording.GetTriggerStateText(false, true));
             }
         }

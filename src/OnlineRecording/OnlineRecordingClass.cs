@@ -122,6 +122,7 @@ namespace MelriNo.Hmg4k.Device.OnlineRecording
             this.MetaData.Common.Aborted = aborted;
         }
 
+        /// <summary>Whether a channel value left its measuring range during the recording.</summary>
         public bool HasChannelValueError()
         {
             return this.ChannelValueError;
@@ -147,6 +148,7 @@ namespace MelriNo.Hmg4k.Device.OnlineRecording
             }
         }
 
+        /// <summary>The state as the information strip shows it.</summary>
         public string GetStateText()
         {
             switch (this.State)

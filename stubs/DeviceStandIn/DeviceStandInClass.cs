@@ -38,7 +38,7 @@ namespace MelriNo.Hmg4k.StandIn
             this.path = path;
             this.Memory = new Hmg4kDeviceClass(null);
             this.Memory.DeviceId.Value = 4000123;
-            this.Memory.DeviceId.Family = "HMG 4000";
+            this.Memory.DeviceId.Family = "Hmg4k";
             this.Memory.DeviceId.Version = 2;
             this.Memory.DeviceId.Release = 16;
             this.Memory.ComVersion = 2;
@@ -69,6 +69,7 @@ namespace MelriNo.Hmg4k.StandIn
             thread.Start();
         }
 
+        /// <summary>Serves until the link closes; then the thread ends.</summary>
         private void Serve()
         {
             using (SerialPort port = new SerialPort(this.path, 115200))
@@ -82,13 +83,18 @@ namespace MelriNo.Hmg4k.StandIn
                     {
                         byte[] raw;
                         request = Hsi2FrameClass.Read(stream, out raw);
+                        byte[] answer = this.Answer(request).ToBytes();
+                        stream.Write(answer, 0, answer.Length);
                     }
                     catch (InvalidDataException)
                     {
                         continue;
                     }
-                    byte[] answer = this.Answer(request).ToBytes();
-                    stream.Write(answer, 0, answer.Length);
+                    catch (Exception e) when (e is IOException || e is TimeoutException || e is ObjectDisposedException)
+                    {
+                        Console.Error.WriteLine("Stand-in: the link closed: " + e.Message);
+                        return;
+                    }
                 }
             }
         }

@@ -131,9 +131,17 @@ namespace MelriNo.Recording.Forms
             return (float)(area.Bottom - normalized * area.Height);
         }
 
+        /// <summary>Paints under the recording's lock, which those who add records hold too.</summary>
         private void GraphPaint(object sender, PaintEventArgs e)
         {
-            Graphics g = e.Graphics;
+            lock (this.view.Recording)
+            {
+                this.Draw(e.Graphics);
+            }
+        }
+
+        private void Draw(Graphics g)
+        {
             Rectangle area = this.PlotArea;
             Font font = this.graph.Font;
             g.Clear(Color.White);

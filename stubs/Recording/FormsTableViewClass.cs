@@ -1,6 +1,8 @@
 // Replacement for the maker's library MelriNo.Recording.Forms: draws the records of a recording view as a table.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 using MelriNo.Recording.Channels;
@@ -62,53 +64,78 @@ namespace MelriNo.Recording.Forms
             this.box.Refresh();
         }
 
+        /// <summary>The shown columns: header text and width (at least ColumnWidth, wide enough for the header).</summary>
+        private List<KeyValuePair<string, int>> GetColumns(Graphics g, Font font)
+        {
+            List<string> headers = new List<string>();
+            if (this.ShowRecordNumber)
+            {
+                headers.Add("Nr.");
+            }
+            if (this.ShowTime)
+            {
+                headers.Add("Time");
+            }
+            for (int c = 0; c < this.view.Common.MetaData.ChannelCount; c++)
+            {
+                RecordingChannelMetaDataClass channel = this.view.GetChannel(c).MetaData;
+                headers.Add(channel.Caption + " [" + channel.Unit + "]");
+            }
+            return headers.Select(h => new KeyValuePair<string, int>(h, Math.Max(ColumnWidth, (int)g.MeasureString(h, font).Width + 12))).ToList();
+        }
+
+        /// <summary>The texts of a row, one per shown column.</summary>
+        private IEnumerable<string> GetCells(Device.RecordClass record)
+        {
+            if (this.ShowRecordNumber)
+            {
+                yield return record.Number.ToString();
+            }
+            if (this.ShowTime)
+            {
+                yield return record.Time.FormatTimeSpan(this.view.Time.DefaultTimeSpanFormat, this.view.Time.DefaultTimeSpanDecimals);
+            }
+            for (int c = 0; c < this.view.Common.MetaData.ChannelCount && c < record.Values.Length; c++)
+            {
+                yield return record.Values[c].ToString("F" + this.view.GetChannel(c).MetaData.Decimals);
+            }
+        }
+
+        /// <summary>Paints under the recording's lock, which those who add records hold too.</summary>
         private void BoxPaint(object sender, PaintEventArgs e)
         {
-            Graphics g = e.Graphics;
+            lock (this.view.Recording)
+            {
+                this.Draw(e.Graphics);
+            }
+        }
+
+        /// <summary>Header and the rows from the vertical scroll position; the horizontal one gives the first column.</summary>
+        private void Draw(Graphics g)
+        {
             Font font = this.box.Font;
             g.Clear(Color.White);
-            int columns = this.view.Common.MetaData.ChannelCount;
-            int first = this.vertical.Value;
-            int x = -this.horizontal.Value * ColumnWidth;
             using (Font bold = new Font(font, FontStyle.Bold))
             {
-                if (this.ShowRecordNumber)
+                List<KeyValuePair<string, int>> columns = this.GetColumns(g, bold);
+                int left = -columns.Take(this.horizontal.Value).Sum(c => c.Value);
+                int x = left;
+                foreach (KeyValuePair<string, int> column in columns)
                 {
-                    g.DrawString("Nr.", bold, Brushes.Black, x + 2, 2);
-                    x += ColumnWidth;
+                    g.DrawString(column.Key, bold, Brushes.Black, x + 2, 2);
+                    x += column.Value;
                 }
-                if (this.ShowTime)
+                g.DrawLine(Pens.Gray, 0, RowHeight, this.box.Width, RowHeight);
+                int y = RowHeight + 2;
+                for (int r = this.vertical.Value; r < this.view.Recording.Records.Count && y < this.box.Height; r++, y += RowHeight)
                 {
-                    g.DrawString("Time", bold, Brushes.Black, x + 2, 2);
-                    x += ColumnWidth;
-                }
-                for (int c = 0; c < columns; c++)
-                {
-                    RecordingChannelMetaDataClass channel = this.view.GetChannel(c).MetaData;
-                    g.DrawString(channel.Caption + " [" + channel.Unit + "]", bold, Brushes.Black, x + c * ColumnWidth + 2, 2);
-                }
-            }
-            g.DrawLine(Pens.Gray, 0, RowHeight, this.box.Width, RowHeight);
-            int y = RowHeight + 2;
-            for (int r = first; r < this.view.Recording.Records.Count && y < this.box.Height; r++, y += RowHeight)
-            {
-                Device.RecordClass record = this.view.Recording.Records[r];
-                x = -this.horizontal.Value * ColumnWidth;
-                if (this.ShowRecordNumber)
-                {
-                    g.DrawString(record.Number.ToString(), font, Brushes.Black, x + 2, y);
-                    x += ColumnWidth;
-                }
-                if (this.ShowTime)
-                {
-                    g.DrawString(record.Time.FormatTimeSpan(this.view.Time.DefaultTimeSpanFormat, this.view.Time.DefaultTimeSpanDecimals),
-                        font, Brushes.Black, x + 2, y);
-                    x += ColumnWidth;
-                }
-                for (int c = 0; c < columns && c < record.Values.Length; c++)
-                {
-                    string text = record.Values[c].ToString("F" + this.view.GetChannel(c).MetaData.Decimals);
-                    g.DrawString(text, font, Brushes.Black, x + c * ColumnWidth + 2, y);
+                    x = left;
+                    int i = 0;
+                    foreach (string cell in this.GetCells(this.view.Recording.Records[r]))
+                    {
+                        g.DrawString(cell, font, Brushes.Black, x + 2, y);
+                        x += columns[i++].Value;
+                    }
                 }
             }
         }

@@ -116,12 +116,19 @@ namespace MelriNo.Hmg4k.Connection
 
         private static void ReadExactly(Stream stream, byte[] buffer, int offset, int count)
         {
+            int idle = 0;
+            int timeout = stream.CanTimeout ? stream.ReadTimeout : -1;
             while (count > 0)
             {
-                // A pseudo-terminal may report "ready" and then deliver nothing yet: wait a moment and read again.
+                // A pseudo-terminal may report "ready" and then deliver nothing yet: wait a moment and read again,
+                // up to the stream's read timeout.
                 int n = stream.Read(buffer, offset, count);
                 if (n <= 0)
                 {
+                    if (timeout > 0 && ++idle > timeout)
+                    {
+                        throw new EndOfStreamException("HSI2 link closed");
+                    }
                     Thread.Sleep(1);
                 }
                 offset += n;
