@@ -63,7 +63,7 @@ namespace MelriNo.Hmg4k.StandIn
 
         /// <summary>
         /// Takes a new sample of every active channel: values move over time and now and then leave the measuring
-        /// range (a few percent beyond it count as overload error); the readout filter smooths the filtered value;
+        /// range (more than 1.5% beyond it counts as overload error); the readout filter smooths the filtered value;
         /// min/max are kept until a reset was written.
         /// </summary>
         private void UpdateMeasurementValues()
@@ -97,9 +97,7 @@ namespace MelriNo.Hmg4k.StandIn
                 }
                 double lower = active[i].Range.LowerValue;
                 double span = Math.Max(active[i].Range.UpperValue - lower, 1e-6);
-                // A slow swing and a faster ripple; together they reach 4% beyond either end of the range.
-                double value = lower + span * (0.5 + 0.42 * Math.Sin(2 * Math.PI * t / (8 + k % 7) + k)
-                    + 0.12 * Math.Sin(2 * Math.PI * t / (2.5 + 0.5 * (k % 5))));
+                double value = SignalValue(active[i], t);
                 if (!state.Sampled || reset)
                 {
                     state.Min = value;
@@ -109,13 +107,26 @@ namespace MelriNo.Hmg4k.StandIn
                 state.Sampled = true;
                 state.Min = Math.Min(state.Min, value);
                 state.Max = Math.Max(state.Max, value);
-                bool overload = value < lower - 0.03 * span || value > lower + 1.03 * span;
+                bool overload = value < lower - 0.015 * span || value > lower + 1.015 * span;
                 values.SetValues(i, true, overload, value, state.Filtered, state.Min, state.Max);
             }
             foreach (int k in gone)
             {
                 this.channelStates.Remove(k);
             }
+        }
+
+        /// <summary>
+        /// The channel's signal at clock seconds t: a slow swing and a faster ripple; only when both peak together
+        /// do they reach 2% beyond either end of the range.
+        /// </summary>
+        private static double SignalValue(HmgChannelClass channel, double t)
+        {
+            int k = channel.EncodedIndex;
+            double lower = channel.Range.LowerValue;
+            double span = Math.Max(channel.Range.UpperValue - lower, 1e-6);
+            return lower + span * (0.5 + 0.44 * Math.Sin(2 * Math.PI * t / (8 + k % 7) + k)
+                + 0.08 * Math.Sin(2 * Math.PI * t / (2.5 + 0.5 * (k % 5))));
         }
 
         /// <summary>Time constant of the readout filter in seconds.</summary>

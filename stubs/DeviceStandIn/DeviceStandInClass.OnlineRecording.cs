@@ -372,15 +372,5 @@ namespace MelriNo.Hmg4k.StandIn
         {
             return Math.Floor(t / (2.0 + input)) % 2 == 1;
         }
-
-        /// <summary>The channel's signal at clock seconds t: the same signal the measured values show.</summary>
-        private static double SignalValue(HmgChannelClass channel, double t)
-        {
-            int k = channel.EncodedIndex;
-            double lower = channel.Range.LowerValue;
-            double span = Math.Max(channel.Range.UpperValue - lower, 1e-6);
-            return lower + span * (0.5 + 0.4 * Math.Sin(2 * Math.PI * t / (6 + k % 7) + k)
-                + 0.15 * Math.Sin(2 * Math.PI * t / (1.3 + 0.4 * (k % 5))));
-        }
     }
 }

@@ -24,9 +24,9 @@ namespace MelriNo.Forms
             None,
             /// <summary>Never shown (same as None).</summary>
             Off = None,
-            /// <summary>Shown when there is more than one page.</summary>
+            /// <summary>The owner moves between the pages with its own buttons: not shown.</summary>
             Auto,
-            /// <summary>Always shown.</summary>
+            /// <summary>Shown; a click in it selects the page.</summary>
             On
         }
 
@@ -251,19 +251,15 @@ namespace MelriNo.Forms
             }
             this.list.SelectedIndex = this.CurrentPage == null ? -1 : this.pages.IndexOf(this.CurrentPage);
             this.listUpdating = false;
-            this.list.Visible = this.listVisibility == ListVisibilityEnum.On
-                || (this.listVisibility == ListVisibilityEnum.Auto && this.pages.Count > 1);
+            this.list.Visible = this.listVisibility == ListVisibilityEnum.On;
         }
 
+        /// <summary>A click in the page list selects that page.</summary>
         private void ListSelectedIndexChanged(object sender, EventArgs e)
         {
-            // The list only shows where the user is: pages are changed by the dialog's own buttons,
-            // so a click in the list is turned back to the current page.
-            if (this.listUpdating == false && this.CurrentPage != null)
+            if (this.listUpdating == false && this.list.SelectedIndex >= 0 && this.pages[this.list.SelectedIndex] != this.CurrentPage)
             {
-                this.listUpdating = true;
-                this.list.SelectedIndex = this.pages.IndexOf(this.CurrentPage);
-                this.listUpdating = false;
+                this.Show(this.pages[this.list.SelectedIndex]);
             }
         }
     }

@@ -166,7 +166,7 @@ namespace MelriNo.Hmg4k
                 id.Family, id.Value, id.Version, id.Release));
             // The second page: the channel information of the connected device.
             new ReceiveMeasurementChannelInformationJobClass(this.Device).Run();
-            this.BaseDialog.PageBox.ListVisibility = PageBoxClass.ListVisibilityEnum.Auto;
+            this.BaseDialog.PageBox.ListVisibility = PageBoxClass.ListVisibilityEnum.On;
             this.BaseDialog.PageBox.Replace(new MelriNo.Hmg4k.Device.Forms.MeasurementChannelInformationPageClass(this.Device).Page);
         }
 
