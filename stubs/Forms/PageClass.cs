@@ -25,6 +25,10 @@ namespace MelriNo.Forms
         private readonly Dictionary<Control, EventsClass> events = new Dictionary<Control, EventsClass>();
         private readonly Dictionary<string, List<Control>> widthGroups = new Dictionary<string, List<Control>>();
         private readonly Dictionary<Control, Color> normalColors = new Dictionary<Control, Color>();
+
+        /// <summary>Visibility asked for the members of covered subpanel stacks; a member not listed is wanted.</summary>
+        private readonly Dictionary<Control, bool> wantedInStack = new Dictionary<Control, bool>();
+        private readonly HashSet<Control> coverHolders = new HashSet<Control>();
         private readonly ToolTip errorTip = new ToolTip();
         private readonly ToolTip toolTip = new ToolTip();
         private readonly GridClass root;
@@ -507,9 +511,30 @@ namespace MelriNo.Forms
         public void SetVisibility(string name, bool visible)
         {
             Control control = this.Find(name);
-            if (control != null)
+            if (control != null && control.Parent != null && this.coverHolders.Contains(control.Parent))
+            {
+                this.wantedInStack[control] = visible;
+                this.ApplyCover(control.Parent);
+            }
+            else if (control != null)
             {
                 control.Visible = visible;
+            }
+        }
+
+        /// <summary>Of a stack of covered subpanels sharing one cell, only the first one wanted visible shows.</summary>
+        private void ApplyCover(Control holder)
+        {
+            bool shown = false;
+            foreach (Control member in holder.Controls)
+            {
+                bool wanted;
+                if (this.wantedInStack.TryGetValue(member, out wanted) == false)
+                {
+                    wanted = true;
+                }
+                member.Visible = wanted && !shown;
+                shown |= wanted;
             }
         }
 
@@ -850,6 +875,7 @@ namespace MelriNo.Forms
                 grid.HostColumn = parent.CoverColumn;
                 grid.HostRow = parent.CoverRow;
                 AddRow(parent.CoverHolder, grid.Table);
+                this.ApplyCover(parent.CoverHolder);
             }
             else
             {
@@ -863,6 +889,7 @@ namespace MelriNo.Forms
                         this.suspended.Add(holder);
                     }
                     holder.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+                    this.coverHolders.Add(holder);
                     AddRow(holder, grid.Table);
                     host = holder;
                 }
