@@ -102,7 +102,7 @@ namespace MelriNo.Hmg4k.Tests
                 Assert.Equal("", ErrorOf(page.Page, "Channel5Button"));
                 Assert.True(page.Page.GetChecked("Channel0CheckBox"));
                 Assert.False(page.Page.GetChecked("Channel3CheckBox"));
-                Assert.Contains("HySense", page.Page.GetText("Channel1Button"));
+                Assert.Contains("Smart sensor S3", page.Page.GetText("Channel1Button"));
 
                 Click(page.Page, "Channel3CheckBox");
                 Assert.True(page.TransmitRequest);

@@ -43,15 +43,15 @@ namespace MelriNo.Hmg4k.StandIn
         {
             HsiSensorInformationClass a = sensor.AnalogSmartPorts[0].HsiSensorInformation;
             a.PortState = HsiPortStateEnum.AnalogSignal;
-            a.DeviceId = "HDA 4745-A-400";
-            a.MaterialNumber = 906517;
+            a.DeviceId = "Pressure sensor P400";
+            a.MaterialNumber = 100001;
             a.SerialNumber = 1234;
             a.LastCalibrationDate = new DateTime(2023, 5, 17);
             a.AddChannel("Pressure", new MeasuringRangeClass(0, 400, "bar", 1));
             HsiSensorInformationClass b = sensor.AnalogSmartPorts[1].HsiSensorInformation;
             b.PortState = HsiPortStateEnum.SmartSignal;
-            b.DeviceId = "HySense SMART 3";
-            b.MaterialNumber = 921004;
+            b.DeviceId = "Smart sensor S3";
+            b.MaterialNumber = 100002;
             b.SerialNumber = 5678;
             b.LastCalibrationDate = new DateTime(2024, 2, 1);
             b.AddChannel("Pressure", new MeasuringRangeClass(0, 600, "bar", 1));
