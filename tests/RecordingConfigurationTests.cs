@@ -116,6 +116,8 @@ namespace MelriNo.Hmg4k.Tests
                     page.Page.SetSelectedIndex("CurveSampleRateComboListBox", 10 - 1);
                     // 1 s samples: 500 of them need 10 min (code 19); below 1 h (code 23): off + 19..22.
                     Assert.Equal(5, zoom.Items.Count);
+                    // "off" is still in the rebuilt list, so it stays chosen and Start takes it.
+                    Assert.Equal(0, zoom.SelectedIndex);
                     page.Page.SetSelectedIndex("ZoomRangeComboListBox", 1);
                     Assert.Equal(19, link.Device.RecordingConfiguration.ZoomRange);
                     Assert.False(page.Page.HasError());

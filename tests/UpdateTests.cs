@@ -196,7 +196,6 @@ namespace MelriNo.Hmg4k.Tests
                 this.process = Process.Start(new ProcessStartInfo("python3",
                     "-m http.server --bind 127.0.0.1 " + port + " --directory \"" + root + "\"")
                     { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
-                this.process.ErrorDataReceived += (s, e) => { };
                 this.process.BeginErrorReadLine();
                 this.process.BeginOutputReadLine();
                 for (int i = 0; i < 100 && !Listening(port); i++)

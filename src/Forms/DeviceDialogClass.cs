@@ -117,9 +117,11 @@ namespace MelriNo.Hmg4k.Device.Forms
                 Texts.DeviceDialogTransmissionError + "\n" + this.CurrentJob.ErrorMessage, MessageButtonsEnum.Ok);
         }
 
-        /// <summary>Called when the current job was canceled.</summary>
+        /// <summary>Called when the current job was canceled; says so.</summary>
         protected virtual void OnTransmissionCancel()
         {
+            StandardWindows.ShowMessage(MessageIconEnum.Information, this.BaseDialog.Form.Text,
+                Texts.DeviceDialogTransmissionCanceled, MessageButtonsEnum.Ok);
         }
 
         /// <summary>Called after every job end, after the success, error or cancel hook.</summary>

@@ -7,22 +7,36 @@ namespace MelriNo.Forms
     /// <summary>A list box of objects shown with ToString; appended items stay in view while the end is shown.</summary>
     public class ListBoxClass : ListBox
     {
+        /// <summary>True while items are appended in one go; its first append decided whether the list follows.</summary>
+        private bool appending;
+
         /// <summary>Creates an empty list box whose height is not rounded to whole lines.</summary>
         public ListBoxClass()
         {
             this.IntegralHeight = false;
         }
 
-        /// <summary>Appends an item; scrolls to it when the previous end was in view and nothing is selected.</summary>
+        /// <summary>
+        /// Appends an item. Items appended in one go to a list that showed its end, with nothing selected, are
+        /// scrolled into view; a list filled from empty starts at its top.
+        /// </summary>
         internal void AddItem(object item)
         {
-            int visible = System.Math.Max(1, this.ClientSize.Height / System.Math.Max(1, this.ItemHeight));
-            bool follow = this.SelectedIndex < 0 && this.TopIndex + visible >= this.Items.Count;
-            this.Items.Add(item);
-            if (follow)
+            if (this.appending == false && this.IsHandleCreated)
             {
-                this.TopIndex = System.Math.Max(0, this.Items.Count - visible);
+                int visible = System.Math.Max(1, this.ClientSize.Height / System.Math.Max(1, this.ItemHeight));
+                bool follow = this.SelectedIndex < 0 && this.Items.Count > 0 && this.TopIndex + visible >= this.Items.Count;
+                this.appending = true;
+                this.BeginInvoke(new System.Action(() =>
+                {
+                    this.appending = false;
+                    if (follow && this.IsDisposed == false)
+                    {
+                        this.TopIndex = System.Math.Max(0, this.Items.Count - visible);
+                    }
+                }));
             }
+            this.Items.Add(item);
         }
     }
 

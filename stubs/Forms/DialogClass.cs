@@ -284,6 +284,9 @@ namespace MelriNo.Forms
             {
                 this.closed = true;
                 this.timer.Stop();
+                // A closed dialog is never laid out again: the message boxes and prompts it owned would otherwise lay
+                // it out from their finalizer, which under Mono fails (and ends the program) at exit.
+                this.Form.SuspendLayout();
                 this.Closed?.Invoke(this, EventArgs.Empty);
             }
         }

@@ -26,7 +26,7 @@ namespace MelriNo.Forms
             Off = None,
             /// <summary>The owner moves between the pages with its own buttons: not shown.</summary>
             Auto,
-            /// <summary>Shown; a click in it selects the page.</summary>
+            /// <summary>Shown.</summary>
             On
         }
 
@@ -62,6 +62,9 @@ namespace MelriNo.Forms
                 this.UpdateList();
             }
         }
+
+        /// <summary>Whether a click in the page list selects the page (false: the owner's buttons move between pages).</summary>
+        public bool ListSelectable { get; set; }
 
         /// <summary>Whether pages scroll when larger than the box.</summary>
         public bool AutoScroll
@@ -254,12 +257,25 @@ namespace MelriNo.Forms
             this.list.Visible = this.listVisibility == ListVisibilityEnum.On;
         }
 
-        /// <summary>A click in the page list selects that page.</summary>
+        /// <summary>
+        /// A click in the page list selects that page when the list is selectable; otherwise the list only shows
+        /// where the user is, and the click is turned back to the current page.
+        /// </summary>
         private void ListSelectedIndexChanged(object sender, EventArgs e)
         {
-            if (this.listUpdating == false && this.list.SelectedIndex >= 0 && this.pages[this.list.SelectedIndex] != this.CurrentPage)
+            if (this.listUpdating || this.list.SelectedIndex < 0 || this.pages[this.list.SelectedIndex] == this.CurrentPage)
+            {
+                return;
+            }
+            if (this.ListSelectable)
             {
                 this.Show(this.pages[this.list.SelectedIndex]);
+            }
+            else if (this.CurrentPage != null)
+            {
+                this.listUpdating = true;
+                this.list.SelectedIndex = this.pages.IndexOf(this.CurrentPage);
+                this.listUpdating = false;
             }
         }
     }

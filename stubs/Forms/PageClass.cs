@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using MelriNo.Graphic.Forms;
@@ -25,6 +26,9 @@ namespace MelriNo.Forms
         private readonly Dictionary<Control, EventsClass> events = new Dictionary<Control, EventsClass>();
         private readonly Dictionary<string, List<Control>> widthGroups = new Dictionary<string, List<Control>>();
         private readonly Dictionary<Control, Color> normalColors = new Dictionary<Control, Color>();
+
+        /// <summary>Lists replaced by SetListItems since their last selection: the next SetSelectedIndex treats them as cleared.</summary>
+        private readonly HashSet<Control> replacedLists = new HashSet<Control>();
 
         /// <summary>Visibility asked for the members of covered subpanel stacks; a member not listed is wanted.</summary>
         private readonly Dictionary<Control, bool> wantedInStack = new Dictionary<Control, bool>();
@@ -389,13 +393,19 @@ namespace MelriNo.Forms
                 return;
             }
             int count = box != null ? box.Items.Count : list.Items.Count;
-            int old = box != null ? box.SelectedIndex : list.SelectedIndex;
+            int old = this.replacedLists.Remove(control) ? -1 : box != null ? box.SelectedIndex : list.SelectedIndex;
             if (index < -1 || index >= count)
             {
                 index = -1;
             }
             if (index == old)
             {
+                if (box != null && box.SelectedIndex != index)
+                {
+                    this.busy++;
+                    box.SelectedIndex = -1;
+                    this.busy--;
+                }
                 return;
             }
             this.busy++;
@@ -437,7 +447,10 @@ namespace MelriNo.Forms
             this.SetSelectedIndex(name, index);
         }
 
-        /// <summary>Replaces the items of a list; the selection is cleared and no event is raised.</summary>
+        /// <summary>
+        /// Replaces the items of a list; no event is raised. A drop-down list keeps showing its entry when the new
+        /// items hold it; for the next SetSelectedIndex the selection counts as cleared.
+        /// </summary>
         public void SetListItems<T>(string name, IList<T> items)
         {
             Control control = this.Find(name);
@@ -452,6 +465,11 @@ namespace MelriNo.Forms
                 if (box.DropDownStyle != ComboBoxStyle.DropDownList)
                 {
                     box.Text = text;
+                }
+                else
+                {
+                    box.SelectedIndex = text.Length > 0 ? box.FindStringExact(text) : -1;
+                    this.replacedLists.Add(box);
                 }
             }
             else if (list != null)
@@ -933,7 +951,13 @@ namespace MelriNo.Forms
                 else
                 {
                     control.Anchor |= AnchorStyles.Left | AnchorStyles.Right;
-                    grid.Table.ColumnStyles[column] = new ColumnStyle(SizeType.Percent, 100F);
+                    // A control spanning a column that grows already grows with it; a second growing
+                    // column would split the extra width and squeeze the first one.
+                    int span = grid.Table.GetColumnSpan(control);
+                    if (Enumerable.Range(column - span + 1, span).All(c => grid.Table.ColumnStyles[c].SizeType != SizeType.Percent))
+                    {
+                        grid.Table.ColumnStyles[column] = new ColumnStyle(SizeType.Percent, 100F);
+                    }
                 }
                 if (grid.Parent == null)
                 {
@@ -1064,6 +1088,7 @@ namespace MelriNo.Forms
         {
             if (this.busy == 0)
             {
+                this.replacedLists.Remove(control);
                 this.Raise(control, x => x.IndexChanged);
                 this.Raise(control, x => x.SelectionChanged);
             }

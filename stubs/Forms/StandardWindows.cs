@@ -34,7 +34,7 @@ namespace MelriNo.Forms
             MessageBoxIcon boxIcon = icon == MessageIconEnum.Question ? MessageBoxIcon.Question
                 : icon == MessageIconEnum.Warning ? MessageBoxIcon.Warning
                 : icon == MessageIconEnum.Error ? MessageBoxIcon.Error : MessageBoxIcon.Information;
-            switch (MessageBox.Show(Form.ActiveForm, text ?? "", caption ?? "", boxButtons, boxIcon))
+            switch (MessageBox.Show(text ?? "", caption ?? "", boxButtons, boxIcon))
             {
                 case DialogResult.Yes:
                     return MessageResultEnum.Yes;

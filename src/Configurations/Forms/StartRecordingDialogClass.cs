@@ -575,6 +575,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 				else
 				{
 					onlineRecordingState = OnlineRecordingEnum.Idle;
+					BaseDialog.DisableUnwantedClosing = false;
 					StandardWindows.ShowResultMessage(((StartOnlineRecordingJobClass)CurrentJob).Result);
 				}
 			}
@@ -590,6 +591,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 				else
 				{
 					onlineRecordingState = OnlineRecordingEnum.Idle;
+					BaseDialog.DisableUnwantedClosing = false;
 					StandardWindows.ShowResultMessage(((RestartOnlineRecordingJobClass)CurrentJob).Result);
 				}
 			}

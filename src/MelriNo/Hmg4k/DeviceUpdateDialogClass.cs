@@ -41,6 +41,10 @@ namespace MelriNo.Hmg4k
         {
             this.BaseDialog.Footer.SetEnabled(FooterButtonEnum.Back, this.UpdatePage.BackEnabled);
             this.BaseDialog.Footer.SetEnabled(FooterButtonEnum.ApplicationSpecific, this.UpdatePage.NextEnabled);
+            // Only a running download disables both: the wizard stays open until it ends or is cancelled.
+            bool downloading = !this.UpdatePage.BackEnabled && !this.UpdatePage.NextEnabled;
+            this.BaseDialog.Footer.SetEnabled(FooterButtonEnum.Close, !downloading);
+            this.BaseDialog.DisableUnwantedClosing = downloading;
         }
 
         private void FooterButtonClick(FooterClass sender, FooterEventArgs e)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 using MelriNo.Forms;
@@ -80,8 +81,13 @@ namespace MelriNo.Hmg4k
             Application.EnableVisualStyles();
             Program start = new Program(Environment.GetEnvironmentVariable("HMG4K_PORT") ?? "");
             Application.Run(start.BaseDialog.Form);
-            // Forms left to the finalizer are disposed now, while the drawing library still works (under Mono
-            // their finalizer may otherwise run after it has shut down and fail).
+            // Dialogs still open (the trace) go with the start, and forms left to the finalizer are disposed now,
+            // while the drawing library still works (under Mono their finalizer may otherwise run after it has shut
+            // down and fail).
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+            {
+                form.Dispose();
+            }
             GC.Collect();
             GC.WaitForPendingFinalizers();
         }
@@ -167,6 +173,7 @@ namespace MelriNo.Hmg4k
             // The second page: the channel information of the connected device.
             new ReceiveMeasurementChannelInformationJobClass(this.Device).Run();
             this.BaseDialog.PageBox.ListVisibility = PageBoxClass.ListVisibilityEnum.On;
+            this.BaseDialog.PageBox.ListSelectable = true;
             this.BaseDialog.PageBox.Replace(new MelriNo.Hmg4k.Device.Forms.MeasurementChannelInformationPageClass(this.Device).Page);
         }
 

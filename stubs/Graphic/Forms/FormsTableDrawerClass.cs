@@ -30,7 +30,7 @@ namespace MelriNo.Graphic.Forms
 
         private readonly ITableModel table;
 
-        /// <summary>Draws table into pictureBox whenever it paints; the scroll bars are set up on every Refresh.</summary>
+        /// <summary>Draws table into pictureBox whenever it paints, setting up the scroll bars first.</summary>
         public FormsTableDrawerClass(PictureBox pictureBox, VScrollBar verticalScrollBar, HScrollBar horizontalScrollBar, ITableModel table)
         {
             this.pictureBox = pictureBox;
@@ -45,29 +45,22 @@ namespace MelriNo.Graphic.Forms
             this.Refresh();
         }
 
-        /// <summary>Adapts the scroll bars to the table and the box, then redraws.</summary>
+        /// <summary>Redraws; the paint adapts the scroll bars to the table as it is then.</summary>
         public void Refresh()
         {
-            using (Graphics graphics = this.pictureBox.CreateGraphics())
-            using (FormsCanvasClass canvas = new FormsCanvasClass(graphics, this.pictureBox.Font, this.pictureBox.ClientSize))
-            {
-                float[] widths = this.GetColumnWidths(canvas);
-                float rowHeight = canvas.GetTextHeight() + (2 * Padding);
-                int visibleRows = Math.Max(1, (int)((canvas.Height - rowHeight) / rowHeight));
-                FormsTableDrawerClass.SetScrollBar(this.verticalScrollBar, this.table.RowCount, visibleRows, 1);
-                int tableWidth = (int)Math.Ceiling(FormsTableDrawerClass.Sum(widths));
-                int boxWidth = Math.Max(1, (int)canvas.Width);
-                FormsTableDrawerClass.SetScrollBar(this.horizontalScrollBar, tableWidth, boxWidth, Math.Max(1, boxWidth / 10));
-            }
             this.pictureBox.Invalidate();
         }
 
-        /// <summary>Draws the visible part of the table on the canvas.</summary>
+        /// <summary>Adapts the scroll bars to the table and the canvas (rows may have come or gone), then draws the visible part of the table.</summary>
         public void Draw(CanvasClass canvas)
         {
             float[] widths = this.GetColumnWidths(canvas);
             float rowHeight = canvas.GetTextHeight() + (2 * Padding);
             float tableWidth = FormsTableDrawerClass.Sum(widths);
+            int visibleRows = Math.Max(1, (int)((canvas.Height - rowHeight) / rowHeight));
+            FormsTableDrawerClass.SetScrollBar(this.verticalScrollBar, this.table.RowCount, visibleRows, 1);
+            int boxWidth = Math.Max(1, (int)canvas.Width);
+            FormsTableDrawerClass.SetScrollBar(this.horizontalScrollBar, (int)Math.Ceiling(tableWidth), boxWidth, Math.Max(1, boxWidth / 10));
             float left = -this.horizontalScrollBar.Value;
             AlignmentEnum alignment = canvas.TextAlignment;
             canvas.TextAlignment = AlignmentEnum.Left | AlignmentEnum.Middle;

@@ -72,6 +72,8 @@ namespace MelriNo.Hmg4k.Connection
             }
             byte[] request = new Hsi2FrameClass(frameType, contentType, subIndex, content).ToBytes();
             this.Tracer.Add("Tx", request);
+            // An answer that came too late for an earlier request must not pass for the answer to this one.
+            this.serialPort.DiscardInBuffer();
             this.serialPort.Write(request, 0, request.Length);
             Hsi2FrameClass answer;
             byte[] raw;

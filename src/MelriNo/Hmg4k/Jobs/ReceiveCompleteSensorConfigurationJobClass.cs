@@ -13,6 +13,7 @@ namespace MelriNo.Hmg4k.Jobs
         {
             this.Receive(ContentTypeEnum.CompleteRawSensorConfiguration, this.device.SensorConfiguration.ReadComplete);
             this.Receive(ContentTypeEnum.AnalogPortsSmartSensorInfos, this.device.SensorConfiguration.ReadSmartSensorInfos);
+            this.Receive(ContentTypeEnum.HcsiSensorInformations, this.device.SensorConfiguration.ReadHcsiSensorInformations);
         }
     }
 }
