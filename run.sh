@@ -50,5 +50,7 @@ PIDS+=($!)
 
 echo "Port name to enter in the connection settings: $DIR/hmg4k-pc"
 echo "Update server: http://127.0.0.1:$PORT/Firmware/"
+# The program runs in the home folder, so the files it saves by default (recordings) do not land in the checkout.
+cd "$HOME"
 HMG4K_PORT="$DIR/hmg4k-pc" HMG4K_UPDATE_URL="http://127.0.0.1:$PORT/Firmware/" MONO_IOMAP=all \
-    LD_PRELOAD="$ROOT/stubs/ptyshim.so" mono "$PROGRAM" "$@"
+    LD_PRELOAD="$ROOT/stubs/ptyshim.so" mono "$ROOT/$PROGRAM" "$@"

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 
 using MelriNo;
@@ -17,33 +16,12 @@ namespace MelriNo.Hmg4k.Tests
     /// <summary>The CAN bus, CAN and HCSI channel and virtual channel pages with their jobs against the stand-in.</summary>
     public class CanTests
     {
-        /// <summary>A dialog on the link's device, the pages' parent as the sensor configuration dialog is.</summary>
-        private static DeviceDialogClass Dialog(LinkClass link)
-        {
-            return new DeviceDialogClass("CanTestDialog", link.Device, false);
-        }
-
-        /// <summary>The error message marked on a field ("" if none).</summary>
-        private static string ErrorOf(PageClass page, string name)
-        {
-            Dictionary<string, string> errors = (Dictionary<string, string>)typeof(PageClass)
-                .GetField("errors", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
-            string message;
-            return errors.TryGetValue(name, out message) ? message : "";
-        }
-
-        /// <summary>Raises a control's event (OnLeave, OnClick) as the user's action does.</summary>
-        private static void Raise(DeviceDialogClass dialog, string name, string handler)
-        {
-            Control control = dialog.BaseDialog.Form.Controls.Find(name, true).Single();
-            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
-        }
-
         /// <summary>Types a text into a box and leaves it.</summary>
         private static void Type(DeviceDialogClass dialog, string name, string text)
         {
-            dialog.BaseDialog.Form.Controls.Find(name, true).Single().Text = text;
-            Raise(dialog, name, "OnLeave");
+            Control box = UiClass.Find<Control>(dialog, name);
+            box.Text = text;
+            UiClass.Raise(box, "OnLeave");
         }
 
         private static SensorConfigurationClass Memory(LinkClass link)
@@ -66,14 +44,14 @@ namespace MelriNo.Hmg4k.Tests
                 Memory(link).CanPort.PortMode = 2;
                 Memory(link).CanChannels[5].Active = true;
                 Memory(link).CanChannels[5].Message.BitLength = 0;
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 CanConfigurationPageClass page = new CanConfigurationPageClass(dialog);
                 dialog.BaseDialog.PageBox.Add(page.Page);
 
                 link.Run(new ReceiveExtendedCanConfigurationJobClass(link.Device));
                 page.Refresh(false);
-                Assert.Contains("bit length", ErrorOf(page.Page, "Channel5Button"));
-                Assert.Equal("", ErrorOf(page.Page, "Channel4Button"));
+                Assert.Contains("bit length", UiClass.ErrorOf(page.Page, "Channel5Button"));
+                Assert.Equal("", UiClass.ErrorOf(page.Page, "Channel4Button"));
 
                 page.Page.SetSelectedIndex("BaudrateComboListBox", 4);
                 page.Page.SetSelectedIndex("EndResistorModeComboListBox", 1);
@@ -96,7 +74,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 CanChannelPageClass page = new CanChannelPageClass(dialog);
                 dialog.BaseDialog.PageBox.Add(page.Page);
                 link.Run(new ReceiveExtendedCanConfigurationJobClass(link.Device));
@@ -133,7 +111,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 CanChannelPageClass page = new CanChannelPageClass(dialog);
                 dialog.BaseDialog.PageBox.Add(page.Page);
                 page.Refresh(7);
@@ -174,7 +152,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 CanChannelPageClass page = new CanChannelPageClass(dialog);
                 dialog.BaseDialog.PageBox.Add(page.Page);
                 page.Refresh(0);
@@ -182,17 +160,17 @@ namespace MelriNo.Hmg4k.Tests
                 page.Page.SetText("MessageIdTextBox", "0x7G");
                 page.Page.SetText("BitLengthTextBox", "65");
                 page.ValidateData();
-                Assert.NotEqual("", ErrorOf(page.Page, "MessageIdTextBox"));
-                Assert.NotEqual("", ErrorOf(page.Page, "BitLengthTextBox"));
-                Assert.Equal("", ErrorOf(page.Page, "BitPositionTextBox"));
+                Assert.NotEqual("", UiClass.ErrorOf(page.Page, "MessageIdTextBox"));
+                Assert.NotEqual("", UiClass.ErrorOf(page.Page, "BitLengthTextBox"));
+                Assert.Equal("", UiClass.ErrorOf(page.Page, "BitPositionTextBox"));
 
                 page.Page.SetSelectedIndex("ModeComboListBox", (int)CanChannelMode.CanJ1939);
                 Type(dialog, "PgnCanIdTextBox", "0x2000000G");
-                Assert.NotEqual("", ErrorOf(page.Page, "PgnCanIdTextBox"));
+                Assert.NotEqual("", UiClass.ErrorOf(page.Page, "PgnCanIdTextBox"));
                 Assert.Equal("61444", page.Page.GetText("PgnTextBox"));
                 page.Page.SetText("PgnBitPositionTextBox", "8,8");
                 page.ValidateData();
-                Assert.Contains("88", ErrorOf(page.Page, "PgnBitPositionTextBox"));
+                Assert.Contains("88", UiClass.ErrorOf(page.Page, "PgnBitPositionTextBox"));
             }
         }
 
@@ -225,7 +203,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 CanConfigurationPageClass canPage = new CanConfigurationPageClass(dialog);
                 HcsiChannelPageClass page = new HcsiChannelPageClass(dialog);
                 dialog.BaseDialog.PageBox.Add(canPage.Page);
@@ -266,13 +244,13 @@ namespace MelriNo.Hmg4k.Tests
             {
                 Memory(link).VirtualChannels[2].Active = true;
                 Memory(link).VirtualChannels[2].Name = "Sum";
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 VirtualChannelsPageClass page = new VirtualChannelsPageClass(dialog);
                 dialog.BaseDialog.PageBox.Add(page.Page);
                 link.Run(new ReceiveVirtualChannelsJobClass(link.Device));
                 page.Refresh();
                 Assert.StartsWith("Sum", page.Page.GetText("VChannel2Link"));
-                Assert.Contains("empty", ErrorOf(page.Page, "VChannel2Link"));
+                Assert.Contains("empty", UiClass.ErrorOf(page.Page, "VChannel2Link"));
 
                 page.Page.SetChecked("VChannel0CheckBox", true);
                 page.Page.SetChecked("VChannel2CheckBox", false);
@@ -287,7 +265,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 VirtualChannelPageClass page = new VirtualChannelPageClass(dialog);
                 dialog.BaseDialog.PageBox.Add(page.Page);
                 link.Run(new ReceiveVirtualChannelsJobClass(link.Device));
@@ -295,12 +273,12 @@ namespace MelriNo.Hmg4k.Tests
 
                 page.Page.SetText("FormulaTextBox", "A * (B2 - V2)");
                 Assert.False(page.ValidateData());
-                Assert.Contains("'V2'", ErrorOf(page.Page, "FormulaTextBox"));
+                Assert.Contains("'V2'", UiClass.ErrorOf(page.Page, "FormulaTextBox"));
                 page.Page.SetText("FormulaTextBox", "SQRT(A * (K3 - 1.5e2)) / V1");
                 page.Page.SetText("NameTextBox", "Power");
                 Assert.True(page.ValidateData());
                 page.UpdateData();
-                Raise(dialog, "MeasuringRangeButton", "OnClick");
+                UiClass.Click(dialog, "MeasuringRangeButton");
                 page.RequestedMeasuringRange.UpperValue = 250;
                 page.RefreshMeasuringRangeButton();
                 Assert.Contains("250", page.Page.GetText("MeasuringRangeButton"));

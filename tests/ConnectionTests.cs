@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
-using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -19,58 +18,6 @@ using Xunit;
 
 namespace MelriNo.Hmg4k.Tests
 {
-    /// <summary>Finds and works the controls of a dialog as a user would.</summary>
-    internal static class FormDriverClass
-    {
-        public static T Find<T>(Form form, string name) where T : Control
-        {
-            return form.Controls.Find(name, true).OfType<T>().First();
-        }
-
-        public static void Click(Form form, string name)
-        {
-            Find<Button>(form, name).PerformClick();
-        }
-
-        /// <summary>Runs show, which opens a modal dialog, and works the dialog with act once it is up.</summary>
-        public static MessageResultEnum RunModal(Func<MessageResultEnum> show, Action<Form> act)
-        {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (sender, e) =>
-            {
-                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                if (form != null)
-                {
-                    timer.Stop();
-                    try
-                    {
-                        act(form);
-                    }
-                    finally
-                    {
-                        form.Close();
-                    }
-                }
-            };
-            timer.Start();
-            try
-            {
-                return show();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-        }
-
-        /// <summary>Pumps window messages for the time given.</summary>
-        public static void Pump(int milliseconds)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            UiClass.WaitFor(() => watch.ElapsedMilliseconds >= milliseconds, milliseconds + 5000);
-        }
-    }
-
     public class ConnectionTests
     {
         /// <summary>A device dialog that logs its hooks; with refresh it reads the identification on every refresh.</summary>
@@ -130,14 +77,14 @@ namespace MelriNo.Hmg4k.Tests
             {
                 string shown = null;
                 bool stayedOpen = false;
-                MessageResultEnum result = FormDriverClass.RunModal(start.ShowConnectionSettings, form =>
+                MessageResultEnum result = UiClass.RunModal(start.ShowConnectionSettings, form =>
                 {
-                    shown = FormDriverClass.Find<ComboBox>(form, "PortName").Text + " " + FormDriverClass.Find<ComboBox>(form, "Baudrate").Text;
-                    FormDriverClass.Find<ComboBox>(form, "PortName").Text = "";
-                    FormDriverClass.Find<ComboBox>(form, "Baudrate").Text = "99";
-                    FormDriverClass.Click(form, "Ok");
+                    shown = UiClass.Find<ComboBox>(form, "PortName").Text + " " + UiClass.Find<ComboBox>(form, "Baudrate").Text;
+                    UiClass.Find<ComboBox>(form, "PortName").Text = "";
+                    UiClass.Find<ComboBox>(form, "Baudrate").Text = "99";
+                    UiClass.Press(form, "Ok");
                     stayedOpen = form.Visible;
-                    FormDriverClass.Click(form, "Cancel");
+                    UiClass.Press(form, "Cancel");
                 });
                 Assert.Equal("/dev/old 9600", shown);
                 Assert.True(stayedOpen);
@@ -149,11 +96,11 @@ namespace MelriNo.Hmg4k.Tests
                 Assert.Equal(9600, settings.BaudRate);
                 Assert.Equal(Parity.Even, settings.Parity);
 
-                result = FormDriverClass.RunModal(start.ShowConnectionSettings, form =>
+                result = UiClass.RunModal(start.ShowConnectionSettings, form =>
                 {
-                    FormDriverClass.Find<ComboBox>(form, "PortName").Text = "/dev/new";
-                    FormDriverClass.Find<ComboBox>(form, "Baudrate").Text = "1000000";
-                    FormDriverClass.Click(form, "Ok");
+                    UiClass.Find<ComboBox>(form, "PortName").Text = "/dev/new";
+                    UiClass.Find<ComboBox>(form, "Baudrate").Text = "1000000";
+                    UiClass.Press(form, "Ok");
                 });
                 Assert.Equal(MessageResultEnum.Ok, result);
                 Assert.Single(messages);
@@ -215,7 +162,7 @@ namespace MelriNo.Hmg4k.Tests
                 UiClass.WaitFor(() => dialog.Events.Count >= 12);
                 dialog.Close();
                 int count = dialog.Events.Count;
-                FormDriverClass.Pump(300);
+                UiClass.Pump(300);
                 Assert.Equal(count, dialog.Events.Count);
                 string[] cycle = { "Refresh", "Success", "Ready" };
                 for (int i = 0; i < count; i++)
@@ -258,7 +205,7 @@ namespace MelriNo.Hmg4k.Tests
                 // A second job while the first is pending is ignored; it would end in a timeout error.
                 dialog.Start(new ReceiveIdentificationJobClass(dialog.Device));
                 UiClass.WaitFor(() => dialog.Events.Count >= 2);
-                FormDriverClass.Pump(800);
+                UiClass.Pump(800);
                 Assert.Equal(2, dialog.Events.Count);
                 Assert.Contains("CRC", dialog.Events[0]);
                 Assert.StartsWith("Error", dialog.Events[0]);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 
 using MelriNo.Forms;
@@ -12,11 +11,6 @@ namespace MelriNo.Hmg4k.Tests
     /// <summary>Rules of the Forms library replacement that the dialogs rely on.</summary>
     public class FormsTests
     {
-        private static void UserClick(Control control)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
-        }
-
         private static T Find<T>(PageClass page, string name) where T : Control
         {
             DialogClass dialog = new DialogClass();
@@ -43,13 +37,13 @@ namespace MelriNo.Hmg4k.Tests
                     refuse = false;
                 }
             };
-            MessageResultEnum result = FormDriverClass.RunModal(dialog.ShowModal, form =>
+            MessageResultEnum result = UiClass.RunModal(dialog.ShowModal, form =>
             {
-                FormDriverClass.Click(form, "Transmit");
+                UiClass.Press(form, "Transmit");
                 Assert.True(form.Visible);
-                FormDriverClass.Click(form, "Ok");
+                UiClass.Press(form, "Ok");
                 Assert.True(form.Visible);
-                FormDriverClass.Click(form, "Ok");
+                UiClass.Press(form, "Ok");
             });
             Assert.Equal(MessageResultEnum.OK, result);
             Assert.Equal("Transmit Ok Ok", string.Join(" ", clicks));
@@ -62,10 +56,10 @@ namespace MelriNo.Hmg4k.Tests
             dialog.Footer.InsertStandardButton(FooterButtonEnum.Ok);
             dialog.Footer.InsertStandardButton(FooterButtonEnum.Cancel);
             dialog.Footer.ButtonClick += (sender, e) => e.Dialog.CloseModal(MessageResultEnum.Yes);
-            Assert.Equal(MessageResultEnum.Yes, FormDriverClass.RunModal(dialog.ShowModal, form => FormDriverClass.Click(form, "Ok")));
+            Assert.Equal(MessageResultEnum.Yes, UiClass.RunModal(dialog.ShowModal, form => UiClass.Press(form, "Ok")));
             DialogClass other = new DialogClass();
             other.Footer.InsertStandardButton(FooterButtonEnum.Cancel);
-            Assert.Equal(MessageResultEnum.Cancel, FormDriverClass.RunModal(other.ShowModal, form => FormDriverClass.Click(form, "Cancel")));
+            Assert.Equal(MessageResultEnum.Cancel, UiClass.RunModal(other.ShowModal, form => UiClass.Press(form, "Cancel")));
         }
 
         [Fact]
@@ -130,7 +124,7 @@ namespace MelriNo.Hmg4k.Tests
             page.EndSubPanel();
             page.SetChecked("Box", true);
             page.SetChecked("Box", true);
-            UserClick(Find<CheckBox>(page, "Box"));
+            UiClass.Click(Find<CheckBox>(page, "Box"));
             Find<RadioButton>(page, "B").Checked = true;
             Assert.Equal(new[] { "changed True", "changed False", "click Box", "radio B" }, events);
             Assert.False(page.GetChecked("A"));

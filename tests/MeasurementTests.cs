@@ -28,7 +28,7 @@ namespace MelriNo.Hmg4k.Tests
                 link.Run(new ReceiveMeasurementChannelInformationJobClass(link.Device));
                 int before = list.Count;
                 MeasurementChannelInformationDialogClass dialog = new MeasurementChannelInformationDialogClass("MeasurementTests.Info", link.Device);
-                DeviceDialogClass host = new DeviceDialogClass("MeasurementTests.InfoPage", link.Device, false);
+                DeviceDialogClass host = UiClass.Dialog(link);
                 MeasurementChannelInformationPageClass page = new MeasurementChannelInformationPageClass(link.Device);
                 host.BaseDialog.StartSize = new Size(600, 700);
                 host.BaseDialog.PageBox.Add(page.Page);
@@ -44,7 +44,7 @@ namespace MelriNo.Hmg4k.Tests
                         active = link.StandIn.Memory.SensorConfiguration.GetActiveChannelList();
                     }
                     Assert.True(active.Count > before);
-                    ((Button)dialog.BaseDialog.Form.Controls.Find("Refresh", true)[0]).PerformClick();
+                    UiClass.Press(dialog.BaseDialog.Form, "Refresh");
                     UiClass.WaitFor(() => link.Device.MeasurementChannelCount == active.Count);
 
                     for (int i = 0; i < active.Count; i++)
@@ -73,7 +73,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass host = new DeviceDialogClass("MeasurementTests.Values", link.Device, false);
+                DeviceDialogClass host = UiClass.Dialog(link);
                 MeasurementValuesPageClass page = new MeasurementValuesPageClass(host, new MeasurementSettingsClass());
                 host.BaseDialog.StartSize = new Size(800, 900);
                 host.BaseDialog.PageBox.Add(page.Page);

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -28,17 +27,12 @@ namespace MelriNo.Hmg4k.Tests
     /// <summary>The measured values dialog, the online recording as the user runs it, and the recording jobs' rules.</summary>
     public class OnlineRecordingTests
     {
-        private static Control Find(Form form, string name)
-        {
-            return form.Controls.Find(name, true).First();
-        }
-
         /// <summary>A user's click on an enabled button.</summary>
         private static void Click(Form form, string name)
         {
-            Control button = Find(form, name);
+            Control button = UiClass.Find<Control>(form, name);
             Assert.True(button.Enabled, name + " is disabled");
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+            UiClass.Click(button);
         }
 
         private static MeasurementValuesDialogClass OpenMeasuredValues(LinkClass link, DocumentManagerClass documents)
@@ -48,13 +42,6 @@ namespace MelriNo.Hmg4k.Tests
             dialog.Show();
             UiClass.WaitFor(() => link.Device.MeasurementChannelCount > 0 && link.Device.MeasurementValues.IsAvailable(0), 10000);
             return dialog;
-        }
-
-        /// <summary>Pumps the UI for the time given.</summary>
-        private static void Pump(int milliseconds)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            UiClass.WaitFor(() => watch.ElapsedMilliseconds >= milliseconds, milliseconds + 5000);
         }
 
         [Fact]
@@ -67,7 +54,7 @@ namespace MelriNo.Hmg4k.Tests
                 {
                     double first = link.Device.MeasurementValues.GetValue(0);
                     UiClass.WaitFor(() => link.Device.MeasurementValues.GetValue(0) != first);
-                    PictureBox table = ((TableControl)Find(dialog.BaseDialog.Form, "MeasurementValuePictureBoxControl")).TablePictureBox;
+                    PictureBox table = UiClass.Find<TableControl>(dialog, "MeasurementValuePictureBoxControl").TablePictureBox;
                     using (Bitmap bitmap = new Bitmap(table.Width, table.Height))
                     {
                         table.DrawToBitmap(bitmap, new Rectangle(0, 0, table.Width, table.Height));
@@ -123,21 +110,21 @@ namespace MelriNo.Hmg4k.Tests
                     UiClass.WaitFor(() => (recording = Application.OpenForms.Cast<Form>()
                         .FirstOrDefault(f => f.Controls.Find("CustomButton1", true).Any())) != null, 10000);
                     Click(recording, "CustomButton1");
-                    UiClass.WaitFor(() => link.Device.OnlineRecordingActive && Find(recording, "CustomButton4").Enabled, 10000);
+                    UiClass.WaitFor(() => link.Device.OnlineRecordingActive && UiClass.Find<Control>(recording, "CustomButton4").Enabled, 10000);
 
                     double value = link.Device.MeasurementValues.GetValue(0);
                     UiClass.WaitFor(() => link.Device.MeasurementValues.GetValue(0) != value);
                     values.Close();
                     Assert.True(values.BaseDialog.Form.Visible, "the measured values dialog closed during the recording");
                     Assert.NotEmpty(messages);
-                    Assert.False(Find(recording, "Close").Enabled);
+                    Assert.False(UiClass.Find<Control>(recording, "Close").Enabled);
 
-                    Pump(700);
+                    UiClass.Pump(700);
                     Click(recording, "CustomButton4");
-                    Pump(500);
+                    UiClass.Pump(500);
                     Click(recording, "CustomButton1");
                     UiClass.WaitFor(() => documents.Documents.Count == 1, 10000);
-                    UiClass.WaitFor(() => Find(recording, "Close").Enabled);
+                    UiClass.WaitFor(() => UiClass.Find<Control>(recording, "Close").Enabled);
                     Assert.False(link.Device.OnlineRecordingActive);
 
                     string file = Directory.GetFiles(folder, "*.herf4").Single();

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 
 using MelriNo.Device.Configuration.Recording;
@@ -25,7 +24,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             link.Run(new ReceiveCompleteSensorConfigurationJobClass(link.Device));
             Assert.NotEmpty(link.Device.SensorConfiguration.GetActiveChannelList());
-            return new DeviceDialogClass("RecordingTest" + Guid.NewGuid().ToString("N"), link.Device, false);
+            return UiClass.Dialog(link);
         }
 
         private static void Show(DeviceDialogClass dialog, PageClass page)
@@ -33,17 +32,6 @@ namespace MelriNo.Hmg4k.Tests
             dialog.BaseDialog.PageBox.Add(page);
             dialog.Show();
             UiClass.WaitFor(() => dialog.BaseDialog.Form.Visible);
-        }
-
-        private static Control Get(DeviceDialogClass dialog, string name)
-        {
-            return dialog.BaseDialog.Form.Controls.Find(name, true).First();
-        }
-
-        /// <summary>A user's click on a button or check box.</summary>
-        private static void Click(DeviceDialogClass dialog, string name)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get(dialog, name), new object[] { EventArgs.Empty });
         }
 
         private static RecordingConfigurationClass Memory(LinkClass link)
@@ -62,16 +50,16 @@ namespace MelriNo.Hmg4k.Tests
                 try
                 {
                     page.Refresh();
-                    Assert.True(Get(dialog, "CurveSubpanel").Visible);
-                    Assert.False(Get(dialog, "EventSetButton").Visible);
+                    Assert.True(UiClass.Find<Control>(dialog, "CurveSubpanel").Visible);
+                    Assert.False(UiClass.Find<Control>(dialog, "EventSetButton").Visible);
                     page.Page.SetSelectedIndex("RecordingModeComboListBox", 2);
-                    Assert.True(Get(dialog, "EventSetButton").Visible);
+                    Assert.True(UiClass.Find<Control>(dialog, "EventSetButton").Visible);
                     page.Page.SetSelectedIndex("RecordingModeComboListBox", 3);
-                    Assert.False(Get(dialog, "CurveSubpanel").Visible);
-                    Assert.True(Get(dialog, "LogSubpanel").Visible);
-                    Assert.False(Get(dialog, "LogTimeSubpanel").Visible);
+                    Assert.False(UiClass.Find<Control>(dialog, "CurveSubpanel").Visible);
+                    Assert.True(UiClass.Find<Control>(dialog, "LogSubpanel").Visible);
+                    Assert.False(UiClass.Find<Control>(dialog, "LogTimeSubpanel").Visible);
                     page.Page.SetSelectedIndex("AdditionalLogEntriesComboListBox", 1);
-                    Assert.True(Get(dialog, "LogTimeSubpanel").Visible);
+                    Assert.True(UiClass.Find<Control>(dialog, "LogTimeSubpanel").Visible);
                     page.Page.SetSelectedIndex("LogMaxDurationComboListBox", 4);
                     page.Page.SetSelectedIndex("LogDataModeComboListBox", 1);
                     page.Page.SetSelectedIndex("LogEntryTimeComboListBox", 5);
@@ -111,7 +99,7 @@ namespace MelriNo.Hmg4k.Tests
                 try
                 {
                     page.Refresh();
-                    ComboBox zoom = (ComboBox)Get(dialog, "ZoomRangeComboListBox");
+                    ComboBox zoom = UiClass.Find<ComboBox>(dialog, "ZoomRangeComboListBox");
                     page.Page.SetSelectedIndex("MaxDurationComboListBox", 23 - 16);
                     page.Page.SetSelectedIndex("CurveSampleRateComboListBox", 10 - 1);
                     // 1 s samples: 500 of them need 10 min (code 19); below 1 h (code 23): off + 19..22.
@@ -156,16 +144,16 @@ namespace MelriNo.Hmg4k.Tests
                 try
                 {
                     page.Refresh(configuration.EventSet);
-                    Click(dialog, "BeginEventCheckBox");
+                    UiClass.Click(dialog, "BeginEventCheckBox");
                     Assert.True(configuration.EventSet.BeginEvent.Active && page.TransmitRequest);
-                    Click(dialog, "EndEventButton");
+                    UiClass.Click(dialog, "EndEventButton");
                     Assert.Same(configuration.EventSet.EndEvent, page.RequestedEvent);
-                    Click(dialog, "TriggerButton");
+                    UiClass.Click(dialog, "TriggerButton");
                     Assert.Same(configuration.EventSet.Trigger, page.RequestedTrigger);
 
                     page.Page.SetSelectedIndex("TriggerPositionComboListBox", 3);
                     page.Page.SetSelectedIndex("RepeatingModeComboListBox", 2);
-                    Assert.True(Get(dialog, "FiniteRepeatSubpanel").Visible);
+                    Assert.True(UiClass.Find<Control>(dialog, "FiniteRepeatSubpanel").Visible);
                     page.Page.SetText("RepeatingCountTextBox", "1001");
                     Assert.False(page.ValidateData());
                     page.Page.SetText("RepeatingCountTextBox", "12");
@@ -204,10 +192,10 @@ namespace MelriNo.Hmg4k.Tests
                 try
                 {
                     page.Refresh(recordingEvent, false);
-                    Assert.Equal(3, ((ComboBox)Get(dialog, "EventSourceComboListBox")).Items.Count);
+                    Assert.Equal(3, UiClass.Find<ComboBox>(dialog, "EventSourceComboListBox").Items.Count);
                     page.Page.SetSelectedIndex("EventSourceComboListBox", 1);
-                    Assert.True(Get(dialog, "EsThresholdSubpanel").Visible);
-                    Assert.False(Get(dialog, "EsDigitalInputSubpanel").Visible);
+                    Assert.True(UiClass.Find<Control>(dialog, "EsThresholdSubpanel").Visible);
+                    Assert.False(UiClass.Find<Control>(dialog, "EsDigitalInputSubpanel").Visible);
                     int last = link.Device.SensorConfiguration.GetActiveChannelList().Count - 1;
                     HmgChannelClass channel = link.Device.SensorConfiguration.GetActiveChannelList()[last];
                     page.Page.SetSelectedIndex("ThresholdExtendedChannelIndexComboListBox", last);
@@ -258,9 +246,9 @@ namespace MelriNo.Hmg4k.Tests
                 try
                 {
                     page.Refresh(trigger);
-                    Click(dialog, "Trigger1EventCheckBox");
+                    UiClass.Click(dialog, "Trigger1EventCheckBox");
                     Assert.True(trigger.Events[0].Active && page.TransmitRequest);
-                    Click(dialog, "Trigger3EventButton");
+                    UiClass.Click(dialog, "Trigger3EventButton");
                     Assert.Same(trigger.Events[2], page.RequestedEvent);
                     page.Page.SetSelectedIndex("EventCombinationComboListBox", 1);
                     page.Page.SetSelectedIndex("ManualTriggerComboListBox", 1);
@@ -269,7 +257,7 @@ namespace MelriNo.Hmg4k.Tests
                     // Events 1 and 2 combined, but event 2 is off.
                     Assert.False(trigger.Check(false));
                     Assert.True(trigger.Check(true));
-                    Click(dialog, "Trigger2EventCheckBox");
+                    UiClass.Click(dialog, "Trigger2EventCheckBox");
                     Assert.True(trigger.Check(false));
 
                     link.Run(new TransmitRecordingConfigurationJobClass(link.Device));

@@ -19,11 +19,6 @@ namespace MelriNo.Hmg4k.Tests
     /// <summary>The sensor configuration pages (display settings, analog and digital ports, units, signals, auto units, files) with their jobs against the stand-in.</summary>
     public class SensorTests
     {
-        private static DeviceDialogClass Dialog(LinkClass link)
-        {
-            return new DeviceDialogClass("SensorTestDialog", link.Device, false);
-        }
-
         private static SensorConfigurationClass Memory(LinkClass link)
         {
             return link.StandIn.Memory.SensorConfiguration;
@@ -39,54 +34,6 @@ namespace MelriNo.Hmg4k.Tests
             return Field<Dictionary<string, Control>>(page, "controls")[name];
         }
 
-        /// <summary>Clicks a page control as the user does.</summary>
-        private static void Click(PageClass page, string name)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get(page, name), new object[] { EventArgs.Empty });
-        }
-
-        private static string ErrorOf(PageClass page, string name)
-        {
-            string message;
-            return Field<Dictionary<string, string>>(page, "errors").TryGetValue(name, out message) ? message : "";
-        }
-
-        /// <summary>Works the next modal dialog with act once it is up; closes it after 20 s at the latest.</summary>
-        private static Timer OnModal(Action<Form> act)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            bool acted = false;
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += (sender, e) =>
-            {
-                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                if (form != null && !acted)
-                {
-                    acted = true;
-                    act(form);
-                }
-                else if (form != null && DateTime.Now > end)
-                {
-                    form.Close();
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
-        private static MessageResultEnum Modal(Func<MessageResultEnum> show, Action<Form> act)
-        {
-            using (OnModal(act))
-            {
-                return show();
-            }
-        }
-
-        private static void Press(Form form, string button)
-        {
-            ((Button)form.Controls.Find(button, true).Single()).PerformClick();
-        }
-
         [Fact]
         public void AnalogPortsPageTransmitsTheActiveFlags()
         {
@@ -95,16 +42,16 @@ namespace MelriNo.Hmg4k.Tests
                 Memory(link).AnalogSmartPorts[4].Active = true;
                 Memory(link).AnalogSmartPorts[4].MeasuringRange.LowerValue = 500;
                 Memory(link).AnalogSmartPorts[5].MeasuringRange.LowerValue = 500;
-                AnalogSmartPortsPageClass page = new AnalogSmartPortsPageClass(Dialog(link));
+                AnalogSmartPortsPageClass page = new AnalogSmartPortsPageClass(UiClass.Dialog(link));
                 link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
                 page.Refresh();
-                Assert.NotEqual("", ErrorOf(page.Page, "Channel4Button"));
-                Assert.Equal("", ErrorOf(page.Page, "Channel5Button"));
+                Assert.NotEqual("", UiClass.ErrorOf(page.Page, "Channel4Button"));
+                Assert.Equal("", UiClass.ErrorOf(page.Page, "Channel5Button"));
                 Assert.True(page.Page.GetChecked("Channel0CheckBox"));
                 Assert.False(page.Page.GetChecked("Channel3CheckBox"));
                 Assert.Contains("Smart sensor S3", page.Page.GetText("Channel1Button"));
 
-                Click(page.Page, "Channel3CheckBox");
+                UiClass.Click(Get(page.Page, "Channel3CheckBox"));
                 Assert.True(page.TransmitRequest);
                 page.UpdateData();
                 link.Run(new TransmitAnalogSmartPortsJobClass(link.Device));
@@ -118,7 +65,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 AnalogSmartPortPageClass page = new AnalogSmartPortPageClass(dialog);
                 MeasuringRangePageClass rangePage = new MeasuringRangePageClass(dialog);
                 link.Run(new ReceiveExtendedAnalogSmartPortsJobClass(link.Device));
@@ -126,13 +73,13 @@ namespace MelriNo.Hmg4k.Tests
                 Assert.Equal("Tank", page.Page.GetText("NameTextBox"));
                 page.Page.SetText("NameTextBox", new string('x', 32));
                 Assert.False(page.ValidateData());
-                Assert.NotEqual("", ErrorOf(page.Page, "NameTextBox"));
+                Assert.NotEqual("", UiClass.ErrorOf(page.Page, "NameTextBox"));
 
-                Click(page.Page, "MeasuringRangeButton");
+                UiClass.Click(Get(page.Page, "MeasuringRangeButton"));
                 rangePage.Refresh(page.RequestedMeasuringRange, page.Page);
                 rangePage.Page.SetText("LowerValueTextBox", "1e11");
                 rangePage.Validate();
-                Assert.NotEqual("", ErrorOf(rangePage.Page, "LowerValueTextBox"));
+                Assert.NotEqual("", UiClass.ErrorOf(rangePage.Page, "LowerValueTextBox"));
                 rangePage.Page.SetText("LowerValueTextBox", "250");
                 rangePage.Page.SetText("UpperValueTextBox", "-50");
                 rangePage.Page.SetText("UnitComboBox", "kPa");
@@ -182,7 +129,7 @@ namespace MelriNo.Hmg4k.Tests
         {
             using (LinkClass link = new LinkClass())
             {
-                DeviceDialogClass dialog = Dialog(link);
+                DeviceDialogClass dialog = UiClass.Dialog(link);
                 DigitalPortPageClass page = new DigitalPortPageClass(dialog);
                 MeasuringRangePageClass rangePage = new MeasuringRangePageClass(dialog);
                 link.Run(new ReceiveExtendedDigitalPortsJobClass(link.Device));
@@ -192,10 +139,10 @@ namespace MelriNo.Hmg4k.Tests
                 page.Page.SetSelectedIndex("ExtendedModeComboListBox", 0);
                 page.Page.SetText("TimeoutTextBox", "0");
                 Assert.False(page.ValidateData());
-                Assert.NotEqual("", ErrorOf(page.Page, "TimeoutTextBox"));
+                Assert.NotEqual("", UiClass.ErrorOf(page.Page, "TimeoutTextBox"));
 
                 page.Page.SetSelectedIndex("PortModeComboListBox", 3);
-                Click(page.Page, "TimeMeasuringRangeButton");
+                UiClass.Click(Get(page.Page, "TimeMeasuringRangeButton"));
                 rangePage.Refresh(page.RequestedMeasuringRange, page.Page, page.GetCurrentUnitList());
                 rangePage.Page.SetSelectedItem("UnitComboListBox", "min");
                 rangePage.Page.SetText("UpperValueTextBox", "60");
@@ -251,17 +198,17 @@ namespace MelriNo.Hmg4k.Tests
             StandardWindows.AutoAnswer = (kind, text) => { messages.Add(text); return "Ok"; };
             try
             {
-                MessageResultEnum result = Modal(dialog.ShowModal, form =>
+                MessageResultEnum result = UiClass.RunModal(dialog.ShowModal, form =>
                 {
-                    Button ok = (Button)form.Controls.Find("Ok", true).Single();
+                    Button ok = UiClass.Find<Button>(form, "Ok");
                     page.SetSelectedIndex("UnitComboListBox", AnalogSignalClass.UqCurrent);
                     page.SetText("LowerRangeTextBox", "2");
                     page.SetText("UpperRangeTextBox", "25");
                     ok.PerformClick();
-                    errors[0] = ErrorOf(page, "UpperRangeTextBox");
+                    errors[0] = UiClass.ErrorOf(page, "UpperRangeTextBox");
                     page.SetText("UpperRangeTextBox", "2.5");
                     ok.PerformClick();
-                    errors[1] = ErrorOf(page, "LowerRangeTextBox");
+                    errors[1] = UiClass.ErrorOf(page, "LowerRangeTextBox");
                     stayedOpen = form.Visible;
                     page.SetText("UpperRangeTextBox", "12");
                     ok.PerformClick();
@@ -290,7 +237,7 @@ namespace MelriNo.Hmg4k.Tests
                 StandardWindows.AutoAnswer = (kind, text) => kind == "Save" || kind == "Open" ? file : "Ok";
                 try
                 {
-                    using (OnModal(form => { form.Controls.Find("CommentTextBox", true).Single().Text = "Test rig 7"; Press(form, "Save"); }))
+                    using (UiClass.OnModal(form => { UiClass.Find<Control>(form, "CommentTextBox").Text = "Test rig 7"; UiClass.Press(form, "Save"); }))
                     {
                         Do(dialog, "SaveConfigurationButton", () => File.Exists(file));
                     }
@@ -299,7 +246,7 @@ namespace MelriNo.Hmg4k.Tests
                     Memory(link).DigitalPorts[0].Active = true;
                     link.Device.ConfigurationFileComment = "";
                     string comment = null;
-                    using (OnModal(form => { comment = form.Controls.Find("CommentTextBox", true).Single().Text; Press(form, "Transmit"); }))
+                    using (UiClass.OnModal(form => { comment = UiClass.Find<Control>(form, "CommentTextBox").Text; UiClass.Press(form, "Transmit"); }))
                     {
                         Do(dialog, "LoadConfigurationButton", () => true);
                     }
@@ -325,13 +272,13 @@ namespace MelriNo.Hmg4k.Tests
         /// <summary>Clicks a control of the dialog's current page, waits until the condition holds and the dialog's jobs are done.</summary>
         private static void Do(SensorConfigurationDialogClass dialog, string name, Func<bool> until)
         {
-            Click(dialog.BaseDialog.PageBox.CurrentPage, name);
+            UiClass.Click(Get(dialog.BaseDialog.PageBox.CurrentPage, name));
             Wait(dialog, until);
         }
 
         private static void Back(SensorConfigurationDialogClass dialog, Func<bool> until)
         {
-            Press(dialog.BaseDialog.Form, "Backward");
+            UiClass.Press(dialog.BaseDialog.Form, "Backward");
             Wait(dialog, until);
         }
 
@@ -380,7 +327,7 @@ namespace MelriNo.Hmg4k.Tests
                     Do(dialog, "SensorAdditionalsButton", On(dialog, "SensorAdditionalsPage"));
                     Do(dialog, "UnitListButton", On(dialog, "UnitListPage"));
                     Assert.False(Get(dialog.BaseDialog.PageBox.CurrentPage, "UnitListItem1").Enabled);
-                    using (OnModal(form => { form.Controls.Find("NewUnitTextBox", true).Single().Text = "mbar"; Press(form, "Ok"); }))
+                    using (UiClass.OnModal(form => { UiClass.Find<Control>(form, "NewUnitTextBox").Text = "mbar"; UiClass.Press(form, "Ok"); }))
                     {
                         Do(dialog, "AddButton", () => Memory(link).UnitList.Contains("mbar"));
                     }
@@ -389,7 +336,7 @@ namespace MelriNo.Hmg4k.Tests
                     Back(dialog, On(dialog, "SensorAdditionalsPage"));
                     Do(dialog, "AnalogSignalListButton", On(dialog, "AnalogSignalListPage"));
                     int count = Memory(link).AnalogSignalList.Count;
-                    using (OnModal(form => { form.Controls.Find("UpperRangeTextBox", true).Single().Text = "5"; Press(form, "Ok"); }))
+                    using (UiClass.OnModal(form => { UiClass.Find<Control>(form, "UpperRangeTextBox").Text = "5"; UiClass.Press(form, "Ok"); }))
                     {
                         Do(dialog, "AddButton", () => Memory(link).AnalogSignalList.Count == count + 1);
                     }

@@ -14,7 +14,7 @@ namespace MelriNo.Hmg4k.Tests
     {
         private static string[] Rows(Form form, string name)
         {
-            return FormDriverClass.Find<ListBox>(form, name).Items.Cast<object>().Select(item => item.ToString()).ToArray();
+            return UiClass.Find<ListBox>(form, name).Items.Cast<object>().Select(item => item.ToString()).ToArray();
         }
 
         /// <summary>The start on the stand-in's link (which the fixture opened and this closes again).</summary>
@@ -37,7 +37,7 @@ namespace MelriNo.Hmg4k.Tests
                 try
                 {
                     Assert.True(start.Connect());
-                    ListBox traceList = FormDriverClass.Find<ListBox>(form, "TraceListBox");
+                    ListBox traceList = UiClass.Find<ListBox>(form, "TraceListBox");
                     UiClass.WaitFor(() => traceList.Items.Count >= 2);
                     TraceItem answer = (TraceItem)traceList.Items[1];
                     Assert.Equal("Rx", answer.Caption);
@@ -54,12 +54,12 @@ namespace MelriNo.Hmg4k.Tests
                     // The serial number 4000123 = 0x003D097B leads the content, little-endian.
                     Assert.Equal("  0: 7B  {", decode[8]);
 
-                    FormDriverClass.Find<ListBox>(form, "DecodeListBox").SelectedIndex = 8;
+                    UiClass.Find<ListBox>(form, "DecodeListBox").SelectedIndex = 8;
                     Assert.Contains("u32: 4000123", Rows(form, "DetailListBox"));
-                    FormDriverClass.Find<CheckBox>(form, "SwappCheckBox").Checked = true;
+                    UiClass.Find<CheckBox>(form, "SwappCheckBox").Checked = true;
                     Assert.Contains("u32: " + 0x7B093D00, Rows(form, "DetailListBox"));
 
-                    FormDriverClass.Click(form, "Save");
+                    UiClass.Press(form, "Save");
                     string[] lines = File.ReadAllLines(file);
                     Assert.Equal(traceList.Items.Count, lines.Length);
                     Assert.Equal(answer.ToString(), lines[1]);
@@ -82,19 +82,19 @@ namespace MelriNo.Hmg4k.Tests
                 Program start = Start(link);
                 TraceDialogClass trace = start.ShowTrace();
                 Form form = trace.BaseDialog.Form;
-                ListBox traceList = FormDriverClass.Find<ListBox>(form, "TraceListBox");
+                ListBox traceList = UiClass.Find<ListBox>(form, "TraceListBox");
                 try
                 {
-                    FormDriverClass.Click(form, "WatchStop");
+                    UiClass.Press(form, "WatchStop");
                     Assert.True(start.Connect());
-                    FormDriverClass.Pump(400);
+                    UiClass.Pump(400);
                     Assert.Empty(traceList.Items);
 
-                    FormDriverClass.Click(form, "WatchStart");
+                    UiClass.Press(form, "WatchStart");
                     Assert.True(start.Connect());
                     UiClass.WaitFor(() => traceList.Items.Count >= 2);
 
-                    FormDriverClass.Click(form, "WatchDelete");
+                    UiClass.Press(form, "WatchDelete");
                     Assert.Empty(traceList.Items);
                     Assert.Equal(0, start.Connection.Tracer.Count);
                 }

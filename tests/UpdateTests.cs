@@ -150,7 +150,7 @@ namespace MelriNo.Hmg4k.Tests
 
         private Control Find(string name)
         {
-            return this.dialog.BaseDialog.Form.Controls.Find(name, true).Single();
+            return UiClass.Find<Control>(this.dialog.BaseDialog.Form, name);
         }
 
         private bool Visible(string name)
@@ -161,7 +161,7 @@ namespace MelriNo.Hmg4k.Tests
 
         private void Click(string name)
         {
-            ((Button)this.Find(name)).PerformClick();
+            UiClass.Press(this.dialog.BaseDialog.Form, name);
         }
 
         /// <summary>The footer's Forward button.</summary>
