@@ -21,17 +21,7 @@ namespace MelriNo
             return (value & ~mask) | ((field << startBit) & mask);
         }
 
-        /// <summary>True if the bit is set.</summary>
-        public static bool Get(byte value, int bit)
-        {
-            return BitCoding.Get((ulong)value, bit, 1) != 0;
-        }
 
-        /// <summary>True if the bit is set.</summary>
-        public static bool Get(ushort value, int bit)
-        {
-            return BitCoding.Get((ulong)value, bit, 1) != 0;
-        }
 
         /// <summary>True if the bit is set.</summary>
         public static bool Get(int value, int bit)
@@ -45,29 +35,9 @@ namespace MelriNo
             return BitCoding.Get((ulong)value, bit, 1) != 0;
         }
 
-        /// <summary>True if the bit is set.</summary>
-        public static bool Get(long value, int bit)
-        {
-            return BitCoding.Get(unchecked((ulong)value), bit, 1) != 0;
-        }
 
-        /// <summary>True if the bit is set.</summary>
-        public static bool Get(ulong value, int bit)
-        {
-            return BitCoding.Get(value, bit, 1) != 0;
-        }
 
-        /// <summary>The value with the bit set or cleared.</summary>
-        public static byte Set(byte value, int bit, bool state)
-        {
-            return (byte)BitCoding.Set((ulong)value, BitCoding.Within(bit, 8), 1, state ? 1UL : 0UL);
-        }
 
-        /// <summary>The value with the bit set or cleared.</summary>
-        public static ushort Set(ushort value, int bit, bool state)
-        {
-            return (ushort)BitCoding.Set((ulong)value, BitCoding.Within(bit, 16), 1, state ? 1UL : 0UL);
-        }
 
         /// <summary>The value with the bit set or cleared.</summary>
         public static int Set(int value, int bit, bool state)
@@ -81,17 +51,7 @@ namespace MelriNo
             return (uint)BitCoding.Set((ulong)value, BitCoding.Within(bit, 32), 1, state ? 1UL : 0UL);
         }
 
-        /// <summary>The value with the bit set or cleared.</summary>
-        public static long Set(long value, int bit, bool state)
-        {
-            return unchecked((long)BitCoding.Set((ulong)value, bit, 1, state ? 1UL : 0UL));
-        }
 
-        /// <summary>The value with the bit set or cleared.</summary>
-        public static ulong Set(ulong value, int bit, bool state)
-        {
-            return BitCoding.Set(value, bit, 1, state ? 1UL : 0UL);
-        }
 
         private static ulong Mask(int bitCount)
         {

@@ -54,35 +54,10 @@ namespace MelriNo
             return value.ToString(CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Plain invariant decimal digits.</summary>
-        public static string Format(this ulong value)
-        {
-            return value.ToString(CultureInfo.InvariantCulture);
-        }
 
-        /// <summary>Plain invariant decimal digits.</summary>
-        public static string Format(this short value)
-        {
-            return value.ToString(CultureInfo.InvariantCulture);
-        }
 
-        /// <summary>Plain invariant decimal digits.</summary>
-        public static string Format(this ushort value)
-        {
-            return value.ToString(CultureInfo.InvariantCulture);
-        }
 
-        /// <summary>Plain invariant decimal digits.</summary>
-        public static string Format(this sbyte value)
-        {
-            return value.ToString(CultureInfo.InvariantCulture);
-        }
 
-        /// <summary>Plain invariant decimal digits.</summary>
-        public static string Format(this byte value)
-        {
-            return value.ToString(CultureInfo.InvariantCulture);
-        }
 
         /// <summary>Hex (upper case, no prefix, minimal width) or decimal.</summary>
         public static string Format(this uint value, bool hex)

@@ -92,7 +92,7 @@ namespace MelriNo
             {
                 return new ResultClass(Resources.FolderInvalid);
             }
-            if (!Directory.Exists(new MelriNo.Io.PathClass(text).LocalPath))
+            if (!MelriNo.Io.DirectoryUtilities.Exists(new MelriNo.Io.PathClass(text)))
             {
                 return new ResultClass(string.Format(Resources.FolderMissing, text));
             }

@@ -107,7 +107,7 @@ namespace MelriNo.Hmg4k.Device.Configurations
 
         private static string ToText(int value)
         {
-            return (value / Math.Pow(10, Decimals)).Format();
+            return value.ToDouble(Decimals).Format();
         }
 
         /// <summary>"Pt100", "Pt1000", or the range such as "4 ... 20 mA" (with "HSI" in front for an HSI sensor).</summary>

@@ -63,6 +63,12 @@ namespace MelriNo.Hmg4k.Device.Configurations
         /// <summary>Bit c set: channel c of a smart sensor is measured.</summary>
         public uint SmartChannelsActive { get; set; } = 1;
 
+        /// <summary>True if PtUnit is an index into PtUnits.</summary>
+        private bool HasPtUnit
+        {
+            get { return this.PtUnit >= 0 && this.PtUnit < PtUnits.Length; }
+        }
+
         /// <summary>True if the port measures a recognised sensor's own channels.</summary>
         private bool UsesSensor
         {
@@ -90,7 +96,7 @@ namespace MelriNo.Hmg4k.Device.Configurations
             }
             if (this.AnalogSignal.IsPt)
             {
-                return this.PtUnit >= 0 && this.PtUnit < PtUnits.Length ? (ResultClass)true : new ResultClass("Choose a temperature unit.");
+                return this.HasPtUnit ? (ResultClass)true : new ResultClass("Choose a temperature unit.");
             }
             ResultClass result = this.AnalogSignal.Check();
             return result ? this.MeasuringRange.Check() : result;
@@ -105,7 +111,7 @@ namespace MelriNo.Hmg4k.Device.Configurations
             {
                 for (int c = 0; c < sensor.ChannelCount && c < 32; c++)
                 {
-                    if ((this.SmartChannelsActive & (1u << c)) != 0)
+                    if (BitCoding.Get(this.SmartChannelsActive, c))
                     {
                         string channelName = this.Name == "" ? sensor.GetChannelName(c) : this.Name + " " + sensor.GetChannelName(c);
                         channels.Add(new HmgChannelClass(HmgChannelClass.AnalogGroup, this.PortNumber * 16 + c, this.Letter + (c + 1).Format(), channelName, sensor.GetChannelRange(c)));
@@ -120,7 +126,7 @@ namespace MelriNo.Hmg4k.Device.Configurations
             }
             else if (this.PortMode == 1 && this.AnalogSignal != null && this.AnalogSignal.IsPt)
             {
-                range = new MeasuringRangeClass(-200, 850, PtUnits[this.PtUnit >= 0 && this.PtUnit < PtUnits.Length ? this.PtUnit : 0], 1);
+                range = new MeasuringRangeClass(-200, 850, PtUnits[this.HasPtUnit ? this.PtUnit : 0], 1);
             }
             channels.Add(new HmgChannelClass(HmgChannelClass.AnalogGroup, this.PortNumber * 16, this.Letter, this.Name, range));
             return channels;
@@ -142,7 +148,7 @@ namespace MelriNo.Hmg4k.Device.Configurations
             }
             else if (this.AnalogSignal.IsPt)
             {
-                text = this.AnalogSignal + (this.PtUnit >= 0 && this.PtUnit < PtUnits.Length ? " [" + PtUnits[this.PtUnit] + "]" : "");
+                text = this.AnalogSignal + (this.HasPtUnit ? " [" + PtUnits[this.PtUnit] + "]" : "");
             }
             else
             {

@@ -36,18 +36,6 @@ namespace MelriNo.Hmg4k.Device.Configurations
             get { return this.channelNames.Count; }
         }
 
-        /// <summary>Forgets the sensor: no sensor, no channels.</summary>
-        public void Clear()
-        {
-            this.PortState = HsiPortStateEnum.None;
-            this.DeviceId = "";
-            this.MaterialNumber = 0;
-            this.SerialNumber = 0;
-            this.State = 0;
-            this.channelNames.Clear();
-            this.channelRanges.Clear();
-        }
-
         /// <summary>Adds a sensor channel.</summary>
         public void AddChannel(string name, MeasuringRangeClass range)
         {
@@ -100,7 +88,8 @@ namespace MelriNo.Hmg4k.Device.Configurations
 
         public void Read(BufferReaderClass reader)
         {
-            this.Clear();
+            this.channelNames.Clear();
+            this.channelRanges.Clear();
             this.PortState = reader.ReadByte();
             this.DeviceId = reader.ReadString();
             this.MaterialNumber = reader.ReadUInt32();

@@ -59,6 +59,18 @@ namespace MelriNo.Hmg4k.Device.Configurations
         /// <summary>PC only: base name of the recording files.</summary>
         public PathClass PcFileName { get; set; }
 
+        /// <summary>Whether MaxDuration is a duration code (16..35).</summary>
+        private bool HasDurationCode
+        {
+            get { return this.MaxDuration >= 16 && this.MaxDuration <= 35; }
+        }
+
+        /// <summary>Whether CurveSampleRate is a sample interval code (1..25).</summary>
+        private bool HasSampleRateCode
+        {
+            get { return this.CurveSampleRate >= 1 && this.CurveSampleRate <= 25; }
+        }
+
         /// <summary>Whether the configuration can start a recording: every check of the mode passes.</summary>
         public bool IsValid()
         {
@@ -85,11 +97,11 @@ namespace MelriNo.Hmg4k.Device.Configurations
         /// <summary>Duration code 16..35; a curve may not hold more than MaxRecordCount records.</summary>
         public ResultClass GetDurationError()
         {
-            if (this.MaxDuration < 16 || this.MaxDuration > 35)
+            if (!this.HasDurationCode)
             {
                 return new ResultClass("Choose a maximum duration.");
             }
-            if (this.RecordingMode < RecordingModeEnum.FlowRecording && this.CurveSampleRate >= 1 && this.CurveSampleRate <= 25
+            if (this.RecordingMode < RecordingModeEnum.FlowRecording && this.HasSampleRateCode
                 && TimeListClass.GetTicks(this.MaxDuration) / TimeListClass.GetTicks(this.CurveSampleRate) > MaxRecordCount)
             {
                 return new ResultClass("At this sample rate the duration holds more than " + MaxRecordCount + " records.");
@@ -100,11 +112,11 @@ namespace MelriNo.Hmg4k.Device.Configurations
         /// <summary>Sample interval code 1..25, shorter than the duration.</summary>
         public ResultClass GetSampleRateError()
         {
-            if (this.CurveSampleRate < 1 || this.CurveSampleRate > 25)
+            if (!this.HasSampleRateCode)
             {
                 return new ResultClass("Choose a sample rate.");
             }
-            if (this.MaxDuration >= 16 && this.MaxDuration <= 35 && this.CurveSampleRate >= this.MaxDuration)
+            if (this.HasDurationCode && this.CurveSampleRate >= this.MaxDuration)
             {
                 return new ResultClass("The sample interval must be shorter than the duration.");
             }
@@ -122,7 +134,7 @@ namespace MelriNo.Hmg4k.Device.Configurations
             {
                 return new ResultClass("Choose a zoom range.");
             }
-            if (this.CurveSampleRate >= 1 && this.CurveSampleRate <= 25
+            if (this.HasSampleRateCode
                 && TimeListClass.GetTicks(this.ZoomRange) < MinZoomSamples * TimeListClass.GetTicks(this.CurveSampleRate))
             {
                 return new ResultClass("The zoom range must span at least " + MinZoomSamples + " sample intervals.");

@@ -44,14 +44,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             float captionHeight = canvas.GetTextHeight();
 
             canvas.SetFontSize(this.PanelValueFontSize);
-            float value = 0;
-            for (int i = 0; i < count; i++)
-            {
-                MeasurementChannelInformationClass info = device.GetMeasurementChannelInformation(i);
-                value = Math.Max(value, canvas.GetTextWidth(values.GetFormattedFilteredValue(i)));
-                value = Math.Max(value, canvas.GetTextWidth(info.Range.LowerValue.Format(info.Decimals)));
-                value = Math.Max(value, canvas.GetTextWidth(info.Range.UpperValue.Format(info.Decimals)));
-            }
+            float value = MeasurementValuesTableClass.MeasureValues(canvas, device, 0);
             float height = captionHeight + canvas.GetTextHeight() + this.Padding;
 
             this.valueColumn = new SizeF(Math.Max(caption, value + 2 * this.Padding), height);

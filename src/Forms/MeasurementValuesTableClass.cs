@@ -40,13 +40,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             canvas.SetFontSize(12);
             canvas.SetBoldFont();
             float valueHeight = canvas.GetTextHeight();
-            for (int i = 0; i < count; i++)
-            {
-                MeasurementChannelInformationClass info = device.GetMeasurementChannelInformation(i);
-                value = Math.Max(value, canvas.GetTextWidth(values.GetFormattedFilteredValue(i)));
-                value = Math.Max(value, canvas.GetTextWidth(info.Range.LowerValue.Format(info.Decimals)));
-                value = Math.Max(value, canvas.GetTextWidth(info.Range.UpperValue.Format(info.Decimals)));
-            }
+            value = MeasureValues(canvas, device, value);
 
             canvas.SetRegularFont();
             canvas.SetFontSize(10);
@@ -75,6 +69,22 @@ namespace MelriNo.Hmg4k.Device.Forms
             this.TableRowHeight = Math.Max(valueHeight + 10, showMinMaxValues && showBars ? smallHeight + 26 : 0);
 
             canvas.SetFontSize(this.TableHeaderFontSize);
+        }
+
+        /// <summary>
+        /// The widest of width and the value texts of all channels (filtered value and both range ends with the
+        /// channel's decimals) in the canvas's current font.
+        /// </summary>
+        internal static float MeasureValues(CanvasClass canvas, Hmg4kDeviceClass device, float width)
+        {
+            for (int i = 0; i < device.MeasurementChannelCount; i++)
+            {
+                MeasurementChannelInformationClass info = device.GetMeasurementChannelInformation(i);
+                width = Math.Max(width, canvas.GetTextWidth(device.MeasurementValues.GetFormattedFilteredValue(i)));
+                width = Math.Max(width, canvas.GetTextWidth(info.Range.LowerValue.Format(info.Decimals)));
+                width = Math.Max(width, canvas.GetTextWidth(info.Range.UpperValue.Format(info.Decimals)));
+            }
+            return width;
         }
 
         /// <summary>Font size of the header row.</summary>

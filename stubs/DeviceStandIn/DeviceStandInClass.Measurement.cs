@@ -45,8 +45,8 @@ namespace MelriNo.Hmg4k.StandIn
             this.writes[ContentTypeEnum.ResetMinMaxValues] = (sub, r) => this.Memory.ReadResetMinMaxValues(r);
         }
 
-        /// <summary>Makes the channel information follow the active channels of the sensor configuration.</summary>
-        private void UpdateMeasurementChannels()
+        /// <summary>Makes the channel information follow the active channels of the sensor configuration; returns them.</summary>
+        private IList<HmgChannelClass> UpdateMeasurementChannels()
         {
             IList<HmgChannelClass> active = this.Memory.SensorConfiguration.GetActiveChannelList();
             MeasurementValuesClass values = this.Memory.MeasurementValues;
@@ -59,6 +59,7 @@ namespace MelriNo.Hmg4k.StandIn
                 item.Range.CopyFrom(active[i].Range);
                 item.Unit = active[i].Unit;
             }
+            return active;
         }
 
         /// <summary>
@@ -68,7 +69,7 @@ namespace MelriNo.Hmg4k.StandIn
         /// </summary>
         private void UpdateMeasurementValues()
         {
-            this.UpdateMeasurementChannels();
+            IList<HmgChannelClass> active = this.UpdateMeasurementChannels();
             double t = this.clock.Elapsed.TotalSeconds;
             double dt = this.lastSample < 0 ? 0 : t - this.lastSample;
             bool poweredUp = this.lastSample < 0;
@@ -78,7 +79,6 @@ namespace MelriNo.Hmg4k.StandIn
             double alpha = this.Memory.ReadoutFilter == ReadoutFilterEnum.Off ? 1 : 1 - Math.Exp(-dt / FilterSeconds(this.Memory.ReadoutFilter));
 
             MeasurementValuesClass values = this.Memory.MeasurementValues;
-            IList<HmgChannelClass> active = this.Memory.SensorConfiguration.GetActiveChannelList();
             HashSet<int> gone = new HashSet<int>(this.channelStates.Keys);
             for (int i = 0; i < active.Count; i++)
             {

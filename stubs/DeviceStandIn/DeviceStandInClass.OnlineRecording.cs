@@ -119,7 +119,7 @@ namespace MelriNo.Hmg4k.StandIn
             this.cycleStart = this.clock.Elapsed.TotalSeconds;
             this.cycleStartTime = DateTime.Now + this.clockOffset;
             this.step = configuration.RecordingMode == RecordingModeEnum.FlowRecording ? LogInterval
-                : TimeListClass.GetTicks(configuration.CurveSampleRate) / (double)TimeSpan.TicksPerSecond;
+                : Seconds(configuration.CurveSampleRate);
             this.stepIndex = 0;
             this.recordNumber = 0;
             this.beginTime = 0;
@@ -190,7 +190,7 @@ namespace MelriNo.Hmg4k.StandIn
             RecordingEventSetClass eventSet = configuration.EventSet;
             int mode = configuration.RecordingMode;
             double t = this.cycleStart + tau;
-            double maxDuration = TimeListClass.GetTicks(configuration.MaxDuration) / (double)TimeSpan.TicksPerSecond;
+            double maxDuration = Seconds(configuration.MaxDuration);
             double[] values = this.recordedChannels.Select(c => SignalValue(c, t)).ToArray();
             for (int i = 0; i < values.Length; i++)
             {
@@ -286,7 +286,7 @@ namespace MelriNo.Hmg4k.StandIn
                 this.maxValues[i] = Math.Max(this.maxValues[i], values[i]);
             }
             bool timeEntry = configuration.AdditionalLogEntries == 1
-                && tau - this.lastEntry >= TimeListClass.GetTicks(configuration.LogEntryTime) / (double)TimeSpan.TicksPerSecond;
+                && tau - this.lastEntry >= Seconds(configuration.LogEntryTime);
             if (!rising && !timeEntry)
             {
                 return;
@@ -365,6 +365,12 @@ namespace MelriNo.Hmg4k.StandIn
                 default:
                     return e.Any(x => x);
             }
+        }
+
+        /// <summary>The time span of a time code (TimeListClass) in seconds.</summary>
+        private static double Seconds(int code)
+        {
+            return TimeListClass.GetTicks(code) / (double)TimeSpan.TicksPerSecond;
         }
 
         /// <summary>Digital input I (0) is on every other 2 s, input J (1) every other 3 s.</summary>

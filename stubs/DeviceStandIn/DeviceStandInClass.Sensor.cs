@@ -41,30 +41,31 @@ namespace MelriNo.Hmg4k.StandIn
         /// </summary>
         private static void ConnectSensors(SensorConfigurationClass sensor)
         {
-            HsiSensorInformationClass a = sensor.AnalogSmartPorts[0].HsiSensorInformation;
-            a.PortState = HsiPortStateEnum.AnalogSignal;
-            a.DeviceId = "Pressure sensor P400";
-            a.MaterialNumber = 100001;
-            a.SerialNumber = 1234;
-            a.LastCalibrationDate = new DateTime(2023, 5, 17);
+            HsiSensorInformationClass a = ConnectSensor(sensor.AnalogSmartPorts[0], HsiPortStateEnum.AnalogSignal, "Pressure sensor P400", 100001, 1234, new DateTime(2023, 5, 17));
             a.AddChannel("Pressure", new MeasuringRangeClass(0, 400, "bar", 1));
-            HsiSensorInformationClass b = sensor.AnalogSmartPorts[1].HsiSensorInformation;
-            b.PortState = HsiPortStateEnum.SmartSignal;
-            b.DeviceId = "Smart sensor S3";
-            b.MaterialNumber = 100002;
-            b.SerialNumber = 5678;
-            b.LastCalibrationDate = new DateTime(2024, 2, 1);
+            HsiSensorInformationClass b = ConnectSensor(sensor.AnalogSmartPorts[1], HsiPortStateEnum.SmartSignal, "Smart sensor S3", 100002, 5678, new DateTime(2024, 2, 1));
             b.AddChannel("Pressure", new MeasuringRangeClass(0, 600, "bar", 1));
             b.AddChannel("Temperature", new MeasuringRangeClass(-25, 100, "°C", 1));
             b.AddChannel("Flow", new MeasuringRangeClass(0, 60, "l/min", 2));
-            sensor.AnalogSmartPorts[0].PortMode = 0;
-            sensor.AnalogSmartPorts[1].PortMode = 0;
             sensor.AnalogSmartPorts[1].SmartChannelsActive = 3;
             sensor.AnalogSmartPorts[2].Name = "Tank";
             for (int i = 0; i < 3; i++)
             {
                 sensor.AnalogSmartPorts[i].Active = true;
             }
+        }
+
+        /// <summary>Sets a port to automatic recognition with a sensor of this identity; its channels are added after.</summary>
+        private static HsiSensorInformationClass ConnectSensor(AnalogSmartPortConfigurationClass port, int state, string deviceId, uint material, uint serial, DateTime calibrated)
+        {
+            port.PortMode = 0;
+            HsiSensorInformationClass sensor = port.HsiSensorInformation;
+            sensor.PortState = state;
+            sensor.DeviceId = deviceId;
+            sensor.MaterialNumber = material;
+            sensor.SerialNumber = serial;
+            sensor.LastCalibrationDate = calibrated;
+            return sensor;
         }
 
         /// <summary>Takes a write only if its whole content reads into a scratch configuration, so a bad write leaves memory as it was.</summary>

@@ -74,7 +74,6 @@ namespace MelriNo.Forms
         /// <summary>Runs or stops the dialog timer.</summary>
         public bool TimerEnabled
         {
-            get { return this.timer.Enabled; }
             set { this.timer.Enabled = value && !this.closed; }
         }
 
@@ -317,14 +316,12 @@ namespace MelriNo.Forms
         /// <summary>The caption line.</summary>
         public string Caption
         {
-            get { return this.caption.Text; }
             set { this.caption.Text = value ?? ""; }
         }
 
         /// <summary>The icon left of the caption.</summary>
         public Image Icon
         {
-            get { return this.icon.Image; }
             set { this.icon.Image = value; }
         }
 

@@ -55,7 +55,6 @@ namespace MelriNo.Forms
         /// <summary>Visibility of the page list.</summary>
         public ListVisibilityEnum ListVisibility
         {
-            get { return this.listVisibility; }
             set
             {
                 this.listVisibility = value;
@@ -69,7 +68,6 @@ namespace MelriNo.Forms
         /// <summary>Whether pages scroll when larger than the box.</summary>
         public bool AutoScroll
         {
-            get { return this.autoScroll; }
             set
             {
                 this.autoScroll = value;
@@ -113,9 +111,7 @@ namespace MelriNo.Forms
             {
                 return;
             }
-            this.pages.Remove(page);
-            this.content.Controls.Remove(page.Container);
-            page.Box = null;
+            this.Detach(page);
             this.UpdateList();
             if (this.CurrentPage == page)
             {
@@ -140,11 +136,7 @@ namespace MelriNo.Forms
             {
                 return;
             }
-            int index = this.pages.IndexOf(old);
-            this.pages.RemoveAt(index);
-            this.content.Controls.Remove(old.Container);
-            old.Box = null;
-            this.Attach(page, index);
+            this.Attach(page, this.Detach(old));
             if (this.CurrentPage == old)
             {
                 this.Show(page);
@@ -230,6 +222,24 @@ namespace MelriNo.Forms
             this.UpdateList();
         }
 
+        /// <summary>Takes the page out of the box; returns the position it had.</summary>
+        private int Detach(PageClass page)
+        {
+            int index = this.pages.IndexOf(page);
+            this.pages.RemoveAt(index);
+            this.content.Controls.Remove(page.Container);
+            page.Box = null;
+            return index;
+        }
+
+        /// <summary>Marks the current page in the page list without taking it for a user's click.</summary>
+        private void SelectInList()
+        {
+            this.listUpdating = true;
+            this.list.SelectedIndex = this.CurrentPage == null ? -1 : this.pages.IndexOf(this.CurrentPage);
+            this.listUpdating = false;
+        }
+
         private void Show(PageClass page)
         {
             foreach (PageClass other in this.pages)
@@ -237,9 +247,7 @@ namespace MelriNo.Forms
                 other.Container.Visible = other == page;
             }
             this.CurrentPage = page;
-            this.listUpdating = true;
-            this.list.SelectedIndex = this.pages.IndexOf(page);
-            this.listUpdating = false;
+            this.SelectInList();
             this.PageSelected?.Invoke(this, new PageBoxEventArgs(page));
         }
 
@@ -252,8 +260,7 @@ namespace MelriNo.Forms
             {
                 this.list.Items.Add(page.Text);
             }
-            this.list.SelectedIndex = this.CurrentPage == null ? -1 : this.pages.IndexOf(this.CurrentPage);
-            this.listUpdating = false;
+            this.SelectInList();
             this.list.Visible = this.listVisibility == ListVisibilityEnum.On;
         }
 
@@ -273,9 +280,7 @@ namespace MelriNo.Forms
             }
             else if (this.CurrentPage != null)
             {
-                this.listUpdating = true;
-                this.list.SelectedIndex = this.pages.IndexOf(this.CurrentPage);
-                this.listUpdating = false;
+                this.SelectInList();
             }
         }
     }

@@ -340,7 +340,7 @@ namespace MelriNo.Forms
             }
             if (textBox != null && textBox.Multiline)
             {
-                text = text.Replace("\r\n", "\n").Replace("\n", "\r\n");
+                text = WindowsLines(text);
             }
             this.busy++;
             control.Text = text;
@@ -842,11 +842,17 @@ namespace MelriNo.Forms
             }
         }
 
+        /// <summary>The text with every line break as CR LF, as a multi-line text box shows them.</summary>
+        private static string WindowsLines(string text)
+        {
+            return text.Replace("\r\n", "\n").Replace("\n", "\r\n");
+        }
+
         private TextBox InsertMultiline(string name, string text, int width, int lines, bool readOnly)
         {
             TextBox box = new TextBox { Multiline = true, ReadOnly = readOnly, ScrollBars = ScrollBars.Vertical, WordWrap = true };
             box.Size = new Size(width * CharWidth, lines * box.Font.Height + 8);
-            box.Text = (text ?? "").Replace("\r\n", "\n").Replace("\n", "\r\n");
+            box.Text = WindowsLines(text ?? "");
             this.Place(name, box);
             return box;
         }

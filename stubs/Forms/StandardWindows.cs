@@ -60,21 +60,6 @@ namespace MelriNo.Forms
             }
         }
 
-        /// <summary>Shows the outcome held in an object: a ResultClass, or a Boolean (false = failed).</summary>
-        public static void ShowResultMessage(object result)
-        {
-            ResultClass resultClass = result as ResultClass;
-            if (resultClass == null && result is bool)
-            {
-                resultClass = (bool)result;
-            }
-            else if (resultClass == null && result != null)
-            {
-                resultClass = new ResultClass(result.ToString());
-            }
-            ShowResultMessage(resultClass);
-        }
-
         /// <summary>Asks for a file to save to; null when cancelled.</summary>
         public static PathClass PromptForSave(PathClass initialFile, string defaultExtension, string filter)
         {

@@ -42,7 +42,6 @@ namespace MelriNo.Io
         public void WriteInt32(int value) { this.WriteBytes(BitConverter.GetBytes(value)); }
         public void WriteUInt32(uint value) { this.WriteBytes(BitConverter.GetBytes(value)); }
         public void WriteInt64(long value) { this.WriteBytes(BitConverter.GetBytes(value)); }
-        public void WriteSingle(float value) { this.WriteBytes(BitConverter.GetBytes(value)); }
         public void WriteDouble(double value) { this.WriteBytes(BitConverter.GetBytes(value)); }
         public void WriteDateTime(DateTime value) { this.WriteInt64(value.ToBinary()); }
 

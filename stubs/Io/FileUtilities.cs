@@ -11,18 +11,13 @@ namespace MelriNo.Io
         /// <summary>Writes (or overwrites) the file with the text in UTF-8.</summary>
         public static ResultClass WriteAllText(PathClass file, string text)
         {
-            return FileUtilities.Run(file, () => File.WriteAllText(file.LocalPath, text ?? "", new UTF8Encoding(false)));
-        }
-
-        private static ResultClass Run(PathClass file, Action action)
-        {
             if (PathClass.IsNullOrEmpty(file))
             {
                 return new ResultClass("No file name given.");
             }
             try
             {
-                action();
+                File.WriteAllText(file.LocalPath, text ?? "", new UTF8Encoding(false));
                 return true;
             }
             catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException || exception is ArgumentException || exception is NotSupportedException || exception is System.Security.SecurityException)

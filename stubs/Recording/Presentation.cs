@@ -111,6 +111,6 @@ namespace MelriNo.Recording.Presentation
             this.SelectedView = new RecordingViewClass(recording);
         }
 
-        public RecordingViewClass SelectedView { get; set; }
+        public RecordingViewClass SelectedView { get; }
     }
 }

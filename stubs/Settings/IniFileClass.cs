@@ -73,16 +73,7 @@ namespace MelriNo.Settings
             value = (value ?? "").Replace("\r", " ").Replace("\n", " ");
             lock (this.sync)
             {
-                List<KeyValuePair<string, string>> entries = this.FindSection(this.section, true);
-                int index = IniFileClass.FindKey(entries, key);
-                if (index < 0)
-                {
-                    entries.Add(new KeyValuePair<string, string>(key, value));
-                }
-                else
-                {
-                    entries[index] = new KeyValuePair<string, string>(key, value);
-                }
+                IniFileClass.SetEntry(this.FindSection(this.section, true), key, value);
                 this.Save();
             }
         }
@@ -103,6 +94,21 @@ namespace MelriNo.Settings
         {
             key = (key ?? "").Trim();
             return entries == null ? -1 : entries.FindIndex(entry => string.Equals(entry.Key, key, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>Replaces the value of the key, or appends the key when it is new.</summary>
+        private static void SetEntry(List<KeyValuePair<string, string>> entries, string key, string value)
+        {
+            int index = IniFileClass.FindKey(entries, key);
+            KeyValuePair<string, string> entry = new KeyValuePair<string, string>(key, value);
+            if (index < 0)
+            {
+                entries.Add(entry);
+            }
+            else
+            {
+                entries[index] = entry;
+            }
         }
 
         private List<KeyValuePair<string, string>> FindSection(string name, bool create)
@@ -145,17 +151,7 @@ namespace MelriNo.Settings
                 int equals = line.IndexOf('=');
                 if (equals > 0)
                 {
-                    string key = line.Substring(0, equals).Trim();
-                    int index = IniFileClass.FindKey(entries, key);
-                    KeyValuePair<string, string> entry = new KeyValuePair<string, string>(key, rawLine.Substring(rawLine.IndexOf('=') + 1));
-                    if (index < 0)
-                    {
-                        entries.Add(entry);
-                    }
-                    else
-                    {
-                        entries[index] = entry;
-                    }
+                    IniFileClass.SetEntry(entries, line.Substring(0, equals).Trim(), rawLine.Substring(rawLine.IndexOf('=') + 1));
                 }
             }
         }

@@ -40,7 +40,6 @@ namespace MelriNo.Hmg4k
             Modules.MeasurementModuleClass measurement = new Modules.MeasurementModuleClass(this.Device,
                 new MelriNo.Document.DocumentManagerClass(), new MelriNo.Recording.Reference.ReferenceRecordingManagerClass());
             this.InsertButton("MeasurementValuesButton", "Measured values", () => measurement.ShowMeasurementValues());
-            // The button 'Channel information' follows here.
             this.InsertButton("ChannelInformationButton", "Channel information", () =>
             {
                 // The dialog opens with the channels as they are now; its Refresh reads them again.

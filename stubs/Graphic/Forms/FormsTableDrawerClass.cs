@@ -1,6 +1,7 @@
 // Replacement for the maker's library MelriNo.Graphic.Forms: draws a table model into a picture box with scroll bars.
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace MelriNo.Graphic.Forms
@@ -52,11 +53,11 @@ namespace MelriNo.Graphic.Forms
         }
 
         /// <summary>Adapts the scroll bars to the table and the canvas (rows may have come or gone), then draws the visible part of the table.</summary>
-        public void Draw(CanvasClass canvas)
+        private void Draw(CanvasClass canvas)
         {
             float[] widths = this.GetColumnWidths(canvas);
             float rowHeight = canvas.GetTextHeight() + (2 * Padding);
-            float tableWidth = FormsTableDrawerClass.Sum(widths);
+            float tableWidth = widths.Sum();
             int visibleRows = Math.Max(1, (int)((canvas.Height - rowHeight) / rowHeight));
             FormsTableDrawerClass.SetScrollBar(this.verticalScrollBar, this.table.RowCount, visibleRows, 1);
             int boxWidth = Math.Max(1, (int)canvas.Width);
@@ -115,16 +116,6 @@ namespace MelriNo.Graphic.Forms
                 widths[column] = (float)Math.Ceiling(Math.Max(header, this.table.GetColumnWidth(column, canvas)) + (2 * Padding));
             }
             return widths;
-        }
-
-        private static float Sum(float[] values)
-        {
-            float sum = 0;
-            foreach (float value in values)
-            {
-                sum += value;
-            }
-            return sum;
         }
 
         private static void SetScrollBar(ScrollBar scrollBar, int total, int visible, int smallChange)

@@ -18,38 +18,33 @@ namespace MelriNo.Hmg4k.Modules
 
         private readonly Hmg4kDeviceClass device;
 
+        /// <summary>Where saved recordings open.</summary>
+        private readonly DocumentManagerClass documentManager;
+
+        /// <summary>The reference curves for new time recordings.</summary>
+        private readonly ReferenceRecordingManagerClass referenceRecordingManager;
+
         public MeasurementModuleClass(Hmg4kDeviceClass device, DocumentManagerClass documentManager, ReferenceRecordingManagerClass referenceRecordingManager)
         {
             this.device = device;
-            this.DocumentManager = documentManager;
-            this.ReferenceRecordingManager = referenceRecordingManager;
+            this.documentManager = documentManager;
+            this.referenceRecordingManager = referenceRecordingManager;
         }
 
-        /// <summary>Where saved recordings open.</summary>
-        public DocumentManagerClass DocumentManager { get; }
-
-        /// <summary>The reference curves for new time recordings.</summary>
-        public ReferenceRecordingManagerClass ReferenceRecordingManager { get; }
-
-        /// <summary>The open measured values dialog; null when none is open.</summary>
-        public MeasurementValuesDialogClass Dialog { get; private set; }
-
         /// <summary>Opens the measured values dialog, or brings it to the front; without an open link it says so.</summary>
-        public MeasurementValuesDialogClass ShowMeasurementValues()
+        public void ShowMeasurementValues()
         {
             if (DialogManager.Show(DialogName))
             {
-                return this.Dialog;
+                return;
             }
             if (this.device.Connection.Port == null)
             {
                 StandardWindows.ShowMessage(MessageIconEnum.Warning, "Measured values", "Connect to the device first.", MessageButtonsEnum.Ok);
-                return null;
+                return;
             }
-            this.Dialog = new MeasurementValuesDialogClass(WorkspaceSettingsClass.ReadName(), DialogName, this.device,
-                (sender, e) => this.Dialog = null, this.DocumentManager, this.ReferenceRecordingManager);
-            this.Dialog.Show();
-            return this.Dialog;
+            new MeasurementValuesDialogClass(WorkspaceSettingsClass.ReadName(), DialogName, this.device, null,
+                this.documentManager, this.referenceRecordingManager).Show();
         }
     }
 }
