@@ -98,6 +98,19 @@ namespace MelriNo.Hmg4k.Tests
                 Assert.Equal(volts, port.AnalogSignal);
                 Assert.Equal("-50.00 ... 250.00 kPa", port.MeasuringRange.ToString());
                 Assert.True(Memory(link).UnitList.Contains("kPa"));
+
+                // Port H from 4 ... 20 mA to Pt100 with its unit, then from Pt100 to 0 ... 10 V.
+                page.Refresh(7, false);
+                page.Page.SetSelectedItem("AnalogSignalComboListBox", new AnalogSignalClass(AnalogSignalClass.StPt100, AnalogSignalClass.UqVoltage, 0, 0));
+                page.Page.SetSelectedIndex("PtUnitComboListBox", 1);
+                page.UpdateData();
+                link.Run(new TransmitExtendedAnalogSmartPortsJobClass(link.Device));
+                Assert.Equal(AnalogSignalClass.StPt100, Memory(link).AnalogSmartPorts[7].AnalogSignal.SignalType);
+                Assert.Equal(1, Memory(link).AnalogSmartPorts[7].PtUnit);
+                page.Page.SetSelectedItem("AnalogSignalComboListBox", volts);
+                page.UpdateData();
+                link.Run(new TransmitExtendedAnalogSmartPortsJobClass(link.Device));
+                Assert.Equal(volts, Memory(link).AnalogSmartPorts[7].AnalogSignal);
             }
         }
 

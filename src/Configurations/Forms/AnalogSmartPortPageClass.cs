@@ -237,13 +237,11 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
         public void UpdateData() {
             this.AnalogSmartPort.PortMode = this.Page.GetSelectedIndex( "PortModeComboListBox" );
             this.AnalogSmartPort.Name = this.Page.GetText( "NameTextBox" );
-            // In automatic mode the signal and Pt unit stay as they were. The branch tests the
-            // signal already stored on the port, not the current combo selection.
+            // In automatic mode the signal and Pt unit stay as they were.
             if( this.AnalogSmartPort.PortMode == 1 ) {
+                this.AnalogSmartPort.AnalogSignal = this.Page.GetSelectedItem<AnalogSignalClass>( "AnalogSignalComboListBox" );
                 if( this.AnalogSmartPort.AnalogSignal.SignalType == AnalogSignalClass.StPt100 || this.AnalogSmartPort.AnalogSignal.SignalType == AnalogSignalClass.StPt1000 )
                     this.AnalogSmartPort.PtUnit = this.Page.GetSelectedIndex( "PtUnitComboListBox" );
-                else
-                    this.AnalogSmartPort.AnalogSignal = this.Page.GetSelectedItem<AnalogSignalClass>( "AnalogSignalComboListBox" );
             }
         }
 
