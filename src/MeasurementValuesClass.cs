@@ -29,6 +29,12 @@ namespace MelriNo.Hmg4k.Device
         /// <summary>Whether min and max values exist (normal polling; in a recording only in flow min/max mode).</summary>
         public bool HasMinMaxValues { get; set; } = true;
 
+        /// <summary>The lock under which jobs read and pages draw the measured values.</summary>
+        public object MyMeasurementValuesLocker
+        {
+            get { return this; }
+        }
+
         /// <summary>Number of channels.</summary>
         public int Count
         {
@@ -160,11 +166,14 @@ namespace MelriNo.Hmg4k.Device
         /// <summary>Reads the channel information list (count, then each channel).</summary>
         public void ReadChannelInformation(BufferReaderClass reader)
         {
-            int count = reader.ReadUInt16();
-            this.SetChannelCount(count);
-            for (int i = 0; i < count; i++)
+            lock (this.MyMeasurementValuesLocker)
             {
-                this.channels[i].Read(reader);
+                int count = reader.ReadUInt16();
+                this.SetChannelCount(count);
+                for (int i = 0; i < count; i++)
+                {
+                    this.channels[i].Read(reader);
+                }
             }
         }
 
@@ -181,12 +190,15 @@ namespace MelriNo.Hmg4k.Device
         /// <summary>Reads the channel information list and then the values of every channel.</summary>
         public void Read(BufferReaderClass reader)
         {
-            this.ReadChannelInformation(reader);
-            for (int i = 0; i < this.channels.Count; i++)
+            lock (this.MyMeasurementValuesLocker)
             {
-                bool available = reader.ReadBoolean();
-                bool error = reader.ReadBoolean();
-                this.SetValues(i, available, error, reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble());
+                this.ReadChannelInformation(reader);
+                for (int i = 0; i < this.channels.Count; i++)
+                {
+                    bool available = reader.ReadBoolean();
+                    bool error = reader.ReadBoolean();
+                    this.SetValues(i, available, error, reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble());
+                }
             }
         }
 

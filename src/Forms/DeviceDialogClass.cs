@@ -67,7 +67,7 @@ namespace MelriNo.Hmg4k.Device.Forms
         /// </summary>
         protected void Schedule(JobClass job, ProgressSequenceEnum progressSequence)
         {
-            if (this.pendingJob != null || this.closed)
+            if (this.pendingJob != null || this.closed || this.BaseDialog.Form.IsDisposed)
             {
                 return;
             }

@@ -159,7 +159,11 @@ namespace MelriNo.Hmg4k.Device.Forms
             // The sender must be a PictureBox, otherwise the cast yields null and reading
             // ClientSize fails.
             CanvasClass canvas = new FormsCanvasClass(e.Graphics, new Font("Arial", 8.0f), (sender as PictureBox).ClientSize);
-            Paint(canvas);
+            // Drawn under the values' lock so a poll does not change the channels while they are drawn.
+            lock (device.MeasurementValues.MyMeasurementValuesLocker)
+            {
+                Paint(canvas);
+            }
         }
 
         /// <summary>
