@@ -27,10 +27,17 @@ namespace MelriNo.Forms
                 int visible = System.Math.Max(1, this.ClientSize.Height / System.Math.Max(1, this.ItemHeight));
                 bool follow = this.SelectedIndex < 0 && this.Items.Count > 0 && this.TopIndex + visible >= this.Items.Count;
                 this.appending = true;
+                // The run is laid out and painted once, where it ends.
+                this.BeginUpdate();
                 this.BeginInvoke(new System.Action(() =>
                 {
                     this.appending = false;
-                    if (follow && this.IsDisposed == false)
+                    if (this.IsDisposed)
+                    {
+                        return;
+                    }
+                    this.EndUpdate();
+                    if (follow)
                     {
                         this.TopIndex = System.Math.Max(0, this.Items.Count - visible);
                     }
