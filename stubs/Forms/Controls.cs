@@ -4,7 +4,10 @@ using System.Windows.Forms;
 
 namespace MelriNo.Forms
 {
-    /// <summary>A list box of objects shown with ToString; appended items stay in view while the end is shown.</summary>
+    /// <summary>
+    /// A list box of objects shown with ToString; appended items stay in view while the end is shown. It draws its
+    /// items itself, so laying out a long list does not measure every item (Mono does that for a list it draws).
+    /// </summary>
     public class ListBoxClass : ListBox
     {
         /// <summary>True while items are appended in one go; its first append decided whether the list follows.</summary>
@@ -14,6 +17,20 @@ namespace MelriNo.Forms
         public ListBoxClass()
         {
             this.IntegralHeight = false;
+            this.DrawMode = DrawMode.OwnerDrawFixed;
+        }
+
+        /// <summary>Draws an item as its text.</summary>
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            if (e.Index >= 0)
+            {
+                TextRenderer.DrawText(e.Graphics, this.GetItemText(this.Items[e.Index]), e.Font, e.Bounds, e.ForeColor,
+                    TextFormatFlags.NoPrefix);
+            }
+            e.DrawFocusRectangle();
+            base.OnDrawItem(e);
         }
 
         /// <summary>
@@ -43,6 +60,9 @@ namespace MelriNo.Forms
                     }
                 }));
             }
+            // The widest item since the list was last empty sets how far the list scrolls sideways.
+            int width = TextRenderer.MeasureText(this.GetItemText(item), this.Font).Width;
+            this.HorizontalExtent = this.Items.Count == 0 ? width : System.Math.Max(this.HorizontalExtent, width);
             this.Items.Add(item);
         }
     }
