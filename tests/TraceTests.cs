@@ -58,6 +58,8 @@ namespace MelriNo.Hmg4k.Tests
                     Assert.Contains("u32: 4000123", Rows(form, "DetailListBox"));
                     UiClass.Find<CheckBox>(form, "SwappCheckBox").Checked = true;
                     Assert.Contains("u32: " + 0x7B093D00, Rows(form, "DetailListBox"));
+                    UiClass.Find<ListBox>(form, "DecodeListBox").SelectedIndex = -1;
+                    Assert.Empty(Rows(form, "DetailListBox"));
 
                     UiClass.Press(form, "Save");
                     string[] lines = File.ReadAllLines(file);

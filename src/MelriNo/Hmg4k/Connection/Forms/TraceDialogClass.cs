@@ -55,7 +55,16 @@ namespace MelriNo.Hmg4k.Connection.Forms
             {
 				// Set caption.
 				this.BaseDialog.Header.Caption = "";
-                
+
+                if (value != this.connection)
+                {
+                    // Another connection's tracer starts again at its first entry.
+                    this.page.RemoveAllListItems("DetailListBox");
+                    this.page.RemoveAllListItems("DecodeListBox");
+                    this.page.RemoveAllListItems("TraceListBox");
+                    this.count = 0;
+                }
+
                 connection = value;
 
                 if (this.connection != null)
@@ -228,6 +237,12 @@ namespace MelriNo.Hmg4k.Connection.Forms
 			int selectedIndex = this.page.GetSelectedIndex("DecodeListBox");
             TraceItem selectedItem = this.page.GetSelectedItem<TraceItem>("TraceListBox");
             bool swapped = this.page.GetChecked("SwappCheckBox");
+
+            // A cleared selection in either list leaves nothing to show.
+            if ((selectedIndex < 0) || (selectedItem == null))
+            {
+                return;
+            }
 
             // Eight bytes cover the widest value shown, f64.
             byte[] dummy = new byte[8];
