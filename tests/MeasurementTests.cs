@@ -5,12 +5,15 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
+using MelriNo.Document;
 using MelriNo.Forms;
+using MelriNo.Graphic.Forms;
 using MelriNo.Hsi.Device;
 using MelriNo.Hmg4k.Device;
 using MelriNo.Hmg4k.Device.Configurations;
 using MelriNo.Hmg4k.Device.Forms;
 using MelriNo.Hmg4k.Jobs;
+using MelriNo.Recording.Reference;
 using Xunit;
 
 namespace MelriNo.Hmg4k.Tests
@@ -127,6 +130,68 @@ namespace MelriNo.Hmg4k.Tests
                     Assert.Equal(values.GetValue(i), values.GetMinValue(i));
                     Assert.Equal(values.GetValue(i), values.GetMaxValue(i));
                 }
+            }
+        }
+
+        [Fact]
+        public void MeasuredValuesDialogFollowsTheRecordingStateOnlyWhileOpen()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                MeasurementValuesDialogClass dialog = new MeasurementValuesDialogClass("Test", "MeasurementTests.Values", link.Device,
+                    (sender, e) => { }, new DocumentManagerClass(), new ReferenceRecordingManagerClass());
+                dialog.Show();
+                Button start = UiClass.Find<Button>(dialog, FooterButtonEnum.ApplicationSpecific1.ToString());
+                try
+                {
+                    link.Device.OnlineRecordingActive = true;
+                    Application.RaiseIdle(EventArgs.Empty);
+                    Assert.False(start.Enabled);
+                    link.Device.OnlineRecordingActive = false;
+                    Application.RaiseIdle(EventArgs.Empty);
+                    Assert.True(start.Enabled);
+                }
+                finally
+                {
+                    dialog.Close();
+                }
+
+                link.Device.OnlineRecordingActive = true;
+                Application.RaiseIdle(EventArgs.Empty);
+                Assert.True(start.Enabled, "the closed dialog still refreshes its footer");
+            }
+        }
+
+        [Fact]
+        public void TilesWithAPartlyFilledLastRowScrollToIt()
+        {
+            using (LinkClass link = new LinkClass())
+            using (PictureBox box = new PictureBox())
+            using (VScrollBar vertical = new VScrollBar())
+            using (HScrollBar horizontal = new HScrollBar())
+            {
+                link.Run(new ReceiveExtendedMeasurementValuesJobClass(link.Device));
+                int count = link.Device.MeasurementChannelCount;
+                Assert.True(count >= 3);
+                MeasurementSettingsClass settings = new MeasurementSettingsClass { PanelIllustration = PanelIllustrationEnum.Size_M };
+                new FormsMeasurementValuesDrawerClass(box, vertical, horizontal, link.Device, settings);
+                SizeF panel;
+                float padding;
+                using (Graphics graphics = box.CreateGraphics())
+                {
+                    MeasurementValuesPanelClass panelInfos = new MeasurementValuesPanelClass(settings.PanelIllustration,
+                        settings.ShowMinMaxValues, settings.ShowBars, new FormsCanvasClass(graphics, new Font("Arial", 8.0f), box.ClientSize), link.Device);
+                    panel = panelInfos.GetTotalSize();
+                    padding = panelInfos.Padding;
+                }
+                // All channels but the last fill the first row; the second row, with the last channel, is half in view.
+                box.ClientSize = new Size((int)((count - 0.5f) * (panel.Width + padding)), (int)(10 + 1.5f * (panel.Height + padding)));
+                using (Bitmap bitmap = new Bitmap(box.Width, box.Height))
+                {
+                    box.DrawToBitmap(bitmap, new Rectangle(0, 0, box.Width, box.Height));
+                }
+                Assert.True(vertical.Enabled, "no scroll bar for the partly filled last row");
+                Assert.True(vertical.Maximum >= 1);
             }
         }
 

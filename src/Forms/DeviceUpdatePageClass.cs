@@ -543,7 +543,10 @@ namespace MelriNo.Hmg4k.Device.Forms
 
                 StandardWindows.ShowMessage(Texts.UpdateStartingDownloadFailed);
             }
-            Page.SetText("UpdateDownloadTitleLabel", Texts.UpdateDownloadTitle);
+            else
+            {
+                Page.SetText("UpdateDownloadTitleLabel", Texts.UpdateDownloadTitle);
+            }
         }
 
         private static bool IsPlainFileName(string fileName)

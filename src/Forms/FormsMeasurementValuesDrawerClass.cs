@@ -155,14 +155,17 @@ namespace MelriNo.Hmg4k.Device.Forms
         /// <param name="e">Event arguments which contain a ref to a forms graphic.</param>
         private void PaintHandler(object sender, PaintEventArgs e)
         {
-            // A new canvas and font are built on every paint, sized to the sender's client area.
-            // The sender must be a PictureBox, otherwise the cast yields null and reading
-            // ClientSize fails.
-            CanvasClass canvas = new FormsCanvasClass(e.Graphics, new Font("Arial", 8.0f), (sender as PictureBox).ClientSize);
-            // Drawn under the values' lock so a poll does not change the channels while they are drawn.
-            lock (device.MeasurementValues.MyMeasurementValuesLocker)
+            // A new canvas and font are built on every paint, sized to the sender's client area,
+            // and released after it. The sender must be a PictureBox, otherwise the cast yields
+            // null and reading ClientSize fails.
+            using (Font font = new Font("Arial", 8.0f))
+            using (FormsCanvasClass canvas = new FormsCanvasClass(e.Graphics, font, (sender as PictureBox).ClientSize))
             {
-                Paint(canvas);
+                // Drawn under the values' lock so a poll does not change the channels while they are drawn.
+                lock (device.MeasurementValues.MyMeasurementValuesLocker)
+                {
+                    Paint(canvas);
+                }
             }
         }
 
@@ -399,9 +402,9 @@ namespace MelriNo.Hmg4k.Device.Forms
             int rowCount = Convert.ToInt32(Math.Floor((canvas.Height - startY) / panelInfos.GetTotalSize().Height));
             int drawPanelCount = rowCount * colCount;
 
-            // The row count passed here is channels divided by columns, rounded down, so a partly
-            // filled last row is not counted.
-            HandleScrollBarsForPanels(canvas, panelInfos, colCount, device.MeasurementChannelCount / colCount, drawPanelCount);
+            // The row count passed here is channels divided by columns, rounded up, so a partly
+            // filled last row is counted.
+            HandleScrollBarsForPanels(canvas, panelInfos, colCount, (device.MeasurementChannelCount + colCount - 1) / colCount, drawPanelCount);
 
             // The scroll value is a row index, so the first panel drawn is that row times the
             // column count.
@@ -610,10 +613,10 @@ namespace MelriNo.Hmg4k.Device.Forms
             if (measurementSettings.ShowBars)
             {
                 // move bar on row down
-                if (measurementSettings.ShowMinMaxValues && device.OnlineRecordingActive == false)
+                if (measurementSettings.ShowMinMaxValues)
                 {
-                    // The bar moves to the top of the row only when min/max text is shown and
-                    // online recording is off. Otherwise it keeps the Y of the text.
+                    // The bar moves to the top of the row only when min/max text is shown, which
+                    // then sits at the bottom. Otherwise it keeps the Y of the text.
                     txtStartY = y + 5;
                 }
 

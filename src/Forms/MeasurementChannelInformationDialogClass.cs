@@ -26,7 +26,8 @@ namespace MelriNo.Hmg4k.Device.Forms
             page = new PageClass("");
 
             pb = page.InsertPictureBox("InfoPictureBox", 250, 300000);
-            var canvas = new FormsCanvasClass(pb.CreateGraphics(), pb.Font, pb.Size);
+            var graphics = pb.CreateGraphics();
+            var canvas = new FormsCanvasClass(graphics, pb.Font, pb.Size);
             var items = this.Device.GetMeasurementChannelInformations();
             if (items.Count == 0)
             {
@@ -36,6 +37,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             {
                 PaintTable(canvas);
             }
+            graphics.Dispose();
 
             page.AddPaintEvent(PagePaintEvent);
 

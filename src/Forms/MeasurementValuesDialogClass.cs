@@ -121,6 +121,8 @@ namespace MelriNo.Hmg4k.Device.Forms
 				// The trailing dot limits this to child dialogs named "<Name>.<child>", such as
 				// the start-recording and sensor-configuration dialogs.
 				DialogManager.CloseByNamePath(Name + ".");
+				// The closed dialog no longer follows the recording state on idle.
+				Application.Idle -= new EventHandler(Application_Idle);
 			}
 
 			
@@ -211,8 +213,8 @@ namespace MelriNo.Hmg4k.Device.Forms
 			BaseDialog.MinimumSize = dialogSize;
 			BaseDialog.Header.Icon = Icons.MeasurementValues_32;
 
-			// Button states are recomputed on every idle pass, so they follow
-			// OnlineRecordingActive without an explicit event.
+			// Button states are recomputed on every idle pass while the dialog is open, so they
+			// follow OnlineRecordingActive without an explicit event.
 			Application.Idle += new EventHandler(Application_Idle);
 
 

@@ -50,6 +50,11 @@ namespace MelriNo.Hmg4k.Device.Forms
 		/// Übergeordneter Dialog.
 		/// </summary>
 		private DeviceDialogClass parent;
+
+		/// <summary>
+		/// Zuletzt angezeigtes Kontext-Menü der Einstellungen.
+		/// </summary>
+		private ContextMenuStrip settingsMenu;
 		#endregion
 		#region public properties
 		/// <summary>
@@ -366,11 +371,17 @@ namespace MelriNo.Hmg4k.Device.Forms
 		/// <param name="p">Die Koordinate, an der das Kontext-Menü geöffnet werden soll.</param>
 		private void ShowSettingsContextMenu(Point p)
 		{
+			// Das vorige Kontext-Menü freigeben
+			if (settingsMenu != null)
+			{
+				settingsMenu.Dispose();
+			}
+
 			// Kontext-Menü erstellen.
-			ContextMenuStrip menu = CreateSettingsContextMenu();
+			settingsMenu = CreateSettingsContextMenu();
 
 			// Menü anzeigen
-			menu.Show(mvc.TablePictureBox.PointToScreen(p));
+			settingsMenu.Show(mvc.TablePictureBox.PointToScreen(p));
 		}
 
 		/// <summary>
