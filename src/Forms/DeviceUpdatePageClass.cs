@@ -142,7 +142,7 @@ namespace MelriNo.Hmg4k.Device.Forms
         /// <summary>
         /// Update Url
         /// </summary>
-        public static string UpdateUrl = "http://update.example/Firmware/";
+        public static string UpdateUrl = "https://update.example/Firmware/";
 
         #region Types
 
