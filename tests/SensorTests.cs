@@ -82,6 +82,9 @@ namespace MelriNo.Hmg4k.Tests
                 Assert.NotEqual("", UiClass.ErrorOf(rangePage.Page, "LowerValueTextBox"));
                 rangePage.Page.SetText("LowerValueTextBox", "250");
                 rangePage.Page.SetText("UpperValueTextBox", "-50");
+                rangePage.Page.SetText("UnitComboBox", "kilopascal abs");
+                rangePage.Validate();
+                Assert.NotEqual("", UiClass.ErrorOf(rangePage.Page, "UnitComboBox"));
                 rangePage.Page.SetText("UnitComboBox", "kPa");
                 rangePage.Validate();
                 Assert.False(rangePage.Page.HasError());
@@ -329,6 +332,11 @@ namespace MelriNo.Hmg4k.Tests
                     Back(dialog, () => Memory(link).DigitalPorts[0].Name == "Pump" && On(dialog, "DigitalPortsPage")());
                     Back(dialog, On(dialog, "OverviewPage"));
 
+                    Memory(link).CanPort.PortMode = 2;
+                    Do(dialog, "CanConfigurationButton", On(dialog, "CanSettingsPage"));
+                    dialog.BaseDialog.PageBox.CurrentPage.SetSelectedIndex("BaudrateComboListBox", 4);
+                    Back(dialog, () => Memory(link).CanPort.Baudrate == 4 && On(dialog, "OverviewPage")());
+
                     Do(dialog, "AnalogSmartPortConfigurationButton", On(dialog, "AnalogSmartPortsSummaryPage"));
                     Do(dialog, "Channel2Button", On(dialog, "AnalogSmartPortPage"));
                     Do(dialog, "MeasuringRangeButton", On(dialog, "MeasuringRangePage"));
@@ -368,6 +376,34 @@ namespace MelriNo.Hmg4k.Tests
                     Assert.Equal((int)ReadoutFilterEnum.Lazy, dialog.BaseDialog.PageBox.CurrentPage.GetSelectedIndex("ReadoutFilterComboBox"));
                     dialog.BaseDialog.PageBox.CurrentPage.SetSelectedIndex("ReadoutFilterComboBox", (int)ReadoutFilterEnum.Off);
                     Back(dialog, () => link.StandIn.Memory.ReadoutFilter == ReadoutFilterEnum.Off && On(dialog, "OverviewPage")());
+                }
+                finally
+                {
+                    dialog.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void FailedSensorInfoTransmitLeavesBackwardWorking()
+        {
+            using (LinkClass link = new LinkClass())
+            {
+                SensorConfigurationDialogClass dialog = Open(link);
+                try
+                {
+                    Do(dialog, "AnalogSmartPortConfigurationButton", On(dialog, "AnalogSmartPortsSummaryPage"));
+                    Do(dialog, "Channel1Button", On(dialog, "AnalogSmartPortPage"));
+                    Do(dialog, "SensorRecognitionButton0", On(dialog, "HsiSensorInfoPage"));
+                    // The device does not answer while its memory is held, so the transmit fails.
+                    lock (link.StandIn.Memory)
+                    {
+                        Back(dialog, On(dialog, "OverviewPage"));
+                    }
+                    UiClass.Pump(500);
+                    Do(dialog, "SensorAdditionalsButton", On(dialog, "SensorAdditionalsPage"));
+                    Do(dialog, "UnitListButton", On(dialog, "UnitListPage"));
+                    Back(dialog, On(dialog, "SensorAdditionalsPage"));
                 }
                 finally
                 {

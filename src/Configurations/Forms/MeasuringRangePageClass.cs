@@ -296,7 +296,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 {
                 // Only units that are not yet in the list are length checked (at most 13
                 // characters), since existing entries are accepted as they are.
-                if (Page.GetSelectedIndex("UnitComboBox") > 0)
+                if (Page.GetSelectedIndex("UnitComboBox") != 0)
                     {
                     string unitName = Page.GetText("UnitComboBox");
                     if (!Device.SensorConfiguration.UnitList.Contains(unitName))

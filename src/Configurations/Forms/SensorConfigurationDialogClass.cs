@@ -276,7 +276,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         if (this.analogSmartPortPage.RequestedHsiSensorInformation == null)
           return;
         // A fresh info page is created for the port that is shown now. It is removed again and the
-        // field set back to null when the user goes back, or after its data has been transmitted.
+        // field set back to null when the user goes back, after its data has been transmitted, or
+        // when a job fails.
         this.hsiSensorInfoPage = new HsiSensoriInfoPageClass(this.analogSmartPortPage.AnalogSmartPort);
         this.BaseDialog.PageBox.Add(this.hsiSensorInfoPage.Page);
         this.analogSmartPortPage.ResetRequestedHsiSensorInformation();
@@ -730,8 +731,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
     }
 
     /// <summary>
-    /// Any failed job sends the user back to the overview. Pending transmit requests and the
-    /// dynamically added list pages are dropped, so nothing is sent again automatically.
+    /// Any failed job sends the user back to the overview. Pending transmit requests, the
+    /// dynamically added list pages and the sensor info page are dropped, so nothing is sent
+    /// again automatically.
     /// </summary>
     protected override void OnTransmissionError()
     {
@@ -748,6 +750,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       this.analogSmartPortsPage.ResetTransmitRequest();
       this.unitListPage = (UnitListPageClass) null;
       this.analogSignalListPage = (AnalogSignalListPageClass) null;
+      if (this.hsiSensorInfoPage != null)
+        this.BaseDialog.PageBox.Remove(this.hsiSensorInfoPage.Page.Name);
+      this.hsiSensorInfoPage = (HsiSensoriInfoPageClass) null;
     }
 
     protected override void OnTransmissionCancel() => this.RefreshFooter();
@@ -867,7 +872,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
           this.hcsiChannelPage.Page.Box.ShowErrorMessages();
       }
       else if (currentPage == this.canConfigurationPage.Page)
+      {
+        this.canConfigurationPage.UpdateData();
         this.QueueSchedule((JobClass) new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+      }
       else if (currentPage == this.virtualChannelsPage.Page)
         this.BaseDialog.PageBox.Select(this.overviewPage.Name);
       else if (currentPage == this.virtualChannelPage.Page)
