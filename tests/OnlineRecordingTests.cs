@@ -79,7 +79,8 @@ namespace MelriNo.Hmg4k.Tests
         /// <summary>
         /// The user's path: Start Recording in the measured values dialog opens the recording dialog; Start records
         /// (the values stay current without polling, and the measured values dialog refuses to close); Remark; Stop
-        /// saves the file, opens it, and the recording loads back with the stand-in's records.
+        /// saves the file (past a shorter file of the same name), opens it, and the recording loads back with the
+        /// stand-in's records. A second recording into a missing folder tells the user why it is not saved.
         /// </summary>
         [Fact]
         public void RecordingStartedStoppedAndSavedHoldsTheRecordsAndLoadsBack()
@@ -104,6 +105,7 @@ namespace MelriNo.Hmg4k.Tests
                     ApplicationSettings.Ini.WriteInt32("SaveMode", MelriNo.Device.Configuration.Recording.SaveModeEnum.Immediately);
                     ApplicationSettings.Ini.WriteString("Directory", folder + Path.DirectorySeparatorChar);
                     ApplicationSettings.Ini.WriteString("FileName", "Test");
+                    File.WriteAllText(Path.Combine(folder, "Test-1_x.herf4"), "");
                     MeasurementValuesDialogClass values = OpenMeasuredValues(link, documents);
                     Click(values.BaseDialog.Form, "ApplicationSpecific1");
                     Form recording = null;
@@ -127,7 +129,7 @@ namespace MelriNo.Hmg4k.Tests
                     UiClass.WaitFor(() => UiClass.Find<Control>(recording, "Close").Enabled);
                     Assert.False(link.Device.OnlineRecordingActive);
 
-                    string file = Directory.GetFiles(folder, "*.herf4").Single();
+                    string file = Directory.GetFiles(folder, "Test-0*.herf4").Single();
                     Assert.Matches(@"^Test-000000_\d{6}-\d{6}\.herf4$", Path.GetFileName(file));
                     RecordingClass loaded = new RecordingClass { FilePath = (PathClass)file };
                     Assert.True(loaded.LoadFromFile());
@@ -141,6 +143,13 @@ namespace MelriNo.Hmg4k.Tests
                     }
                     Assert.Single(loaded.Remarks);
                     Assert.Equal(loaded.Records.Count, documents.Documents[0].Records.Count);
+
+                    link.Device.RecordingConfiguration.PcFolderName = (PathClass)(Path.Combine(folder, "missing") + Path.DirectorySeparatorChar);
+                    Click(recording, "CustomButton1");
+                    UiClass.WaitFor(() => link.Device.OnlineRecordingActive, 10000);
+                    Click(recording, "CustomButton1");
+                    UiClass.WaitFor(() => UiClass.Find<Control>(recording, "Close").Enabled, 10000);
+                    Assert.Contains(messages, m => m.Contains("missing"));
 
                     values.Close();
                     UiClass.WaitFor(() => !values.BaseDialog.Form.Visible && !recording.Visible);

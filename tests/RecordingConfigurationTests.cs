@@ -89,7 +89,7 @@ namespace MelriNo.Hmg4k.Tests
         }
 
         [Fact]
-        public void ZoomListFollowsSampleRateAndDurationAndAZoomLeftBehindIsMarked()
+        public void ZoomListFollowsSampleRateAndDurationAndAZoomLeftBehindMovesIntoIt()
         {
             using (LinkClass link = new LinkClass())
             {
@@ -110,13 +110,22 @@ namespace MelriNo.Hmg4k.Tests
                     Assert.Equal(19, link.Device.RecordingConfiguration.ZoomRange);
                     Assert.False(page.Page.HasError());
 
-                    // 2 s samples need 20 min (code 21): the chosen 10 min no longer spans 500 samples.
+                    // 2 s samples need 20 min (code 21): the chosen 10 min no longer spans 500 samples
+                    // and moves up to 20 min, shown as the chosen entry.
                     page.Page.SetSelectedIndex("CurveSampleRateComboListBox", 11 - 1);
                     Assert.Equal(3, zoom.Items.Count);
-                    Assert.True(page.Page.HasError());
-                    Assert.False(link.Device.RecordingConfiguration.IsValid());
-                    page.Page.SetSelectedIndex("ZoomRangeComboListBox", 1);
                     Assert.Equal(21, link.Device.RecordingConfiguration.ZoomRange);
+                    Assert.Equal(1, zoom.SelectedIndex);
+                    Assert.False(page.Page.HasError());
+                    Assert.True(link.Device.RecordingConfiguration.IsValid());
+
+                    // 30 min chosen, then a 30 min duration: the zoom moves down to 20 min, and
+                    // Refresh selects that entry.
+                    page.Page.SetSelectedIndex("ZoomRangeComboListBox", 2);
+                    page.Page.SetSelectedIndex("MaxDurationComboListBox", 22 - 16);
+                    Assert.Equal(21, link.Device.RecordingConfiguration.ZoomRange);
+                    page.Refresh();
+                    Assert.Equal(1, zoom.SelectedIndex);
                     Assert.False(page.Page.HasError());
 
                     // A shorter duration than the zoom empties the list down to "off".
@@ -139,11 +148,14 @@ namespace MelriNo.Hmg4k.Tests
                 DeviceDialogClass dialog = OpenDialog(link);
                 RecordingConfigurationClass configuration = link.Device.RecordingConfiguration;
                 configuration.RecordingMode = RecordingModeEnum.TimeRecording;
+                configuration.EventSet.RepeatingCount = 0;
                 RecordingEventSetPageClass page = new RecordingEventSetPageClass(dialog);
                 Show(dialog, page.Page);
                 try
                 {
                     page.Refresh(configuration.EventSet);
+                    // The hidden count of the stop mode is not checked.
+                    Assert.True(page.ValidateData());
                     UiClass.Click(dialog, "BeginEventCheckBox");
                     Assert.True(configuration.EventSet.BeginEvent.Active && page.TransmitRequest);
                     UiClass.Click(dialog, "EndEventButton");

@@ -32,8 +32,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             this.recordingConfiguration = recordingConfiguration;
 
             pictureBox.BackColor = System.Drawing.Color.White;
-            // Resize only invalidates; the layout widths are not recomputed, because the
-            // initialized flag stays set.
+            // Resize clears the initialized flag and invalidates, so the layout widths and row
+            // height are measured again at the new size.
             pictureBox.Resize += ChangeHandler;
             pictureBox.Paint += PaintHandler;
         }
@@ -45,6 +45,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
         private void ChangeHandler(object sender, EventArgs e)
         {
+            RecordingInfortionDrawerInitialized = false;
             pictureBox.Invalidate(true);
         }
 
@@ -69,8 +70,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
             float space = 3;
         
-            // Widths and row height are measured only once, from the canvas size at the first
-            // paint.
+            // Widths and row height are measured at the first paint and again after a resize,
+            // from the canvas size.
             if (!RecordingInfortionDrawerInitialized)
             {
                 canvas.SetBoldFont();

@@ -34,6 +34,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         private GraphicToolClass graphicTool = new GraphicToolClass();
         private FormsOnlineRecordingInformationDrawer onlineRecordingInformationDrawer;
         private DeviceDialogClass parent;
+        /// <summary>
+        /// The context menu built last; it is released when the next one is built
+        /// </summary>
+        private ContextMenuStrip lastContextMenu;
 
         /// <summary>
         /// Returns null without a parent; the constructor and the zoom menu read
@@ -473,8 +477,14 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         /// <returns></returns>
         private ContextMenuStrip CreateContextMenu()
         {
+            // A new menu comes with a new right-click, so the last one is closed by now.
+            if (this.lastContextMenu != null)
+            {
+                this.lastContextMenu.Dispose();
+            }
             ContextMenuStrip menu = new ContextMenuStrip();
             menu.BackColor = SystemColors.Control;
+            this.lastContextMenu = menu;
             return menu;
         }
 

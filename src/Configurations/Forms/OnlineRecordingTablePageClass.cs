@@ -47,6 +47,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         private FormsOnlineRecordingInformationDrawer onlineRecordingInformationDrawer;
 
         private DeviceDialogClass parent;
+        /// <summary>
+        /// The context menu built last; it is released when the next one is built
+        /// </summary>
+        private ContextMenuStrip lastContextMenu;
 
         /// <summary>
         /// The table view
@@ -196,8 +200,14 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         /// <returns>The created context menu</returns>
         private ContextMenuStrip CreateContextMenu()
         {
+            // A new menu comes with a new right-click, so the last one is closed by now.
+            if (this.lastContextMenu != null)
+            {
+                this.lastContextMenu.Dispose();
+            }
             ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
             contextMenuStrip.BackColor = SystemColors.Control;
+            this.lastContextMenu = contextMenuStrip;
 
             return contextMenuStrip;
         }
@@ -226,9 +236,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         /// </summary>
         public void Refresh()
         {
-            // Locks the recording object so the table and the information strip are drawn from the
-            // same state while data may be added. The chart page locks MyRecordingLocker instead,
-            // so the two pages do not share a lock.
+            // Locks the recording object, which is its MyRecordingLocker, so the table and the
+            // information strip are not drawn while a job adds data.
             lock (onlineRecording)
             {
                 tableView.RefreshOnline();

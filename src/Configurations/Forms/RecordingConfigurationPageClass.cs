@@ -123,8 +123,11 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             // there.
             this.Device.RecordingConfiguration.CurveSampleRate = (int)sender.GetSelectedIndex(e.Name) + 1;
             HandleZoomRangeLimits();
-            // The zoom list is rebuilt because zrMin depends on the sample rate.
+            // The zoom list is rebuilt because zrMin depends on the sample rate. It then shows the
+            // zoom that HandleZoomRangeLimits kept: 0 as the extra first entry, a code k as entry
+            // k - zrMin + 1.
             sender.SetListItems("ZoomRangeComboListBox", TimeListClass.GetTimeListItems(zrMin, zrMax, true));
+            sender.SetSelectedIndex("ZoomRangeComboListBox", this.Device.RecordingConfiguration.ZoomRange == 0 ? 0 : this.Device.RecordingConfiguration.ZoomRange - zrMin + 1);
             RefreshErrorState();
          }
 
@@ -272,9 +275,11 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             {
                 sender.SetSelectedIndex("LogMaxDurationComboListBox", index);
             }
-            // zrMax depends on the duration, so the limits and the zoom list are recomputed.
+            // zrMax depends on the duration, so the limits and the zoom list are recomputed, and the
+            // list shows the zoom that was kept.
             HandleZoomRangeLimits();
             sender.SetListItems("ZoomRangeComboListBox", TimeListClass.GetTimeListItems(zrMin, zrMax, true));
+            sender.SetSelectedIndex("ZoomRangeComboListBox", this.Device.RecordingConfiguration.ZoomRange == 0 ? 0 : this.Device.RecordingConfiguration.ZoomRange - zrMin + 1);
             RefreshErrorState();
         }
 
@@ -567,13 +572,13 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                     break;
                 }
             }
-            // A zoom of 0 is kept as it is. Any other value is clamped to 15 to 35, or set to 0
-            // when the range is empty.
+            // A zoom of 0 is kept as it is. Any other value is clamped to zrMin to zrMax, or set
+            // to 0 when the range is empty.
             if (Device.RecordingConfiguration.ZoomRange != 0)
             {
                 if (zrMin <= zrMax)
                 {
-                    this.Device.RecordingConfiguration.ZoomRange = Math.Max(Math.Min((int)this.Device.RecordingConfiguration.ZoomRange, 35), 15);
+                    this.Device.RecordingConfiguration.ZoomRange = Math.Max(Math.Min((int)this.Device.RecordingConfiguration.ZoomRange, zrMax), zrMin);
                 }
                 else
                 {

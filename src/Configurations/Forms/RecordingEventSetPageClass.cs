@@ -349,10 +349,13 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         {
             Page.ClearAllErrors();
             string RepeatingCountText = Page.GetText("RepeatingCountTextBox");
-            // The count must be an integer from 1 to 1000. It is checked in every repeat mode,
-            // even when the field is hidden.
-            var result = Validator.ValidateIntegerInput(RepeatingCountText, 1, 1000);
-            Page.SetError("RepeatingCountTextBox", "", result.ErrorMessage);
+            // The count must be an integer from 1 to 1000. It is only checked in the limited repeat
+            // mode, the only one that shows the field and that UpdateData reads it in.
+            if (Page.GetSelectedIndex("RepeatingModeComboListBox") > 1)
+            {
+                var result = Validator.ValidateIntegerInput(RepeatingCountText, 1, 1000);
+                Page.SetError("RepeatingCountTextBox", "", result.ErrorMessage);
+            }
             return !Page.HasError();
         }
 

@@ -285,8 +285,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 			Boolean commentEnabled = false;
 			if (onlineRecordingState == OnlineRecordingEnum.Recording)
 			{
-				// No more than 32 remarks can be added during one recording.
-				commentEnabled = onlineRecording.Remarks.Count < 32;
+				// No more than 32 remarks can be added during one recording, and only once a
+				// record has arrived that the remark can be attached to.
+				commentEnabled = onlineRecording.Remarks.Count < 32 && onlineRecording.MetaData.Common.RecordCount > 0;
 			}
 
 			BaseDialog.Footer.SetEnabled(TriggerButton, increaseRecordcount);
@@ -528,8 +529,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
 			else if (CurrentJob is StartOnlineRecordingJobClass)
 			{
-				// On success Result holds a boxed Boolean. Otherwise it holds a result object that
-				// is shown to the user, and the state goes back to Idle.
+				// Result converts to true on success. Otherwise its error message is shown to the
+				// user, and the state goes back to Idle.
 				if ((Boolean)((StartOnlineRecordingJobClass)CurrentJob).Result)
 				{
 					device.OnlineRecordingActive = true;
@@ -764,8 +765,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 				{
 					// Keeps only "<name>-<6 digits>" from each existing file, which is the name
 					// length plus 7 characters. For example "Rec-000012_010124-101500" becomes
-					// "Rec-000012", so the date suffix does not affect the comparison.
-					filePartList.Add(filePath.FileNameWithoutExtension.Substring(0, fileName.FileName.Length + 7));
+					// "Rec-000012", so the date suffix does not affect the comparison. A shorter
+					// name, such as "Rec-1_x", is kept whole and matches no number.
+					filePartList.Add(filePath.FileNameWithoutExtension.Substring(0, Math.Min(filePath.FileNameWithoutExtension.Length, fileName.FileName.Length + 7)));
 				}
 
 				// Numbers run from 000000 to 999999. If all are taken, the loop ends without a
@@ -785,8 +787,12 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 					}
 				}
 			}
-			// Null is returned when the folder cannot be listed or no number is free. Callers
-			// check for this and then skip saving the recording.
+			else
+			{
+				StandardWindows.ShowResultMessage(result);
+			}
+			// Null is returned when the folder cannot be listed (the user has been told why) or
+			// no number is free. Callers check for this and then skip saving the recording.
 			return null;
 		}
 		/////////////////////////////////////////////////////////////////////////////////
