@@ -154,8 +154,9 @@ namespace MelriNo.Hmg4k.Tests
                 try
                 {
                     page.Refresh(configuration.EventSet);
-                    // The hidden count of the stop mode is not checked.
+                    // The hidden count of the stop mode is checked neither by the page nor by the event set.
                     Assert.True(page.ValidateData());
+                    Assert.True(configuration.EventSet.Check());
                     UiClass.Click(dialog, "BeginEventCheckBox");
                     Assert.True(configuration.EventSet.BeginEvent.Active && page.TransmitRequest);
                     UiClass.Click(dialog, "EndEventButton");

@@ -54,7 +54,7 @@ namespace MelriNo.Hmg4k.Device.Configurations
                 return new ResultClass(Texts.TriggerEvent + ": " + result.ErrorMessage);
             }
             if (this.TriggerPosition < 0 || this.TriggerPosition > 10 || this.RepeatingMode < 0 || this.RepeatingMode > 2
-                || this.RepeatingCount < 1 || this.RepeatingCount > 1000)
+                || (this.RepeatingMode == 2 && (this.RepeatingCount < 1 || this.RepeatingCount > 1000)))
             {
                 return new ResultClass("Trigger position or repetition out of range.");
             }
