@@ -55,7 +55,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
             {
 				// Set caption.
 				this.BaseDialog.Header.Caption = "";
-
+                
                 if (value != this.connection)
                 {
                     // Another connection's tracer starts again at its first entry.
