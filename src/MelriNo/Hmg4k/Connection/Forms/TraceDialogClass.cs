@@ -629,6 +629,9 @@ namespace MelriNo.Hmg4k.Connection.Forms
             	// Closing the dialog stops tracing that the Connection setter started.
             	this.connection.Tracer.Enabled = false;
             }
+
+            // A closed dialog no longer refreshes its buttons on idle.
+            System.Windows.Forms.Application.Idle -= this.OnIdle;
         }
 
 		/// <summary>
