@@ -163,7 +163,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
 
 			this.BaseDialog.Closed += this.DialogClosed;
 
-            // Refreshes the Start and Stop enabled states whenever the application goes idle.
+            // Refreshes the Start and Stop enabled states whenever the application goes idle, until the dialog closes.
             System.Windows.Forms.Application.Idle += this.OnIdle;
 		}
 		#endregion Construction and Destructions
