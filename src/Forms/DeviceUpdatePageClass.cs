@@ -61,7 +61,7 @@ namespace MelriNo.Hmg4k.Device.Forms
         /// <param name="e">The <see cref="DownloadProgressChangedEventArgs" /> instance containing the event data.</param>
         private void DownloadProgressChanged(object sender, System.Net.DownloadProgressChangedEventArgs e)
         {
-            var percentage = (double)e.ProgressPercentage * 0.01;
+            var percentage = e.ProgressPercentage * 0.01;
             Page.SetProgress("DownloadProgressBar", percentage);
         }
 
@@ -113,7 +113,7 @@ namespace MelriNo.Hmg4k.Device.Forms
 
         private UpdateCheck updateCheck;
         private PathClass location;
-        private FirmwareClass updateFileName;
+        private FirmwareClass updateFirmware;
 
         /// <summary>
         /// The update control XML that is downloaded from the web server
@@ -207,8 +207,8 @@ namespace MelriNo.Hmg4k.Device.Forms
                 case UpdateSteps.ShowLatestUpdate:
                     BackEnabled = true;
                     NextEnabled = true;
-                    updateFileName = controlData.GetRecentUpdate(device.DeviceId.Version, device.DeviceId.Release);
-                    Page.SetText("UpdateDataTextBox", updateFileName.FirmwareName);
+                    updateFirmware = controlData.GetRecentUpdate(device.DeviceId.Version, device.DeviceId.Release);
+                    Page.SetText("UpdateDataTextBox", updateFirmware.FirmwareName);
                     break;
                 case UpdateSteps.ShowAllUpdates:
                     BackEnabled = true;
@@ -222,7 +222,7 @@ namespace MelriNo.Hmg4k.Device.Forms
                 case UpdateSteps.SaveUpdate:
                     BackEnabled = true;
                     NextEnabled = true;
-                    Page.SetText("UpdateSaveAsTextBox", (string)location + updateFileName);
+                    Page.SetText("UpdateSaveAsTextBox", (string)location + updateFirmware);
                     break;
                 case UpdateSteps.ErrorOnUpdateRequest:
                     BackEnabled = true;
@@ -260,7 +260,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             switch (currentStep)
             {
                 case UpdateSteps.ShowLatestUpdate:
-                    if (updateFileName == null)
+                    if (updateFirmware == null)
                     {
                         Page.SetError("UpdateDataLabel", "", Texts.UpdateConnectionFailed);
                     }
@@ -322,7 +322,7 @@ namespace MelriNo.Hmg4k.Device.Forms
 
                     // ShowLatestUpdate
                     case UpdateSteps.ShowLatestUpdate:
-                        if (updateFileName != null)
+                        if (updateFirmware != null)
                         {
                             currentStep = UpdateSteps.SaveUpdate;
                         }
@@ -529,9 +529,9 @@ namespace MelriNo.Hmg4k.Device.Forms
 
         private void StartDownload(PageClass sender, PageEventArgs e)
         {
-            var url = $"{GetFirmwareUrl()}{updateFileName.FirmwareName}";
-            if (!IsPlainFileName(updateFileName.FirmwareName) ||
-                !updateService.DownloadFile(url, (PathClass)$"{location}{updateFileName.FirmwareName}", true))
+            var url = $"{GetFirmwareUrl()}{updateFirmware.FirmwareName}";
+            if (!IsPlainFileName(updateFirmware.FirmwareName) ||
+                !updateService.DownloadFile(url, (PathClass)$"{location}{updateFirmware.FirmwareName}", true))
             {
                 BackEnabled = true;
                 Page.SetEnabled("CancelDownloadButton", false);
@@ -569,7 +569,7 @@ namespace MelriNo.Hmg4k.Device.Forms
         {
             NextEnabled = true;
 
-            updateFileName = sender.GetSelectedItem<Update.FirmwareClass>(e.Name);
+            updateFirmware = sender.GetSelectedItem<Update.FirmwareClass>(e.Name);
         }
 
         /// <summary>
@@ -596,7 +596,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             var locationTemporary = StandardWindows.PromptForFolder((string)location, Texts.UpdateSelectDirectory);
             if (DirectoryUtilities.Exists(locationTemporary))
             {
-                sender.SetText("UpdateSaveAsTextBox", (string)locationTemporary + updateFileName);
+                sender.SetText("UpdateSaveAsTextBox", (string)locationTemporary + updateFirmware);
                 location = locationTemporary;
             }
         }
