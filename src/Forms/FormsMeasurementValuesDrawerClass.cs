@@ -206,11 +206,11 @@ namespace MelriNo.Hmg4k.Device.Forms
         /// <param name="tableInfos">Tables infos</param>
         private void HandleScrollBarsForTable(CanvasClass canvas, MeasurementValuesTableClass tableInfos)
         {
-            // calc number of pixel available for table
-            float availablePixels = (canvas.Height - MarginTop - tableInfos.TableHeaderRowHeight) / tableInfos.TableRowHeight;
+            // calc number of rows that fit in the table area
+            float fittingRows = (canvas.Height - MarginTop - tableInfos.TableHeaderRowHeight) / tableInfos.TableRowHeight;
 
-            // calc number of visible rows for this pixels
-            int availableRows = Convert.ToInt32(Math.Floor(availablePixels));
+            // calc number of whole visible rows
+            int availableRows = Convert.ToInt32(Math.Floor(fittingRows));
 
             // The bar is also shown when the channel count exactly equals the number of whole rows
             // that fit.
@@ -297,7 +297,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             // Rounds up, so a partly filled last row counts as a row. Example: 10 channels in 3
             // columns gives 3 full rows plus 1, so 4.
             int channels = device.MeasurementChannelCount;
-            int columns = GetPanelsRowCount(canvasWidth, panelWidth);
+            int columns = GetPanelColumnCount(canvasWidth, panelWidth);
             int complete = channels / columns;
             if (channels % columns != 0)
             {
@@ -312,7 +312,7 @@ namespace MelriNo.Hmg4k.Device.Forms
         /// <param name="canvasWidth"></param>
         /// <param name="panelWidth"></param>
         /// <returns></returns>
-        private int GetPanelsRowCount(float canvasWidth, float panelWidth)
+        private int GetPanelColumnCount(float canvasWidth, float panelWidth)
         {
             // Both side margins are subtracted before dividing. At least one column is returned so
             // that a canvas narrower than one panel doesn't cause a division by zero in
@@ -362,7 +362,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             float startY = MarginTop;
             // Same row capacity as computed in HandleScrollBarsForTable. It is kept as a fraction
             // on purpose.
-            float availablePixels = (canvas.Height - MarginTop - tableInfos.TableHeaderRowHeight) / tableInfos.TableRowHeight;
+            float fittingRows = (canvas.Height - MarginTop - tableInfos.TableHeaderRowHeight) / tableInfos.TableRowHeight;
 
             DrawTableHeader(canvas, startX, startY, tableInfos);
             // Rows start below the header band, whose height is one text line plus MarginTop,
@@ -372,7 +372,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             // Comparing against the fractional capacity also draws a partly visible last row. With
             // 9.6 rows of space, offsets 0 through 9 pass, so 10 rows are drawn and the tenth is
             // clipped at the bottom.
-            for (int i = vScrollBar.Value; (i) < device.MeasurementChannelCount && (i - vScrollBar.Value) < availablePixels; i++)
+            for (int i = vScrollBar.Value; (i) < device.MeasurementChannelCount && (i - vScrollBar.Value) < fittingRows; i++)
             {
                 DrawTableRow(canvas, startX, startY, tableInfos, i);
                 startY += tableInfos.TableRowHeight;
@@ -390,7 +390,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             float startY = MarginTop;
 
             // The column count uses the picture box client width and includes padding per panel.
-            // GetPanelsRowCount works differently, subtracting margins and leaving padding out.
+            // GetPanelColumnCount works differently, subtracting margins and leaving padding out.
             int colCount = Convert.ToInt32(Math.Floor((pictureBox.ClientSize.Width) / (panelInfos.GetTotalSize().Width + panelInfos.Padding)));
             // A box narrower than one panel still shows one column, and colCount also serves as a
             // divisor below.
