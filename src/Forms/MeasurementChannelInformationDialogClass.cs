@@ -89,7 +89,7 @@ namespace MelriNo.Hmg4k.Device.Forms
         {
             var width = 0;
 
-            var l = new string[this.Device.MeasurementChannelCount];
+            var cells = new string[this.Device.MeasurementChannelCount];
             var headline = "";
             for (var i = 0; i < this.Device.MeasurementChannelCount; i++)
             {
@@ -97,16 +97,16 @@ namespace MelriNo.Hmg4k.Device.Forms
                 switch (toDraw)
                 {
                     case 0:
-                        l[i] = item.Id;
+                        cells[i] = item.Id;
                         break;
                     case 1:
-                        l[i] = item.Name;
+                        cells[i] = item.Name;
                         break;
                     case 2:
-                        l[i] = $"{item.Range.LowerValue.Format(item.Decimals)} bis {item.Range.UpperValue.Format(item.Decimals)} {item.Unit}";
+                        cells[i] = $"{item.Range.LowerValue.Format(item.Decimals)} bis {item.Range.UpperValue.Format(item.Decimals)} {item.Unit}";
                         break;
                 }
-                width = Math.Max((int)canvas.GetTextWidth(l[i]), width);
+                width = Math.Max((int)canvas.GetTextWidth(cells[i]), width);
             }
             switch (toDraw)
             {
@@ -128,7 +128,7 @@ namespace MelriNo.Hmg4k.Device.Forms
             canvas.SetRegularFont();
             for (var i = 0; i < this.Device.MeasurementChannelCount; i++)
             {
-                canvas.DrawText(pos.X, pos.Y, l[i]);
+                canvas.DrawText(pos.X, pos.Y, cells[i]);
                 pos.Y += 25;
             }
             pos.X += width + 5;
