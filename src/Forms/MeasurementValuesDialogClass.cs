@@ -179,8 +179,8 @@ namespace MelriNo.Hmg4k.Device.Forms
 		/// <param name="name">Name, den der Dialog im <see cref="DialogManagerClass"/> aufweist.</param>
 		/// <param name="device">Gerät, mit dem der Dialog verknüpft ist.</param>
 		/// <param name="documentManager">Der Dokumenten-Manager</param>
-		/// <param name="DialogClosed">Die Callback-Methode, die aufgerufen wird, wenn der Dialog geschlossen ist.</param>
-		public MeasurementValuesDialogClass(string parentText, string name, Hmg4kDeviceClass device, DialogEventHandler DialogClosed, MelriNo.Document.DocumentManagerClass documentManager, ReferenceRecordingManagerClass referenceRecordingManager)
+		/// <param name="dialogClosed">Die Callback-Methode, die aufgerufen wird, wenn der Dialog geschlossen ist.</param>
+		public MeasurementValuesDialogClass(string parentText, string name, Hmg4kDeviceClass device, DialogEventHandler dialogClosed, MelriNo.Document.DocumentManagerClass documentManager, ReferenceRecordingManagerClass referenceRecordingManager)
 			: base(name, device, true)
 		{
 			this.parentText = parentText;
@@ -278,7 +278,7 @@ namespace MelriNo.Hmg4k.Device.Forms
 			// This sets the interval at which OnRefresh is called.
 			SetRefreshInterval(50);
 
-			BaseDialog.Closed += DialogClosed;
+			BaseDialog.Closed += dialogClosed;
 			BaseDialog.Closing += DialogClosing;
 
 			// No configuration request is pending at start.
