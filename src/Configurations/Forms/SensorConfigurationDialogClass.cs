@@ -70,7 +70,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       // PageBox's automatic list rule.
       this.BaseDialog.PageBox.ListVisibility = PageBoxClass.ListVisibilityEnum.Auto;
       this.BaseDialog.Form.Text = parentText + " - " + device.DeviceId.Family + " - " + Texts.MeasurementChannelConfiguration;
-      this.BaseDialog.Header.Icon = (System.Drawing.Image) MelriNo.Hmg4k.Icons.Settings_32;
+      this.BaseDialog.Header.Icon = MelriNo.Hmg4k.Icons.Settings_32;
       this.CreateOverviewPage();
       this.BaseDialog.PageBox.Add(this.overviewPage);
       this.measuredValuesDisplaySettingsPage = new MeasuredValuesDisplaySettingsPageClass(device.OnlineRecordingActive, device, measurementSettings);
@@ -168,20 +168,20 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
     private void LoadConfigurationButtonClicked(PageClass sender, PageEventArgs e)
     {
       // An empty or cancelled selection returns without touching the device.
-      PathClass pathClass = StandardWindows.PromptForSingleOpen("hesf4", Texts.ConfigurationFilter);
-      if (MelriNo.Io.PathClass.IsNullOrEmpty(pathClass))
+      PathClass path = StandardWindows.PromptForSingleOpen("hesf4", Texts.ConfigurationFilter);
+      if (MelriNo.Io.PathClass.IsNullOrEmpty(path))
         return;
       // The file is applied directly through the device, not through the job queue. On success,
       // the file comment dialog is shown read-only (last argument false). The save path shows it
       // with true.
-      ResultClass resultClass = this.device.LoadCompleteConfiguration(pathClass);
-      if ((bool) resultClass)
+      ResultClass result = this.device.LoadCompleteConfiguration(path);
+      if (result)
       {
         new FileCommentDialogClass("FileCommentDialog", this.device, false).ShowModal();
       }
       else
       {
-        StandardWindows.ShowResultMessage(resultClass);
+        StandardWindows.ShowResultMessage(result);
       }
     }
 
@@ -189,7 +189,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
     /// Saving first reads the whole raw configuration from the device. The save comment dialog
     /// opens only in OnTransmissionSuccess, after that read has finished.
     /// </summary>
-    private void SaveConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule((JobClass) new ReceiveCompleteRawSensorConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+    private void SaveConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule(new ReceiveCompleteRawSensorConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
 
     private void SensorAdditionalsButtonClicked(PageClass sender, PageEventArgs e)
     {
@@ -197,13 +197,13 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       this.RefreshFooter();
     }
 
-    private void VirtualChannelConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule((JobClass) new ReceiveVirtualChannelsJobClass(this.device), ProgressSequenceEnum.Global);
+    private void VirtualChannelConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule(new ReceiveVirtualChannelsJobClass(this.device), ProgressSequenceEnum.Global);
 
-    private void CanConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule((JobClass) new ReceiveExtendedCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+    private void CanConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule(new ReceiveExtendedCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
 
-    private void DigitalPortConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule((JobClass) new ReceiveExtendedDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
+    private void DigitalPortConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule(new ReceiveExtendedDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
 
-    private void AnalogSmartPortConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule((JobClass) new ReceiveExtendedAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
+    private void AnalogSmartPortConfigurationButtonClicked(PageClass sender, PageEventArgs e) => this.QueueSchedule(new ReceiveExtendedAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
 
     /// <summary>
     /// During online recording no device read is queued. The page is refreshed from the settings
@@ -212,7 +212,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
     private void MeasuredValuesDisplaySettingsButtonClicked(PageClass sender, PageEventArgs e)
     {
       if (!this.device.OnlineRecordingActive)
-        this.QueueSchedule((JobClass) new ReceiveDisplayFilterJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new ReceiveDisplayFilterJobClass(this.device), ProgressSequenceEnum.Global);
       else
       {
         this.measuredValuesDisplaySettingsPage.Refresh();
@@ -229,8 +229,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
     /// </summary>
     private void RefreshFooter()
     {
-      this.BaseDialog.Footer.SetEnabled(FooterButtonEnum.Close, (object) this.BaseDialog.PageBox.CurrentPage == (object) this.overviewPage);
-      this.BaseDialog.Footer.SetEnabled(FooterButtonEnum.Backward, (object) this.BaseDialog.PageBox.CurrentPage != (object) this.overviewPage);
+      this.BaseDialog.Footer.SetEnabled(FooterButtonEnum.Close, this.BaseDialog.PageBox.CurrentPage == this.overviewPage);
+      this.BaseDialog.Footer.SetEnabled(FooterButtonEnum.Backward, this.BaseDialog.PageBox.CurrentPage != this.overviewPage);
     }
 
     /// <summary>
@@ -254,7 +254,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         // it, or until a transmission error does.
         this.BaseDialog.Lock();
         this.analogSmartPortsPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
       }
     }
 
@@ -295,19 +295,19 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       if (this.sensorAdditionalsPage.AnalogSignalListPageRequested)
       {
         this.sensorAdditionalsPage.ResetAnalogSignalListPageRequested();
-        this.QueueSchedule((JobClass) new ReceiveExtendedAnalogSignalListJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new ReceiveExtendedAnalogSignalListJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else if (this.sensorAdditionalsPage.UnitListPageRequested)
       {
         this.sensorAdditionalsPage.ResetUnitListPageRequested();
-        this.QueueSchedule((JobClass) new ReceiveExtendedUnitListJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new ReceiveExtendedUnitListJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else
       {
         if (!this.sensorAdditionalsPage.AutoUnitsPageRequested)
           return;
         this.sensorAdditionalsPage.ResetAutoUnitsPageRequested();
-        this.QueueSchedule((JobClass) new ReceiveAutoUnitsJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new ReceiveAutoUnitsJobClass(this.device), ProgressSequenceEnum.Global);
       }
     }
 
@@ -326,7 +326,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
           return;
         this.BaseDialog.Lock();
         this.digitalPortsPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
       }
     }
 
@@ -350,17 +350,17 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       if (this.canConfigurationPage.RequestedChannelNumber >= 0)
       {
         this.canConfigurationPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else if (this.canConfigurationPage.RequestedHcsiChannelNumber >= 0)
       {
         this.canConfigurationPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else if (this.canConfigurationPage.TransmitRequest)
       {
         this.canConfigurationPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else
       {
@@ -370,10 +370,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         if (!this.canConfigurationPage.RefreshHcsi)
           return;
         ++this.refreshHcsiSensorInformationsCounter;
-        if (this.refreshHcsiSensorInformationsCounter < 5)
+        if (this.refreshHcsiSensorInformationsCounter < MaxHcsiSensorRefreshCount)
           return;
         this.refreshHcsiSensorInformationsCounter = 0;
-        this.QueueSchedule((JobClass) new ReceiveHcsiSensorInformationsJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new ReceiveHcsiSensorInformationsJobClass(this.device), ProgressSequenceEnum.Global);
       }
     }
 
@@ -395,10 +395,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
     private void HandleRefreshForHcsiChannelPage()
     {
       ++this.refreshHcsiSensorInformationsCounter;
-      if (this.refreshHcsiSensorInformationsCounter < 5)
+      if (this.refreshHcsiSensorInformationsCounter < MaxHcsiSensorRefreshCount)
         return;
       this.refreshHcsiSensorInformationsCounter = 0;
-      this.QueueSchedule((JobClass) new ReceiveHcsiSensorInformationsJobClass(this.device), ProgressSequenceEnum.Global);
+      this.QueueSchedule(new ReceiveHcsiSensorInformationsJobClass(this.device), ProgressSequenceEnum.Global);
     }
 
     private void HandleRefreshForVirtualChannelsPage()
@@ -418,7 +418,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         // is queued, not in the success handler.
         this.virtualChannelsPage.UpdateData();
         this.virtualChannelsPage.ResetTransmitRequest();
-        this.QueueSchedule((JobClass) new TransmitVirtualChannelsJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitVirtualChannelsJobClass(this.device), ProgressSequenceEnum.Global);
       }
     }
 
@@ -441,7 +441,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       if (this.unitListPage.DeleteRequest)
       {
         this.unitListPage.ResetDeleteRequest();
-        this.QueueSchedule((JobClass) new TransmitUnitListJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitUnitListJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else
       {
@@ -451,7 +451,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         this.addUnitDialog = new AddUnitDialogClass("AddUnitDialog", this.device.SensorConfiguration.UnitList);
         if (this.addUnitDialog.ShowModal() != MessageResultEnum.OK)
           return;
-        this.QueueSchedule((JobClass) new TransmitUnitListJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitUnitListJobClass(this.device), ProgressSequenceEnum.Global);
       }
     }
 
@@ -460,7 +460,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       if (this.analogSignalListPage.DeleteRequest)
       {
         this.analogSignalListPage.ResetDeleteRequest();
-        this.QueueSchedule((JobClass) new TransmitAnalogSignalListJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitAnalogSignalListJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else
       {
@@ -470,7 +470,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         this.addAnalogSignalDialog = new AddAnalogSignalDialogClass("AddAnalogSignalDialog", this.device.SensorConfiguration.AnalogSignalList);
         if (this.addAnalogSignalDialog.ShowModal() != MessageResultEnum.Yes)
           return;
-        this.QueueSchedule((JobClass) new TransmitAnalogSignalListJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitAnalogSignalListJobClass(this.device), ProgressSequenceEnum.Global);
       }
     }
 
@@ -482,19 +482,19 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
     protected override void OnRefresh()
     {
       PageClass currentPage = this.BaseDialog.PageBox.CurrentPage;
-      bool flag = false;
+      bool receiveHsiSensorInformations = false;
       ++this.refreshHsiSensorInformationsCounter;
       if (currentPage == this.analogSmartPortsPage.Page)
       {
         this.HandleRefreshForAnalogSmartPortsPage();
-        if (this.refreshHsiSensorInformationsCounter >= 5)
-          flag = true;
+        if (this.refreshHsiSensorInformationsCounter >= MaxHsiSensorRefreshCount)
+          receiveHsiSensorInformations = true;
       }
       else if (currentPage == this.analogSmartPortPage.Page)
       {
         this.HandleRefreshForAnalogSmartPortPage();
-        if (this.refreshHsiSensorInformationsCounter >= 5)
-          flag = true;
+        if (this.refreshHsiSensorInformationsCounter >= MaxHsiSensorRefreshCount)
+          receiveHsiSensorInformations = true;
       }
       else if (currentPage == this.sensorAdditionalsPage.Page)
         this.HandleRefreshForSensorAdditionalsPage();
@@ -522,10 +522,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         if (this.analogSignalListPage != null && currentPage == this.analogSignalListPage.Page)
           this.HandleRefreshForAnalogSignalListPage();
       }
-      if (!flag)
+      if (!receiveHsiSensorInformations)
         return;
       this.refreshHsiSensorInformationsCounter = 0;
-      this.QueueSchedule((JobClass) new ReceiveAnalogPortsSmartSensorInfosJobClass(this.device), ProgressSequenceEnum.Global);
+      this.QueueSchedule(new ReceiveAnalogPortsSmartSensorInfosJobClass(this.device), ProgressSequenceEnum.Global);
     }
 
     /// <summary>
@@ -579,7 +579,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         {
           this.BaseDialog.PageBox.Select(this.analogSmartPortPage.Page.Name);
           this.BaseDialog.PageBox.Remove(this.hsiSensorInfoPage.Page.Name);
-          this.hsiSensorInfoPage = (HsiSensoriInfoPageClass) null;
+          this.hsiSensorInfoPage = null;
         }
         else
         {
@@ -748,11 +748,11 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       this.canConfigurationPage.ResetTransmitRequest();
       this.digitalPortsPage.ResetTransmitRequest();
       this.analogSmartPortsPage.ResetTransmitRequest();
-      this.unitListPage = (UnitListPageClass) null;
-      this.analogSignalListPage = (AnalogSignalListPageClass) null;
+      this.unitListPage = null;
+      this.analogSignalListPage = null;
       if (this.hsiSensorInfoPage != null)
         this.BaseDialog.PageBox.Remove(this.hsiSensorInfoPage.Page.Name);
-      this.hsiSensorInfoPage = (HsiSensoriInfoPageClass) null;
+      this.hsiSensorInfoPage = null;
     }
 
     protected override void OnTransmissionCancel() => this.RefreshFooter();
@@ -784,7 +784,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         if (this.analogSmartPortPage.ValidateData())
         {
           this.analogSmartPortPage.UpdateData();
-          this.QueueSchedule((JobClass) new TransmitExtendedAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
+          this.QueueSchedule(new TransmitExtendedAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
         }
         else
         {
@@ -832,14 +832,14 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         // Backward from the ports list always writes the list. With no transmit request pending,
         // the success handler then returns to the overview.
         this.digitalPortsPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else if (currentPage == this.digitalPortPage.Page)
       {
         if (this.digitalPortPage.ValidateData())
         {
           this.digitalPortPage.UpdateData();
-          this.QueueSchedule((JobClass) new TransmitExtendedDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
+          this.QueueSchedule(new TransmitExtendedDigitalPortsJobClass(this.device), ProgressSequenceEnum.Global);
         }
         else
         {
@@ -855,7 +855,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         if (!this.canChannelPage.Page.HasError())
         {
           this.canChannelPage.UpdateData();
-          this.QueueSchedule((JobClass) new TransmitExtendedCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+          this.QueueSchedule(new TransmitExtendedCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
         }
         else
           this.canChannelPage.Page.Box.ShowErrorMessages();
@@ -866,7 +866,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         if (!this.hcsiChannelPage.Page.HasError())
         {
           this.hcsiChannelPage.UpdateData();
-          this.QueueSchedule((JobClass) new TransmitExtendedCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+          this.QueueSchedule(new TransmitExtendedCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
         }
         else
           this.hcsiChannelPage.Page.Box.ShowErrorMessages();
@@ -874,7 +874,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
       else if (currentPage == this.canConfigurationPage.Page)
       {
         this.canConfigurationPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitCanConfigurationJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else if (currentPage == this.virtualChannelsPage.Page)
         this.BaseDialog.PageBox.Select(this.overviewPage.Name);
@@ -888,20 +888,20 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         else
         {
           this.virtualChannelPage.UpdateData();
-          this.QueueSchedule((JobClass) new TransmitVirtualChannelsJobClass(this.device), ProgressSequenceEnum.Global);
+          this.QueueSchedule(new TransmitVirtualChannelsJobClass(this.device), ProgressSequenceEnum.Global);
         }
       }
       else if (currentPage == this.autoUnitsPage.Page)
       {
         this.autoUnitsPage.UpdateData();
-        this.QueueSchedule((JobClass) new TransmitAutoUnitsJobClass(this.device), ProgressSequenceEnum.Global);
+        this.QueueSchedule(new TransmitAutoUnitsJobClass(this.device), ProgressSequenceEnum.Global);
       }
       else if (currentPage == this.measuredValuesDisplaySettingsPage.Page)
       {
         this.measuredValuesDisplaySettingsPage.UpdateData();
         // During online recording the display filter is kept locally and not sent to the device.
         if (!this.device.OnlineRecordingActive)
-          this.QueueSchedule((JobClass) new TransmitDisplayFilterJobClass(this.device), ProgressSequenceEnum.Global);
+          this.QueueSchedule(new TransmitDisplayFilterJobClass(this.device), ProgressSequenceEnum.Global);
         else
           this.BaseDialog.PageBox.Select(this.overviewPage.Name);
       }
@@ -914,13 +914,13 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
           if (this.hsiSensorInfoPage.DataToBeTransmitted)
           {
             this.hsiSensorInfoPage.UpdateData();
-            this.QueueSchedule((JobClass) new TransmitAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
+            this.QueueSchedule(new TransmitAnalogSmartPortsJobClass(this.device), ProgressSequenceEnum.Global);
           }
           else
           {
             this.BaseDialog.PageBox.Select(this.analogSmartPortPage.Page.Name);
             this.BaseDialog.PageBox.Remove(this.hsiSensorInfoPage.Page.Name);
-            this.hsiSensorInfoPage = (HsiSensoriInfoPageClass) null;
+            this.hsiSensorInfoPage = null;
           }
         }
       }
@@ -930,14 +930,14 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         {
           this.BaseDialog.PageBox.Select(this.sensorAdditionalsPage.Page.Name);
           this.BaseDialog.PageBox.Remove(this.unitListPage.Page.Name);
-          this.unitListPage = (UnitListPageClass) null;
+          this.unitListPage = null;
         }
       }
       else if (this.analogSignalListPage != null && currentPage == this.analogSignalListPage.Page)
       {
         this.BaseDialog.PageBox.Select(this.sensorAdditionalsPage.Page.Name);
         this.BaseDialog.PageBox.Remove(this.analogSignalListPage.Page.Name);
-        this.analogSignalListPage = (AnalogSignalListPageClass) null;
+        this.analogSignalListPage = null;
       }
       this.RefreshFooter();
     }
