@@ -435,7 +435,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             // BytOrderComboListBox
             this.Page.InsertCaptionLabel("ByteOrderCaptionLabel", Texts.ByteOrder);
             this.Page.SetWidthGroup("Caption");
-            this.Page.InsertComboListBox("ByteOrderComboListBox", -1, 25, this.GetByteOrderComboListBox());
+            this.Page.InsertComboListBox("ByteOrderComboListBox", -1, 25, this.GetByteOrderComboListBoxItems());
             this.Page.Stretch();
             this.Page.Anchor();
 
@@ -487,7 +487,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             this.Page.EndSubPanel();
         }
 
-        private IList<string> GetByteOrderComboListBox()
+        private IList<string> GetByteOrderComboListBoxItems()
         {
             List<string> items = new List<string>();
 
@@ -543,10 +543,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
             // Each index shows exactly one subpanel. An index outside 0 to 3, such as -1 for no
             // selection, hides all four.
-            sender.SetVisibility("CommonMessageSubpanel", index == 0);
-            sender.SetVisibility("J1939Subpanel", index == 1);
-            sender.SetVisibility("PdoSubpanel", index == 2);
-            sender.SetVisibility("SdoSubpanel", index == 3);
+            sender.SetVisibility("CommonMessageSubpanel", index == (int)CanChannelMode.CanHmgCommon);
+            sender.SetVisibility("J1939Subpanel", index == (int)CanChannelMode.CanJ1939);
+            sender.SetVisibility("PdoSubpanel", index == (int)CanChannelMode.CanOpenPdo);
+            sender.SetVisibility("SdoSubpanel", index == (int)CanChannelMode.CanOpenSdo);
         }
 
         public void ResetRequestedMeasuringRange()
@@ -750,18 +750,18 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
             //resolutionTextBox
             validateResult = Validator.ValidateFloatInput(this.Page.GetText("ResolutionTextBox"),
-                                                                          -9.999999999e+09, 9.999999999e+09);
+                                                                          -MeasuringRangeClass.Limit, MeasuringRangeClass.Limit);
             this.Page.SetError("ResolutionTextBox", "", validateResult.ErrorMessage);
 
             //offsetTextBox
             validateResult = Validator.ValidateFloatInput(this.Page.GetText("OffsetTextBox"),
-                                                          -9.999999999e+09, 9.999999999e+09);
+                                                          -MeasuringRangeClass.Limit, MeasuringRangeClass.Limit);
             this.Page.SetError("OffsetTextBox", "", validateResult.ErrorMessage);
 
             int modeComboListBoxIndex = this.Page.GetSelectedIndex("ModeComboListBox");
 
             //CAN-Mode = 0: Common HMG8010 message format.
-            if (modeComboListBoxIndex == 0)
+            if (modeComboListBoxIndex == (int)CanChannelMode.CanHmgCommon)
             {
                 //messageIdTextBox
                 validateResult = Validator.ValidateHexInput(this.Page.GetText("MessageIdTextBox"), 0, 536870911);
@@ -779,7 +779,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
                 //CM-Multiplex-Support
                 int messageFormatComboListBoxIndex = this.Page.GetSelectedIndex("MessageFormatComboListBox");
-                if (messageFormatComboListBoxIndex == 1)
+                if (messageFormatComboListBoxIndex == (int)MessageFormat.Multiple)
                 {
                     //SelectorBitPositionTextBox
                     validateResult = Validator.ValidateIntegerInput(this.Page.GetText("SelectorBitPositionTextBox"),
@@ -798,7 +798,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 }
             }
             //CAN-Mode = 1: CAN J1939 message format.
-            else if (modeComboListBoxIndex == 1)
+            else if (modeComboListBoxIndex == (int)CanChannelMode.CanJ1939)
             {
                 //PriorityTextBox
                 validateResult = Validator.ValidateIntegerInput(this.Page.GetText("PgnPriorityTextBox"),
@@ -861,8 +861,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 }
 
                 //PgnBitLengthTextBox
-                var isValidJ1939 = Validator.ValidateIntegerInput(this.Page.GetText("PgnBitLengthTextBox"), 2, 64);
-                if (isValidJ1939)
+                var bitLengthResult = Validator.ValidateIntegerInput(this.Page.GetText("PgnBitLengthTextBox"), 2, 64);
+                if (bitLengthResult)
                 {
                     // The range check has passed, so this parse succeeds.
                     int bitLength;
@@ -891,7 +891,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 }
             }
             //CAN-Mode = 2: CAN Open PDO message format
-            else if (modeComboListBoxIndex == 2)
+            else if (modeComboListBoxIndex == (int)CanChannelMode.CanOpenPdo)
             {
                 //PdoCobIdTextBox.
                 validateResult = Validator.ValidateHexInput(this.Page.GetText("PdoCobIdTextBox"),
@@ -973,9 +973,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 // This is the reverse of DecodeJPgn. For example, data page 0, PDU format 240 and
                 // PDU specific 4 give 240 * 256 + 4 = 61444.
                 var pgn = 0U;
-                pgn = (uint)BitCoding.Set(pgn, 0, 8, (uint)pduSpecific);
-                pgn = (uint)BitCoding.Set(pgn, 8, 8, (uint)pduFormat);
-                pgn = (uint)BitCoding.Set(pgn, 16, 2, (uint)dataPage);
+                pgn = (uint)BitCoding.Set(pgn, 0, 8, pduSpecific);
+                pgn = (uint)BitCoding.Set(pgn, 8, 8, pduFormat);
+                pgn = (uint)BitCoding.Set(pgn, 16, 2, dataPage);
 
                 this.Page.SetText("PgnTextBox", FormatExtensions.Format(pgn));
             }
@@ -1125,9 +1125,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         /// </summary>
         private bool ValidateJCanIdData()
         {
-            var j1939MessageIdTextBox = this.Page.GetText("PgnCanIdTextBox").Trim();
+            var j1939MessageIdText = this.Page.GetText("PgnCanIdTextBox").Trim();
 
-            if (j1939MessageIdTextBox != "")
+            if (j1939MessageIdText != "")
             {
                 //J1939MessageIdTextBox
                 var validateResult = Validator.ValidateHexInput(this.Page.GetText("PgnCanIdTextBox"),
