@@ -108,8 +108,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 					int index = sender.GetSelectedIndex(e.Name);
 					// Mode indices follow GetModeComboListBoxItems: 0 off hides both subpanels, 1
 					// shows HCSI, 2 shows CAN listen.
-					Page.SetVisibility("HcsiSubpanel", index == 1);
-					Page.SetVisibility("CanSubpanel", index == 2);
+					Page.SetVisibility("HcsiSubpanel", index == (int)CanPortMode.Hcsi);
+					Page.SetVisibility("CanSubpanel", index == (int)CanPortMode.Listen);
 
 					// Any mode change, including one raised by Refresh setting the index, marks
 					// the page as needing transmission.
@@ -432,7 +432,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 					// Baud rate, resistor, acknowledge and CAN channel activation are written only
 					// in mode 2; in mode 1 only HCSI activation; in mode 0 nothing besides the
 					// mode.
-					if(sensorConfiguration.CanPort.PortMode == 2)
+					if(sensorConfiguration.CanPort.PortMode == (int)CanPortMode.Listen)
 					{
 						sensorConfiguration.CanPort.Baudrate = Page.GetSelectedIndex("BaudrateComboListBox");
 						sensorConfiguration.CanPort.EndResistorMode = Page.GetSelectedIndex("EndResistorModeComboListBox");
@@ -444,7 +444,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 							                                                                              index));
 						}
 					}
-					else if(sensorConfiguration.CanPort.PortMode == 1)
+					else if(sensorConfiguration.CanPort.PortMode == (int)CanPortMode.Hcsi)
 					{
 						for(int index = 0; index < 28; index++)
 						{
@@ -461,7 +461,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 				{
 					// Reads the stored configuration, not the combo box, so it reflects the mode
 					// only after UpdateData.
-					get { return this.Device.SensorConfiguration.CanPort.PortMode == 1; }
+					get { return this.Device.SensorConfiguration.CanPort.PortMode == (int)CanPortMode.Hcsi; }
 				}
 
 			#endregion
