@@ -531,7 +531,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 			{
 				// Result converts to true on success. Otherwise its error message is shown to the
 				// user, and the state goes back to Idle.
-				if ((Boolean)((StartOnlineRecordingJobClass)CurrentJob).Result)
+				if (((StartOnlineRecordingJobClass)CurrentJob).Result)
 				{
 					device.OnlineRecordingActive = true;
 					onlineRecordingState = OnlineRecordingEnum.Recording;
@@ -584,7 +584,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 			// If RestartOnlineRecording was successfull
 			else if (CurrentJob is RestartOnlineRecordingJobClass)
 			{
-				if ((Boolean)((RestartOnlineRecordingJobClass)CurrentJob).Result)
+				if (((RestartOnlineRecordingJobClass)CurrentJob).Result)
 				{
 					device.OnlineRecordingActive = true;
 					onlineRecordingState = OnlineRecordingEnum.Recording;
@@ -751,17 +751,17 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 		/////////////////////////////////////////////////////////////////////////////////
 		private PathClass GetFreeFileName(PathClass folderName, PathClass fileName)
 		{
-			PathClass[] folders;
+			PathClass[] files;
 			DateTime now = DateTime.Now;
 			String nowString = now.ToString("ddMMyy-HHmmss");
 			// The search pattern only matches files already named by this method,
 			// "<name>-<number>_<time>.herf4".
 			String searchString = (String)fileName + "-*_*.herf4";
-			ResultClass result = DirectoryUtilities.GetFiles(folderName, searchString, out folders);
+			ResultClass result = DirectoryUtilities.GetFiles(folderName, searchString, out files);
 			if (result)
 			{
 				List<String> filePartList = new List<String>();
-				foreach (PathClass filePath in folders)
+				foreach (PathClass filePath in files)
 				{
 					// Keeps only "<name>-<6 digits>" from each existing file, which is the name
 					// length plus 7 characters. For example "Rec-000012_010124-101500" becomes
