@@ -213,15 +213,15 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 PointStruct mousePoint = new PointStruct(e.X, e.Y);
                 Point showPoint = new Point(e.X, e.Y);
                 // Null when the click is not on a channel entry of the legend.
-                int? pageIndex = graphicView.GetLegendChannelIndex(mousePoint);
-                int tempIndex = 0;
+                int? channelIndex = graphicView.GetLegendChannelIndex(mousePoint);
+                int pageIndex = 0;
 
-                if (pageIndex != null)
+                if (channelIndex != null)
                 {
                     // Compute index of recording config
-                    tempIndex = pageIndex.Value + 3;
+                    pageIndex = channelIndex.Value + 3;
                 }
-                this.ShowLegendContextMenu(showPoint, tempIndex);
+                this.ShowLegendContextMenu(showPoint, pageIndex);
             }
 
 
@@ -231,10 +231,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         /// Show context menu with whose these properties
         /// </summary>
         /// <param name="p">The position to show</param>
-        /// <param name="index">The index of selected channel</param>
-        private void ShowLegendContextMenu(Point p, int index)
+        /// <param name="pageIndex">The index of the recording view page to show first</param>
+        private void ShowLegendContextMenu(Point p, int pageIndex)
         {
-            ContextMenuStrip contextm = CreateLegendContextMenu(index);
+            ContextMenuStrip contextm = CreateLegendContextMenu(pageIndex);
             contextm.Show(this.legendPictureBox.PointToScreen(p));
         }
 
