@@ -144,7 +144,6 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
             if (e.Button == MouseButtons.Right)
             {
-                PointStruct mousePoint = new PointStruct(e.X, e.Y);
                 ShowContextMenu(new Point(e.X, e.Y));
             }
         }
@@ -155,7 +154,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         /// <param name="mousePoint">position of mous</param>
         private void ShowContextMenu(Point mousePoint)
         {
-            ContextMenuStrip contextMenuStrip = CreateGraphicContextMenu();
+            ContextMenuStrip contextMenuStrip = CreateTableContextMenu();
             // The click point is relative to the picture box, so it is turned into screen
             // coordinates for the menu.
             contextMenuStrip.Show(tableControl.TablePictureBox.PointToScreen(mousePoint));
@@ -165,7 +164,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         /// Create the context menu for the table area
         /// </summary>
         /// <returns>the context menu</returns>
-        private ContextMenuStrip CreateGraphicContextMenu()
+        private ContextMenuStrip CreateTableContextMenu()
         {
             ContextMenuStrip menu = CreateContextMenu();
 
