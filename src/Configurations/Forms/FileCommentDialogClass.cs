@@ -62,7 +62,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                     // The proposed file name uses the current date with dots replaced by
                     // underscores, so a date's dot separators cannot be taken for an extension.
                     PathClass initialFileName = (PathClass) (Texts.Configuration + "_" + FormatExtensions.FormatDate(DateTime.Now).Replace('.', '_'));
-                    PathClass saveFileName = (PathClass) StandardWindows.PromptForSave(initialFileName, "hesf4", Texts.FcdFileFilter);
+                    PathClass saveFileName = StandardWindows.PromptForSave(initialFileName, "hesf4", Texts.FcdFileFilter);
 
                     // An empty or null path means the save prompt was cancelled; nothing is
                     // written, but the dialog still closes.

@@ -111,7 +111,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             canvas.SetRegularFont();
             // The start time, record count and view settings come from the recording base class
             // view of the online recording.
-            canvas.DrawText(new RectangleStruct(left, top, widths[1] - 2 * space, height - 2 * space), ((RecordingClass) onlineRecording).MetaData.Common.StartTime.Format());
+            canvas.DrawText(new RectangleStruct(left, top, widths[1] - 2 * space, height - 2 * space), onlineRecording.MetaData.Common.StartTime.Format());
 
             left = space;
             top += height;
@@ -120,7 +120,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             canvas.DrawText(new RectangleStruct(left, top, widths[0] - 2 * space, height - 2 * space), Texts.RsRecordCountCaption);
             left += widths[0];
             
-            int recordCount = ((RecordingClass) onlineRecording).MetaData.Common.RecordCount;
+            int recordCount = onlineRecording.MetaData.Common.RecordCount;
             string recordCountString = string.Format(Texts.RsRecordCount, recordCount);
             // A count of exactly one uses its own singular text instead of the formatted mask.
             if(recordCount == 1)
@@ -139,7 +139,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             canvas.DrawText(new RectangleStruct(left, top, widths[2] - 2 * space, height - 2 * space), Texts.RsDuration);
             left += widths[2];
             canvas.SetRegularFont();
-            canvas.DrawText(new RectangleStruct(left, top, widths[3] - 2 * space, height - 2 * space), FormatExtensions.FormatTimeSpan(onlineRecording.Duration, ((RecordingClass) onlineRecording).ViewManager.SelectedView.Time.DefaultTimeSpanFormat, ((RecordingClass) onlineRecording).ViewManager.SelectedView.Time.DefaultTimeSpanDecimals));
+            canvas.DrawText(new RectangleStruct(left, top, widths[3] - 2 * space, height - 2 * space), FormatExtensions.FormatTimeSpan(onlineRecording.Duration, onlineRecording.ViewManager.SelectedView.Time.DefaultTimeSpanFormat, onlineRecording.ViewManager.SelectedView.Time.DefaultTimeSpanDecimals));
 
             // Resets to the start of the right caption column for the second row.
             left = space + widths[0] + widths[1];

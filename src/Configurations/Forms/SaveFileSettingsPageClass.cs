@@ -176,7 +176,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
             // The keys are prefix plus a fixed name, so several pages can share one section by
             // using different prefixes. Reading and writing must use the same section and prefix.
-            ApplicationSettings.Ini.WriteInt32(prefix + "SaveMode", (int)recordingConfiguration.PcSaveMode);            
+            ApplicationSettings.Ini.WriteInt32(prefix + "SaveMode", recordingConfiguration.PcSaveMode);            
             ApplicationSettings.Ini.WriteString(prefix + "Directory", (string)recordingConfiguration.PcFolderName);
             ApplicationSettings.Ini.WriteString(prefix + "FileName", (string)recordingConfiguration.PcFileName);
         }
@@ -200,7 +200,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             // The current working directory is the default folder, and an empty path is used when
             // it cannot be found.
             ResultClass result = DirectoryUtilities.GetCurrentDirectory(out currentDirectory);
-            if (!(bool)result) currentDirectory = (PathClass)"";
+            if (!result) currentDirectory = (PathClass)"";
             recordingConfiguration.PcFolderName = (PathClass)ApplicationSettings.Ini.ReadString(prefix + "Directory", (string)currentDirectory);
             recordingConfiguration.PcFileName = (PathClass)ApplicationSettings.Ini.ReadString(prefix + "FileName", Texts.SfspDefaultFileName);
         }
