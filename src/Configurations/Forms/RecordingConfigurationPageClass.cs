@@ -121,7 +121,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         {
             // Written to the device at once, because HandleZoomRangeLimits reads the new rate from
             // there.
-            this.Device.RecordingConfiguration.CurveSampleRate = (int)sender.GetSelectedIndex(e.Name) + 1;
+            this.Device.RecordingConfiguration.CurveSampleRate = sender.GetSelectedIndex(e.Name) + 1;
             HandleZoomRangeLimits();
             // The zoom list is rebuilt because zrMin depends on the sample rate. It then shows the
             // zoom that HandleZoomRangeLimits kept: 0 as the extra first entry, a code k as entry
@@ -244,7 +244,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             int index = sender.GetSelectedIndex(e.Name);
             // Index 0 is the extra first entry and is stored as 0. Index k > 0 is stored as zrMin
             // + k - 1. With zrMin = 18, index 0 gives 0, index 1 gives 18 and index 3 gives 20.
-            this.Device.RecordingConfiguration.ZoomRange = (int)index + zrMin;
+            this.Device.RecordingConfiguration.ZoomRange = index + zrMin;
             if (this.Device.RecordingConfiguration.ZoomRange <= zrMin)
             {
                 this.Device.RecordingConfiguration.ZoomRange =  0;
@@ -266,7 +266,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             int index = sender.GetSelectedIndex(e.Name);
             // Both duration boxes share this handler. The other box is set to the same index so
             // curve and log show one duration.
-            this.Device.RecordingConfiguration.MaxDuration = (int)index + 16;
+            this.Device.RecordingConfiguration.MaxDuration = index + 16;
             if (e.Name.StartsWith("Log"))
             {
                 sender.SetSelectedIndex("MaxDurationComboListBox", index);
@@ -327,9 +327,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             int index = sender.GetSelectedIndex(e.Name);
             // Modes 0 to 2 are curve modes and show the curve subpanel. Only mode 2 (event curve)
             // shows the event button there. Mode 3 is log.
-            Page.SetVisibility("CurveSubpanel", index < 3);
-            Page.SetVisibility("EventSetCaption", index == 2);
-            Page.SetVisibility("EventSetButton", index == 2);
+            Page.SetVisibility("CurveSubpanel", index < RecordingModeEnum.FlowRecording);
+            Page.SetVisibility("EventSetCaption", index == RecordingModeEnum.TimeRecording);
+            Page.SetVisibility("EventSetButton", index == RecordingModeEnum.TimeRecording);
             // Stored at once so RefreshErrorState checks against the new mode.
             this.Device.RecordingConfiguration.RecordingMode = index;
             RefreshEventSetButtons();
@@ -372,8 +372,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             RefreshSensorConfigurationButton();
             Page.SetSelectedIndex("RecordingModeComboListBox", recordingConfiguration.RecordingMode);
             // Inverse of the sample rate mapping: code - 1 gives the list index.
-            Page.SetSelectedIndex("CurveSampleRateComboListBox", (int)recordingConfiguration.CurveSampleRate - 1);
-            Page.SetSelectedIndex("MaxDurationComboListBox", (int)recordingConfiguration.MaxDuration - 16);
+            Page.SetSelectedIndex("CurveSampleRateComboListBox", recordingConfiguration.CurveSampleRate - 1);
+            Page.SetSelectedIndex("MaxDurationComboListBox", recordingConfiguration.MaxDuration - 16);
             // Inverse of the zoom mapping: codes below zrMin, including 0, select the extra first
             // entry. With zrMin = 18, the code 20 gives index 3.
             int index = recordingConfiguration.ZoomRange - zrMin;
@@ -388,7 +388,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             Page.SetSelectedIndex("ZoomRangeComboListBox", index);
             Page.SetText("EventSetButton", recordingConfiguration.EventSet.ToString());
             Page.SetText("LogEventSetButton", recordingConfiguration.EventSet.ToString());
-            Page.SetSelectedIndex("LogMaxDurationComboListBox", (int)recordingConfiguration.MaxDuration - 16);
+            Page.SetSelectedIndex("LogMaxDurationComboListBox", recordingConfiguration.MaxDuration - 16);
             Page.SetSelectedIndex("LogDataModeComboListBox", recordingConfiguration.LogDataMode);
             Page.SetSelectedIndex("AdditionalLogEntriesComboListBox", recordingConfiguration.AdditionalLogEntries);
             // Inverse of the entry time mapping: code - 13 gives the list index.
@@ -403,7 +403,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             RecordingConfigurationClass recordingConfiguration = Device.RecordingConfiguration;
             recordingConfiguration.RecordingMode = Page.GetSelectedIndex("RecordingModeComboListBox");
             // Modes 0 to 2 read the curve boxes; mode 3 reads the log boxes.
-            if (recordingConfiguration.RecordingMode < 3) // curve
+            if (recordingConfiguration.RecordingMode < RecordingModeEnum.FlowRecording) // curve
             {
                 recordingConfiguration.CurveSampleRate = Page.GetSelectedIndex("CurveSampleRateComboListBox") + 1;
                 recordingConfiguration.MaxDuration = Page.GetSelectedIndex("MaxDurationComboListBox") + 16;
@@ -493,14 +493,14 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         {
             ResultClass result;
             // The event set is only checked in the two event modes.
-            if (Device.RecordingConfiguration.RecordingMode == 2 || Device.RecordingConfiguration.RecordingMode == 3)
+            if (Device.RecordingConfiguration.RecordingMode == RecordingModeEnum.TimeRecording || Device.RecordingConfiguration.RecordingMode == RecordingModeEnum.FlowRecording)
             {
                 result = Device.RecordingConfiguration.EventSet.Check();
                 Page.SetError("EventSetButton", "", result.ErrorMessage);
                 Page.SetError("LogEventSetButton", "", result.ErrorMessage);
             }
             // Duration, sample rate and zoom only apply to curve modes, so log mode skips them.
-            if (Device.RecordingConfiguration.RecordingMode != 3)
+            if (Device.RecordingConfiguration.RecordingMode != RecordingModeEnum.FlowRecording)
             {
                 result = Device.RecordingConfiguration.GetDurationError();
                 Page.SetError("MaxDurationComboListBox", "", result.ErrorMessage);
@@ -550,14 +550,14 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
         {
             // zrMax is MaxDuration - 1, clamped to 15 to 35. A duration of 20 gives 19, 40 gives
             // 35 and 16 gives 15.
-            zrMax = Math.Max(Math.Min((int)Device.RecordingConfiguration.MaxDuration - 1, 35), 15);
+            zrMax = Math.Max(Math.Min(Device.RecordingConfiguration.MaxDuration - 1, 35), 15);
             // The zoom range must span at least 500 sample intervals.
-            long sampleRateTimeSpan = TimeListClass.GetTicks((int)Device.RecordingConfiguration.CurveSampleRate) * 500;
+            long minZoomTicks = TimeListClass.GetTicks(Device.RecordingConfiguration.CurveSampleRate) * RecordingConfigurationClass.MinZoomSamples;
             // If no code is long enough, zrMin stays above zrMax, which marks an empty zoom range.
             zrMin = zrMax + 1;
             for (int i = 1; i < 36; i++)
             {
-                if (TimeListClass.GetTicks(i) >= sampleRateTimeSpan)
+                if (TimeListClass.GetTicks(i) >= minZoomTicks)
                 {
                     // zrMin is never below 15, even when a shorter code would already span 500
                     // samples.
@@ -578,7 +578,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             {
                 if (zrMin <= zrMax)
                 {
-                    this.Device.RecordingConfiguration.ZoomRange = Math.Max(Math.Min((int)this.Device.RecordingConfiguration.ZoomRange, zrMax), zrMin);
+                    this.Device.RecordingConfiguration.ZoomRange = Math.Max(Math.Min(this.Device.RecordingConfiguration.ZoomRange, zrMax), zrMin);
                 }
                 else
                 {
