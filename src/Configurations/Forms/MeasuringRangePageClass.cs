@@ -286,9 +286,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             Page.ClearAllErrors();
 
             // range-check the values for the upper/lower value
-            ResultClass result = Validator.ValidateFloatInput(Page.GetText("LowerValueTextBox"), -9.999999999E9, 9.999999999E9);
+            ResultClass result = Validator.ValidateFloatInput(Page.GetText("LowerValueTextBox"), -MeasuringRangeClass.Limit, MeasuringRangeClass.Limit);
             Page.SetError("LowerValueTextBox", "", result.ErrorMessage);
-            result = Validator.ValidateFloatInput(Page.GetText("UpperValueTextBox"), -9.999999999E9, 9.999999999E9);
+            result = Validator.ValidateFloatInput(Page.GetText("UpperValueTextBox"), -MeasuringRangeClass.Limit, MeasuringRangeClass.Limit);
             Page.SetError("UpperValueTextBox", "", result.ErrorMessage);
 
 
@@ -301,7 +301,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                     string unitName = Page.GetText("UnitComboBox");
                     if (!Device.SensorConfiguration.UnitList.Contains(unitName))
                         {
-                        result = Validator.ValidateInputLength(unitName, 0, 13);
+                        result = Validator.ValidateInputLength(unitName, 0, UnitListClass.MaxLength);
                         Page.SetError("UnitComboBox", "", result.ErrorMessage);
                         }
                     }

@@ -354,9 +354,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 {
                     // Accepted range is -9.999999999e+09 to 9.999999999e+09 for each border. The
                     // order of lower and upper border is not checked here.
-                    ResultClass result = Validator.ValidateFloatInput(this.Page.GetText("LowerWindowBorderTextBox"), -9.999999999e+09, 9.999999999e+09);
+                    ResultClass result = Validator.ValidateFloatInput(this.Page.GetText("LowerWindowBorderTextBox"), -RecordingEventClass.MaxValue, RecordingEventClass.MaxValue);
                     this.Page.SetError("LowerWindowBorderTextBox", "", result.ErrorMessage);
-                    result = Validator.ValidateFloatInput(this.Page.GetText("UpperWindowBorderTextBox"), -9.999999999e+09, 9.999999999e+09);
+                    result = Validator.ValidateFloatInput(this.Page.GetText("UpperWindowBorderTextBox"), -RecordingEventClass.MaxValue, RecordingEventClass.MaxValue);
                     this.Page.SetError("UpperWindowBorderTextBox", "", result.ErrorMessage);
                 }
             }
@@ -365,7 +365,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
                 int recVariableIndex = this.Page.GetSelectedIndex("ThresholdExtendedChannelIndexComboListBox");
                 if (recVariableIndex > -1)
                 {
-                    ResultClass result = Validator.ValidateFloatInput(this.Page.GetText("ThresholdTextBox"), -9.999999999e+09, 9.999999999e+09);
+                    ResultClass result = Validator.ValidateFloatInput(this.Page.GetText("ThresholdTextBox"), -RecordingEventClass.MaxValue, RecordingEventClass.MaxValue);
                     this.Page.SetError("ThresholdTextBox", "", result.ErrorMessage);
                 }
             }
