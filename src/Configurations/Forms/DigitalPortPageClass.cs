@@ -395,10 +395,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 				{
 					// channelNumber indexes DigitalPorts directly; an out-of-range value throws.
 					DigitalPort = this.Device.SensorConfiguration.DigitalPorts[channelNumber];
-					// Caption letter is channelNumber + 73 as a char, so channel 0 shows 'I',
+					// Caption letter is 'I' + channelNumber as a char, so channel 0 shows 'I',
 					// channel 1 'J'.
 					Page.ReplaceText(string.Format(Texts.ConfigurationChannelMask,
-					                               (char)(channelNumber + 73)));
+					                               (char)('I' + channelNumber)));
 					// Setting the port mode index may raise PortModeComboListBoxChanged, which
 					// uses DigitalPort, so DigitalPort must be assigned first.
 					Page.SetSelectedIndex("PortModeComboListBox",
@@ -448,15 +448,15 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 					if(mode > 0)
 						result = DigitalPort.MeasuringRange.Check();
 
-					bool kFactor = false;
+					bool usesKFactor = false;
 					if(mode == 1)
 					{
 						// The K-factor applies only to volume-flow units in frequency mode; for
 						// other units or modes the subpanel is hidden and its tooltip left
 						// unchanged.
-						kFactor = DigitalPort.MeasuringRange.Unit == "l/min" || DigitalPort.MeasuringRange.Unit == "USG/min";
+						usesKFactor = DigitalPort.MeasuringRange.Unit == "l/min" || DigitalPort.MeasuringRange.Unit == "USG/min";
 
-						if(kFactor)
+						if(usesKFactor)
 						{
 							if(DigitalPort.MeasuringRange.Unit == "l/min")
 								Page.SetTooltip("KFactorTextBox", Texts.KFactorUnitPulsesPl);
@@ -464,7 +464,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 								Page.SetTooltip("KFactorTextBox", Texts.KFactorUnitPulsesPusg);
 						}
 					}
-					Page.SetVisibility("KFactorSubpanel", kFactor);
+					Page.SetVisibility("KFactorSubpanel", usesKFactor);
 
 					Page.SetError("MeasuringRangeButton",
 					              "",
@@ -521,8 +521,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 					{
 						// IndexOf returns -1 if the range unit is not in the frequency list.
 						DigitalPort.FrequencyUnit = GetFrequancyUnitList().IndexOf(DigitalPort.MeasuringRange.Unit);
-						bool kFactor = DigitalPort.MeasuringRange.Unit == "l/min" || DigitalPort.MeasuringRange.Unit == "USG/min";
-						if(kFactor)
+						bool usesKFactor = DigitalPort.MeasuringRange.Unit == "l/min" || DigitalPort.MeasuringRange.Unit == "USG/min";
+						if(usesKFactor)
 							DigitalPort.KFactor = Page.GetText("KFactorTextBox").ParseDouble();
 					}
 					else if(DigitalPort.PortMode == 3)
@@ -541,18 +541,18 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
 					string input = Page.GetText("NameTextBox");
 					// Name length 0 to 31; an empty name is accepted.
-					ResultClass valid = Validator.ValidateInputLength(input, 0, 31);
+					ResultClass valid = Validator.ValidateInputLength(input, 0, DigitalPortConfigurationClass.MaxNameLength);
 					Page.SetError("NameTextBox", "", valid.ErrorMessage);
 
 					int mode = Page.GetSelectedIndex("PortModeComboListBox");
 					if(mode == 5)
 					{
-						valid = Validator.ValidateFloatInput(Page.GetText("ScaleFactorTextBox"), -9.999999999e+09, 9.999999999e+09);
+						valid = Validator.ValidateFloatInput(Page.GetText("ScaleFactorTextBox"), -MeasuringRangeClass.Limit, MeasuringRangeClass.Limit);
 						Page.SetError("ScaleFactorTextBox", "", valid.ErrorMessage);
-						valid = Validator.ValidateFloatInput(Page.GetText("OffsetTextBox"), -9.999999999e+09, 9.999999999e+09);
+						valid = Validator.ValidateFloatInput(Page.GetText("OffsetTextBox"), -MeasuringRangeClass.Limit, MeasuringRangeClass.Limit);
 						Page.SetError("OffsetTextBox", "", valid.ErrorMessage);
-						int mode1 = Page.GetSelectedIndex("ExtendedModeComboListBox");
-						if(mode1 == 0 || mode1 == 3)
+						int extendedMode = Page.GetSelectedIndex("ExtendedModeComboListBox");
+						if(extendedMode == 0 || extendedMode == 3)
 						{
 							// Timeout must be a whole number from 1 to 100 seconds.
 							valid = Validator.ValidateIntegerInput(Page.GetText("TimeoutTextBox"), 1m, 100m);
@@ -561,11 +561,11 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 					}
 					else if(mode == 1)
 					{
-						bool kFactor = DigitalPort.MeasuringRange.Unit == "l/min" || DigitalPort.MeasuringRange.Unit == "USG/min";
-						if(kFactor)
+						bool usesKFactor = DigitalPort.MeasuringRange.Unit == "l/min" || DigitalPort.MeasuringRange.Unit == "USG/min";
+						if(usesKFactor)
 						{
 							// The K-factor lower bound 1e-06 excludes zero and negative values.
-							valid = Validator.ValidateFloatInput(Page.GetText("KFactorTextBox"), 1e-06, 9.999999999e+09);
+							valid = Validator.ValidateFloatInput(Page.GetText("KFactorTextBox"), 1e-06, MeasuringRangeClass.Limit);
 							Page.SetError("KFactorTextBox", "", valid.ErrorMessage);
 						}
 					}

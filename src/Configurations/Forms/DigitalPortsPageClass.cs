@@ -26,10 +26,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
             for( int i = 0;
                 i < 2;
                 i++ ) {
-                // (char)(i + 73) labels the ports 'I' and 'J', continuing after analog ports A to
+                // (char)('I' + i) labels the ports 'I' and 'J', continuing after analog ports A to
                 // H. The "Channel{i}..." names must match those used in the handlers, Refresh and
                 // UpdateData.
-                this.Page.InsertCheckBox( string.Format( "Channel{0}CheckBox", i ), string.Format( Texts.ChannelMask, (char)( i + 73 ) ), false );
+                this.Page.InsertCheckBox( string.Format( "Channel{0}CheckBox", i ), string.Format( Texts.ChannelMask, (char)( 'I' + i ) ), false );
                 this.Page.AddClickEvent( new PageEventHandler( this.CheckboxClicked ) );
                 this.Page.InsertButton( string.Format( "Channel{0}Button", i ), "", 35, true );
                 this.Page.AddClickEvent( new PageEventHandler( this.ChannelButtonClicked ) );
