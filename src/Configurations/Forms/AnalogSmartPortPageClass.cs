@@ -53,7 +53,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
             this.Page.SetWidthGroup( "Caption" );
             // Built from channel 0's list. Refresh replaces it with the list for the bound
             // channel.
-            this.Page.InsertComboListBox<AnalogSignalClass>( "AnalogSignalComboListBox", -1, 35, this.GetAnalogSignalComboListBox( 0 ) );
+            this.Page.InsertComboListBox<AnalogSignalClass>( "AnalogSignalComboListBox", -1, 35, this.GetAnalogSignalComboListBoxItems( 0 ) );
             this.Page.AddIndexChangedEvent( new PageEventHandler( this.AnalogSignalComboListBoxChanged ) );
             this.Page.Stretch();
 
@@ -92,23 +92,23 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
             this.RefreshSmartSensorInfo();
             AnalogSignalClass item = sender.GetSelectedItem<AnalogSignalClass>( e.Name );
             // Pt100 and Pt1000 swap the measuring range row for the temperature unit row.
-            bool flag = item.SignalType == AnalogSignalClass.StPt100 || item.SignalType == AnalogSignalClass.StPt1000;
-            this.Page.SetVisibility( "PtSubpanel", flag );
-            this.Page.SetVisibility( "MeasuringRangeSubpanel", !flag );
+            bool isPtSignal = item.SignalType == AnalogSignalClass.StPt100 || item.SignalType == AnalogSignalClass.StPt1000;
+            this.Page.SetVisibility( "PtSubpanel", isPtSignal );
+            this.Page.SetVisibility( "MeasuringRangeSubpanel", !isPtSignal );
         }
 
-        private IList<AnalogSignalClass> GetAnalogSignalComboListBox( int channelNr ) {
+        private IList<AnalogSignalClass> GetAnalogSignalComboListBoxItems( int channelNr ) {
             List<AnalogSignalClass> list = new List<AnalogSignalClass>();
-            AnalogSignalListClass asl = this.Device.SensorConfiguration.AnalogSignalList;
+            AnalogSignalListClass analogSignalList = this.Device.SensorConfiguration.AnalogSignalList;
             for( int i = 0;
-                i < asl.Count;
+                i < analogSignalList.Count;
                 i++ ) {
                 // Signal list entries 1 and 2 are offered only on channel 7 (port H). On other
                 // channels the combo index shifts, so combo index 1 is list entry 3. Index 0 is
                 // list entry 0 on every channel.
                 if( channelNr != 7 && ( i == 1 || i == 2 ) )
                     continue;
-                list.Add( asl.GetSignal( i ) );
+                list.Add( analogSignalList.GetSignal( i ) );
             }
             return list;
         }
@@ -122,7 +122,6 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
         }
 
         private void PortModeComboListBoxChanged( PageClass sender, PageEventArgs e ) {
-            int selectedIndex = sender.GetSelectedIndex( e.Name );
             this.RefreshSmartSensorInfo();
         }
 
@@ -186,8 +185,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
             this.ChannelNumber = channelNumber;
             this.AnalogSmartPort = this.Device.SensorConfiguration.AnalogSmartPorts[ channelNumber ];
             if( !onlySmartSensorInfos ) {
-                // (char)(channelNumber + 65) gives 'A' for 0 through 'H' for 7.
-                this.Page.ReplaceText( string.Format( Texts.ConfigurationChannelMask, (char)( channelNumber + 65 ) ) );
+                // (char)('A' + channelNumber) gives 'A' for 0 through 'H' for 7.
+                this.Page.ReplaceText( string.Format( Texts.ConfigurationChannelMask, (char)( 'A' + channelNumber ) ) );
                 this.Page.SetSelectedIndex( "PortModeComboListBox", this.AnalogSmartPort.PortMode );
                 this.Page.SetText( "NameTextBox", this.AnalogSmartPort.Name );
                 this.RefreshAnalogSignalComboListBox( this.ChannelNumber );
@@ -198,7 +197,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
         }
 
         public void RefreshAnalogSignalComboListBox( int channelNr ) {
-            this.Page.SetListItems<AnalogSignalClass>( "AnalogSignalComboListBox", this.GetAnalogSignalComboListBox( this.ChannelNumber ) );
+            this.Page.SetListItems<AnalogSignalClass>( "AnalogSignalComboListBox", this.GetAnalogSignalComboListBoxItems( this.ChannelNumber ) );
             this.Page.SetSelectedItem<AnalogSignalClass>( "AnalogSignalComboListBox", this.AnalogSmartPort.AnalogSignal );
         }
 
@@ -213,25 +212,23 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
         }
 
         public void RefreshSmartSensorInfo() {
-            string str = Texts.AsppNoSensor;
-            int selectedIndex = this.Page.GetSelectedIndex( "PortModeComboListBox" );
-            int num = this.Page.GetSelectedIndex( "AnalogSignalComboListBox" );
-            int selectedIndex2 = this.Page.GetSelectedIndex( "PortModeComboListBox" );
-            int selectedIndex3 = this.Page.GetSelectedIndex( "AnalogSignalComboListBox" );
+            string sensorText = Texts.AsppNoSensor;
+            int portMode = this.Page.GetSelectedIndex( "PortModeComboListBox" );
+            int analogSignalIndex = this.Page.GetSelectedIndex( "AnalogSignalComboListBox" );
             // In manual mode the recognition row appears only for the first listed signal and a
             // port state above 0.
-            this.Page.SetVisibility( "HsiSubpanel", selectedIndex2 == 1 && selectedIndex3 == 0 && this.AnalogSmartPort.HsiSensorInformation.PortState > 0 );
-            this.Page.SetVisibility( "PortMode0Subpanel", selectedIndex2 == 0 && this.AnalogSmartPort.HsiSensorInformation.PortState > 0 );
-            this.Page.SetVisibility( "PortMode1Subpanel", selectedIndex2 == 1 );
+            this.Page.SetVisibility( "HsiSubpanel", portMode == 1 && analogSignalIndex == 0 && this.AnalogSmartPort.HsiSensorInformation.PortState > HsiPortStateEnum.None );
+            this.Page.SetVisibility( "PortMode0Subpanel", portMode == 0 && this.AnalogSmartPort.HsiSensorInformation.PortState > HsiPortStateEnum.None );
+            this.Page.SetVisibility( "PortMode1Subpanel", portMode == 1 );
             // Manual mode with the first signal shows the device id only at port state 1, and
             // automatic mode always shows it. Every other case shows AsppNoSensor.
-            if( selectedIndex == 1 && num == 0 ) {
-                if( this.AnalogSmartPort.HsiSensorInformation.PortState == 1 )
-                    str = this.AnalogSmartPort.HsiSensorInformation.GetCompleteDeviceId();
-            } else if( selectedIndex == 0 )
-                str = this.AnalogSmartPort.HsiSensorInformation.GetCompleteDeviceId();
-            this.Page.SetText( "SensorRecognitionButton0", str );
-            this.Page.SetText( "SensorRecognitionButton1", str );
+            if( portMode == 1 && analogSignalIndex == 0 ) {
+                if( this.AnalogSmartPort.HsiSensorInformation.PortState == HsiPortStateEnum.AnalogSignal )
+                    sensorText = this.AnalogSmartPort.HsiSensorInformation.GetCompleteDeviceId();
+            } else if( portMode == 0 )
+                sensorText = this.AnalogSmartPort.HsiSensorInformation.GetCompleteDeviceId();
+            this.Page.SetText( "SensorRecognitionButton0", sensorText );
+            this.Page.SetText( "SensorRecognitionButton1", sensorText );
         }
 
         public void UpdateData() {
@@ -250,7 +247,7 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
             this.Page.ClearAllErrors();
             string text = this.Page.GetText( "NameTextBox" );
             // Names of 0 to 31 characters pass, so an empty name is accepted.
-            ResultClass result = Validator.ValidateInputLength( text, 0, 31 );
+            ResultClass result = Validator.ValidateInputLength( text, 0, AnalogSmartPortConfigurationClass.MaxNameLength );
             this.Page.SetError( "NameTextBox", "", result.ErrorMessage );
             return result;
         }

@@ -27,12 +27,10 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms {
             for( int i = 0;
                 i < 8;
                 i++ ) {
-                AnalogSmartPortConfigurationClass conf = this.Device.SensorConfiguration.AnalogSmartPorts[ i ];
-
-                // (char)(i + 65) labels the ports 'A' for i = 0 through 'H' for i = 7.
+                // (char)('A' + i) labels the ports 'A' for i = 0 through 'H' for i = 7.
                 // ChannelButtonClicked, Refresh and UpdateData rebuild the "Channel{i}..." names,
                 // so the format must stay identical in all of them.
-                this.Page.InsertCheckBox( string.Format( "Channel{0}CheckBox", i ), string.Format( Texts.ChannelMask, (char)( i + 65 ) ), false );
+                this.Page.InsertCheckBox( string.Format( "Channel{0}CheckBox", i ), string.Format( Texts.ChannelMask, (char)( 'A' + i ) ), false );
                 this.Page.AddClickEvent( new PageEventHandler( this.CheckboxClicked ) );
                 this.Page.InsertButton( string.Format( "Channel{0}Button", i ), "", 35, true );
                 this.Page.AddClickEvent( new PageEventHandler( this.ChannelButtonClicked ) );
