@@ -39,12 +39,12 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             // delete.
             analogSignalList = Device.SensorConfiguration.AnalogSignalList;
 
-            for (int pc = 0; pc < analogSignalList.Count; pc++)
+            for (int i = 0; i < analogSignalList.Count; i++)
             {
-                Page.InsertCheckBox("AnalogSignalListItem" + pc.Format(), analogSignalList.GetSignal(pc).ToString(), false);
+                Page.InsertCheckBox("AnalogSignalListItem" + i.Format(), analogSignalList.GetSignal(i).ToString(), false);
                 Page.AddCheckedChangedEvent(AnalogSignalCheckedChanged);
                 // Signals the list reports as not deletable get disabled checkboxes.
-                Page.SetEnabled("AnalogSignalListItem" + pc.Format(), analogSignalList.IsDeletable(pc));
+                Page.SetEnabled("AnalogSignalListItem" + i.Format(), analogSignalList.IsDeletable(i));
                 Page.NextRow();
             }
 

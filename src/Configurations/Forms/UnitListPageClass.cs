@@ -131,9 +131,9 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
 
             // Stops at the first ticked box. An empty list, or no ticked box, leaves Delete
             // disabled.
-            for (int i = this.unitList.Count, u = 0; u < i; u ++)
+            for (int count = this.unitList.Count, i = 0; i < count; i ++)
             {
-                if (sender.GetChecked("UnitListItem" + u.Format()) == true)
+                if (sender.GetChecked("UnitListItem" + i.Format()) == true)
                 {
                     checkedExists = true;
 
@@ -238,11 +238,8 @@ namespace MelriNo.Hmg4k.Device.Configurations.Forms
             System.Windows.Forms.ItemCheckEventArgs		e
         )
         {
-            int item = e.Index;
-
-
             // Forces a tick on a non-deletable unit back to unchecked before it is applied.
-            if (this.unitList.IsDeletable(item) == false)
+            if (this.unitList.IsDeletable(e.Index) == false)
             {
                 e.NewValue = System.Windows.Forms.CheckState.Unchecked;
             }
