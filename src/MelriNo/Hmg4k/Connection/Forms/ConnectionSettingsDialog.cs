@@ -152,8 +152,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
             result = Validator.ValidateInputLength(portName, 1, 0);
             page.SetError("PortName", "", result.ErrorMessage);            
 
-			string baudrate = "";
-            baudrate = page.GetText("Baudrate");
+            string baudrate = page.GetText("Baudrate");
             // The baud rate may be any integer from 100 to 1,000,000, not only one of
             // StandardBaudrates.
             result = Validator.ValidateIntegerInput(baudrate, 100, 1000000);
