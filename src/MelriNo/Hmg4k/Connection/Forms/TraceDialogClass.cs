@@ -116,7 +116,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
             this.page.Anchor();         
             this.page.AnchorVertical();
 
-            this.page.BeginSubpanel("test", 1, 1);
+            this.page.BeginSubpanel("DecodeSubpanel", 1, 1);
 
             ListBoxClass decodeLb = this.page.InsertListBox<string>("DecodeListBox", 30, 20, null, true);
             decodeLb.Font = new System.Drawing.Font("Courier New", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -245,9 +245,9 @@ namespace MelriNo.Hmg4k.Connection.Forms
             }
 
             // Eight bytes cover the widest value shown, f64.
-            byte[] dummy = new byte[8];
+            byte[] buffer = new byte[8];
 
-            MemoryStream stream = new MemoryStream(dummy, 0, 8);
+            MemoryStream stream = new MemoryStream(buffer, 0, 8);
             BufferReaderClass reader = new BufferReaderClass(stream);
             BufferWriterClass writer = new BufferWriterClass(stream);
 
@@ -360,7 +360,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
         private UInt16 GetCompleteFrameType(TraceItem message)
         {
             // Little-endian: bytes 0x34, 0x12 give 0x1234.
-            UInt16 result = (UInt16)(message.Data[2]);
+            UInt16 result = message.Data[2];
             result |= (UInt16)(message.Data[3] << 8);
 
             return result;
@@ -395,7 +395,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
         /// </returns>
         private UInt16 GetContentLength(TraceItem message)
         {
-            UInt16 result = (UInt16)(message.Data[6]);
+            UInt16 result = message.Data[6];
             result |= (UInt16)(message.Data[7] << 8);
 
             return result;
@@ -413,7 +413,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
         private UInt16 GetCrc(TraceItem message)
         {
             // The CRC sits in the two bytes before the end marker, little-endian.
-            UInt16 result = (UInt16)(message.Data[message.Data.Length - 4]);
+            UInt16 result = message.Data[message.Data.Length - 4];
             result |= (UInt16)(message.Data[message.Data.Length - 3] << 8);
 
             return result;
@@ -449,7 +449,7 @@ namespace MelriNo.Hmg4k.Connection.Forms
         {
             UInt16 mask = 0xfff0;
 
-            UInt16 result = (UInt16)(message.Data[2]);
+            UInt16 result = message.Data[2];
             result |= (UInt16)(message.Data[3] << 8);
 
             // The value is masked but not shifted. Example: 0x1234 gives FTSD 0x1230 = 4656.
